@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using BelriTia;
-using MessageBoxExLib;
 
 /// <summary>
 /// Register indexes, block IDs, control bits and field positions for the hardware. Values are plain

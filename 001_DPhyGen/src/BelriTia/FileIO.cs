@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Security.AccessControl;
 using System.Security.Principal;
 
-using ICESInterfaces;
 
 
 namespace BelriTia

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using CyUSB;
 using BelriTia;
-using ERROR_HANDLING;
 
 namespace DPhyGen
 {

@@ -3,7 +3,6 @@ namespace DPhyGen
     using CyUSB;
     using DPhyGenCtlRPC;
     using Jace;
-    using MessageBoxExLib;
     using System;
     using System.Collections.Generic;
     using System.Drawing;

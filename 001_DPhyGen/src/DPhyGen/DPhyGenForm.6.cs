@@ -1,8 +1,6 @@
 using CyUSB;
-using DPhyAnalyzer;
-using DPhyGenInst;
+using static DPhyGen.DPhyGenInst;
 using Jace;
-using MessageBoxExLib;
 using System;
 using System.Collections.Generic;
 using System.IO;

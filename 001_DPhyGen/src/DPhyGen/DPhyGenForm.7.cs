@@ -11,7 +11,6 @@ using System.Xml.Serialization;
 using DPhyGenCtlRPC;
 using BelriTia;
 using TortaTo;
-using MessageBoxExLib;
 
 namespace DPhyGen
 {

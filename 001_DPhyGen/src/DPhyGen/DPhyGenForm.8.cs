@@ -5,7 +5,6 @@ namespace DPhyGen
     using System.Linq;
     using System.Windows.Forms;
     using CyUSB;
-    using MessageBoxExLib;
     using DPhyGenCtlRPC;
     using DPhyGen.Properties;
 

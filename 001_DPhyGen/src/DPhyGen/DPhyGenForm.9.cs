@@ -18,45 +18,6 @@ namespace DPhyGen
 {
     internal partial class DPhyGenForm : Form // no need for public
     {
-        // Miscellaneous variables
-        internal DSIToPG m_dsiToPG;     // Needs to be public so DPhyGen can get to it
-        internal DPhyPkt m_dphyPkt;     // Needs to be public so DPhyGen can get to it
-        public bool m_sortCmdList;
-
-        // These are settings our forms maintain for other forms.  
-        // They could be needed, for example, if the user disables 
-        // the HWConfig form, since that would not update these vars.
-        public bool m_loop;
-        public bool m_rawIsBayer;
-        public int m_bayerType;
-        public int m_standard;
-        public int m_wmRGBBitOrder;
-        
-        private bool m_abortEnabledProcessing;
-        private Button StopPGButton;
-
-        public bool m_definingRPCMacro;
-        private Cmd m_RPCMacro;
-
-        private FileCmdSysState m_fileCmdSysState;
-
-        private bool m_needSetupPG;
-        public bool m_isDSI;   // false= DSC
-        public double m_hsBitRate;
-        public double m_lpClkFreq;
-
-        // Other forms' variables we add here for convenience
-        private FrameData[] m_userFrames;
-
-        public HWConfig m_hwConfig;
-
-        // These forms controll variables in this form
-        public FrameTiming m_frameTiming;
-
-        public BelriTia.DSCConfig m_DSCConfig;
-
-        private Stack<bool> m_abortEnableStack;
-        private List<Cmd> m_curCmdList;
         /// <summary>
         /// Replaces frameData pixels with a CSI-compressed copy, line by line. The source must
         /// already be packed 10- or 12-bit raw, and only 10/12 to 8/7/6 bits per pixel is handled.

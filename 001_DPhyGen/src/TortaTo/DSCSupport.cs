@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BelriTia;
-using BelriTia.Util;
+using static BelriTia.Util;
 
 namespace TortaTo
 {
