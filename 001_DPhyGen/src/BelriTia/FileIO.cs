@@ -805,7 +805,7 @@ namespace BelriTia
         }
 
 
-        public static int FileAppendString(string fn, string data, bool newLine)
+        public static int FileAppendString(string fn, string data, bool newLine = true)
         {
             if (newLine)
                 data = data + "\r\n";

@@ -21,6 +21,14 @@ namespace DPhyGen {
         public const int HDR_SET_CRC = 0x08;
         public const int HDR_IMPAIR_BYTE = 0x10;
 
+        // hdrSetFlags bits of the impairments an RPC command asks for
+        public class HdrSetFlagsValues
+        {
+            public const int StateImpairECC = HDR_SET_ECC;
+            public const int StateImpairCRC = HDR_SET_CRC;
+            public const int ErrByteImpair = HDR_IMPAIR_BYTE;
+        }
+
         // Name that the customer sees in data base lists.
         public string name; // f(name)
 

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
 using BelriTia;
+using DPhyGenCtlRPC;
 using Jace;
 
 namespace DPhyGen
@@ -122,16 +123,16 @@ namespace DPhyGen
             rc = BuildFrameData(
                 cmd: cmd,
                 frameCnt: frameCnt,
-                dstVideoFmt: dstVideoFmt,
-                userDataType: userDataType,
-                interlace: interlace,
-                compressionVideo: isCSICompressionVideoCmd,
-                compressFrameBits: compressFrameBits,
-                errorDur: errorDur,
-                forceTrailingZeros: false,
-                scaleImage: m_allowImageRescaling,
-                homogenizeFrame: true,
-                frameTiming: m_frameTiming,
+                dstVideoFmt,
+                userDataType,
+                interlace,
+                isCSICompressionVideoCmd,
+                compressFrameBits,
+                errorDur,
+                false,
+                m_allowImageRescaling,
+                true,
+                m_frameTiming,
                 ref frameData);
             if (rc < 0)
             {
@@ -184,16 +185,16 @@ namespace DPhyGen
             rc = BuildFrameData(
                 cmd: cmd,
                 frameCnt: 1,
-                dstVideoFmt: dstVideoFmt,
-                userDataType: cmd.cmdDef.cmdCode,
-                interlace: false,
-                compressionVideo: false,
-                compressFrameBits: 0,
-                errorDur: 0,
-                forceTrailingZeros: true,
-                scaleImage: m_allowImageRescaling,
-                homogenizeFrame: false,
-                frameTiming: m_frameTiming,
+                dstVideoFmt,
+                cmd.cmdDef.cmdCode,
+                false,
+                false,
+                0,
+                0,
+                true,
+                m_allowImageRescaling,
+                false,
+                m_frameTiming,
                 ref frameData);
             if (rc < 0)
                 return rc;
@@ -688,7 +689,7 @@ namespace DPhyGen
                 else if (rc < 0 && newCmd != null)
                 {
                     if (ERR.m_errorMsg == "")
-                        PrintError(rc);
+                        PrintError(rc, false);
                     PSError(rc, String.Format("Error adding macro command #{0} ({1}) to macro.\n   ({2})", 
                         encIndex + 1, newCmd.name, ERR.m_errorMsg));
                 }

@@ -453,7 +453,7 @@ namespace DPhyGen
         }
 
         // Display the specified command in the "current Cmd" region of GUI
-        private void DisplayCmd(Cmd cmd, bool cmdModified, bool updateMacroDisplay, bool setCmdName)
+        private void DisplayCmd(Cmd cmd, bool cmdModified, bool updateMacroDisplay, bool setCmdName = true)
         {
             List<DCSCmdDef> dcsCmdList;
 
@@ -738,7 +738,7 @@ namespace DPhyGen
         // Save current display to cmdToSave structure...
         // - If the save is for a Macro, set savemacroCmds true
         // - Otherwise don't save the list (set savemacroCmds to false) when saving a new command
-        private int ExtractCmd(ref Cmd cmdToSave, bool saveMacroList, bool verbose)
+        private int ExtractCmd(ref Cmd cmdToSave, bool saveMacroList = false, bool verbose = true)
         {
             int customVal = 0;
             CmdDef cmdDef = null;

@@ -329,7 +329,7 @@ namespace DPhyGen
         public int CheckInstState(bool checkInsert, ref bool insertOK)
         {
             int err = 0;
-            if (G.m_serNum == 0 && !G.m_runInOffline)
+            if (G.m_serNum == 0 && !G.m_runToFile)
                 return PSError(-124, "Error: no instrument connected.");
             if (m_dsiToPG.CheckLicense(false) < 0)
                 return PSError(-6, "Error sending command to instrument (not licensed).");
@@ -766,7 +766,7 @@ namespace DPhyGen
         }
 
         //returns if okay, and if okay, gets cmd - prevCmd is cloned since m_previousCmd can't be changed by this.
-        public bool RestartOK(out Cmd cmd, bool verbose)
+        public bool RestartOK(out Cmd cmd, bool verbose = true)
         {
             string errMsg = "";
             cmd = new Cmd(m_previousCmd);
@@ -921,7 +921,7 @@ namespace DPhyGen
         /// When cmd is null it is filled from the form's controls, so the caller receives the
         /// command that was checked.
         /// </summary>
-        public bool OkToOutputCmdToFile(ref Cmd cmd, bool verbose)      //also updates .cmd.
+        public bool OkToOutputCmdToFile(ref Cmd cmd, bool verbose = true)      //also updates .cmd.
         {
             if (m_dsiToPG.CheckLicense(false) < 0)   //no curCmd file argument, so don't display instructions.
             {

@@ -257,8 +257,8 @@ namespace DPhyGen
                 AddMacroCmd(cmd, replaceInMacro);
                 return;
             }
-            // A serial number of zero means no instrument, unless the program runs offline.
-            if (G.m_serNum == 0 && !G.m_runInOffline)
+            // A serial number of zero means no instrument, unless the command goes to a PG file.
+            if (G.m_serNum == 0 && !G.m_runToFile)
             {
                 PSError(-124, "No instrument connected.");
                 return;

@@ -6,7 +6,6 @@ namespace DPhyGen
     using System.Windows.Forms;
     using CyUSB;
     using DPhyGenCtlRPC;
-    using DPhyGen.Properties;
 
     unsafe partial class DPhyGenForm : Form
     {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using BelriTia;
+using DPhyGenCtlRPC;
 
 namespace DPhyGen
 {
@@ -43,14 +44,14 @@ namespace DPhyGen
 
             switch (cmd)
             {
-                case (int)RPCCmd.ENABLE_SLAVE_MODE:
+                case (int)RPCCmds.ENABLE_SLAVE_MODE:
                     err = MyMarshal.ParseArgs(args, ref argBool);
                     if (err == 0) err = EnableSlaveMode(argBool);
                     break;
-                case (int)RPCCmd.EXIT_APP:
+                case (int)RPCCmds.EXIT_APP:
                     err = SlaveExitApp();
                     break;
-                case (int)RPCCmd.CONFIGURE:
+                case (int)RPCCmds.CONFIGURE:
                     if (m_RPCConfigDlg != null)
                     {
                         m_RPCConfigDlg.Close(); 
@@ -59,7 +60,7 @@ namespace DPhyGen
                     m_RPCConfigDlg = new ConfigDlg(m_hwConfig, m_hsBitRate, m_slaveConnected, false);
                     if (Visible) m_RPCConfigDlg.Show();
                     break;
-                case (int)RPCCmd.CONFIGURE_OK:
+                case (int)RPCCmds.CONFIGURE_OK:
                     if (m_RPCConfigDlg != null)
                     {
                         m_RPCConfigDlg.OKButton_Click(null, null);                                    // simulate clicking OK button      
@@ -69,40 +70,40 @@ namespace DPhyGen
                         m_RPCConfigDlg = null;
                     }
                     break;
-                case (int)RPCCmd.INTF_MODE: 
-                case (int)RPCCmd.INTF_FORMATTER_ON: 
-                case (int)RPCCmd.INTF_MODE_HEADER: 
-                case (int)RPCCmd.INTF_PREAMBLE_ON: 
-                case (int)RPCCmd.INTF_CS_ON: 
+                case (int)RPCCmds.INTF_MODE: 
+                case (int)RPCCmds.INTF_FORMATTER_ON: 
+                case (int)RPCCmds.INTF_MODE_HEADER: 
+                case (int)RPCCmds.INTF_PREAMBLE_ON: 
+                case (int)RPCCmds.INTF_CS_ON: 
                     err = UISetConfig(cmd, args, RPCArgType.ARGTYPE_INTEGER );
                     break;
-                case (int)RPCCmd.HS_ALT_BIT_RATE:
-                case (int)RPCCmd.HS_BIT_RATE_HZ:
+                case (int)RPCCmds.HS_ALT_BIT_RATE:
+                case (int)RPCCmds.HS_BIT_RATE_HZ:
                     err = UISetConfig(cmd, args, RPCArgType.ARGTYPE_FLOAT);
                     break;
-                case (int)RPCCmd.HS_NUM_DATA_LANES:
-                case (int)RPCCmd.HS_DATA_FORMAT:
-                case (int)RPCCmd.HS_FRAME_STOP:
-                case (int)RPCCmd.EXT_BIT_CLK_MUX1_SEL:
+                case (int)RPCCmds.HS_NUM_DATA_LANES:
+                case (int)RPCCmds.HS_DATA_FORMAT:
+                case (int)RPCCmds.HS_FRAME_STOP:
+                case (int)RPCCmds.EXT_BIT_CLK_MUX1_SEL:
                     err = UISetConfig(cmd, args, RPCArgType.ARGTYPE_BOOL);
                     break; 
 
-                case (int)RPCCmd.MIPI_CLK_ENABLE_ON:
-                case (int)RPCCmd.MIPI_CLK_ENABLE_PWR:
-                case (int)RPCCmd.MIPI_DATA_ENABLE_ON:
+                case (int)RPCCmds.MIPI_CLK_ENABLE_ON:
+                case (int)RPCCmds.MIPI_CLK_ENABLE_PWR:
+                case (int)RPCCmds.MIPI_DATA_ENABLE_ON:
                     err = UISetConfig(cmd, args, 0);
                     break;  
 
-                case (int)RPCCmd.LP_BIT_RATE_HZ:
-                case (int)RPCCmd.LP_ALT_BIT_RATE:
-                case (int)RPCCmd.HS_VOD_MV:
-                case (int)RPCCmd.HS_VCM_MV:
-                case (int)RPCCmd.LP_VOH_MV:
-                case (int)RPCCmd.LP_VOL_MV:
+                case (int)RPCCmds.LP_BIT_RATE_HZ:
+                case (int)RPCCmds.LP_ALT_BIT_RATE:
+                case (int)RPCCmds.HS_VOD_MV:
+                case (int)RPCCmds.HS_VCM_MV:
+                case (int)RPCCmds.LP_VOH_MV:
+                case (int)RPCCmds.LP_VOL_MV:
                     err = UISetConfig(cmd, args, RPCArgType.ARGTYPE_FLOAT);
                     break;
      
-                case (int)RPCCmd.RUN_TO_FILE:
+                case (int)RPCCmds.RUN_TO_FILE:
                     err = MyMarshal.ParseArgs(args, ref argi, ref argstr);
                     if (err == 0)
                     {
@@ -110,155 +111,155 @@ namespace DPhyGen
                         G.m_runToFileFn = argstr;
                     }
                     break;
-                case (int)RPCCmd.RESET_STATUS:
+                case (int)RPCCmds.RESET_STATUS:
                     err = ResetStatus(true);
                     break;
-                case (int)RPCCmd.SHOW_SLAVE_GUI:              
+                case (int)RPCCmds.SHOW_SLAVE_GUI:              
                     err = UIGetRPCArgs(args, ref argi);
                     if (err < 0) return err;
                     err = ShowSlaveGUI(argi != 0);                     
                     break; 
-                case (int)RPCCmd.SHOW_MASTER_GUI:
+                case (int)RPCCmds.SHOW_MASTER_GUI:
                     err = UIGetRPCArgs(args, ref argi);
                     if (err < 0) return err;
                     G.mainFrm.Visible = (argi != 0);
                     break;
-                case (int)RPCCmd.SEND_BINARY_CMD:
+                case (int)RPCCmds.SEND_BINARY_CMD:
                     err = UISendBinaryCmd(args);
                     break;
 
-                case (int)RPCCmd.SET_HW_CONFIG:
+                case (int)RPCCmds.SET_HW_CONFIG:
                     err = UISetHWConfig(args);
                     break;
 
-                case (int)RPCCmd.SET_LANE_MAP:
+                case (int)RPCCmds.SET_LANE_MAP:
                     err = UISetLaneMap(args);
                     break;
 
-                case (int)RPCCmd.GET_HW_CONFIG:
+                case (int)RPCCmds.GET_HW_CONFIG:
                     byte[] data = m_hwConfig.SerializeToByteArray();
                     MyMarshal.MarshalArgsWT(out resp, true, data);
                     break;
 
-                case (int)RPCCmd.DATA_ENABLE:
+                case (int)RPCCmds.DATA_ENABLE:
                     err = UISetConfig(cmd, args, RPCArgType.ARGTYPE_INTEGER);
                     break;
 
-                case (int)RPCCmd.TIMING_TLPX:
-                case (int)RPCCmd.TIMING_THS_PREPARE:
-                case (int)RPCCmd.TIMING_THS_ZERO:
-                case (int)RPCCmd.TIMING_THS_TRAIL:
-                case (int)RPCCmd.TIMING_THS_EXIT:
-                case (int)RPCCmd.TIMING_TCLK_PREPARE:
-                case (int)RPCCmd.TIMING_TCLK_ZERO:
-                case (int)RPCCmd.TIMING_TCLK_TRAIL:
-                case (int)RPCCmd.TIMING_TCLK_POST:
+                case (int)RPCCmds.TIMING_TLPX:
+                case (int)RPCCmds.TIMING_THS_PREPARE:
+                case (int)RPCCmds.TIMING_THS_ZERO:
+                case (int)RPCCmds.TIMING_THS_TRAIL:
+                case (int)RPCCmds.TIMING_THS_EXIT:
+                case (int)RPCCmds.TIMING_TCLK_PREPARE:
+                case (int)RPCCmds.TIMING_TCLK_ZERO:
+                case (int)RPCCmds.TIMING_TCLK_TRAIL:
+                case (int)RPCCmds.TIMING_TCLK_POST:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_INTEGER); 
                     break;
 
-                case (int)RPCCmd.TIMING_PERIOD:
-                case (int)RPCCmd.TIMING_HS_RATE_TOLERANCE:
-                case (int)RPCCmd.TIMING_BYTE_PERIOD:
-                case (int)RPCCmd.TIMING_DESKEW_PERIOD:
+                case (int)RPCCmds.TIMING_PERIOD:
+                case (int)RPCCmds.TIMING_HS_RATE_TOLERANCE:
+                case (int)RPCCmds.TIMING_BYTE_PERIOD:
+                case (int)RPCCmds.TIMING_DESKEW_PERIOD:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_FLOAT);
                     break;
 
-                case (int)RPCCmd.TIMING_USER_ADJUST:
-                case (int)RPCCmd.TIMING_USE_ALT_BIT_RATE:
-                case (int)RPCCmd.TIMING_DC_DLY1:
-                case (int)RPCCmd.TIMING_DC_DLY2:
-                case (int)RPCCmd.TIMING_LO_HI_HS_RATIO:
-                case (int)RPCCmd.TIMING_HS_TERM_ADJUST:
-                case (int)RPCCmd.TIMING_HS_TERM_ADJUST2:
-                case (int)RPCCmd.TIMING_DESKEW_ON:
-                case (int)RPCCmd.TIMING_SLEW_RATE_ON:
-                case (int)RPCCmd.TIMING_CLK_CONTINUOUS:
-                case (int)RPCCmd.TIMING_SPREAD_SPECTRUM:
+                case (int)RPCCmds.TIMING_USER_ADJUST:
+                case (int)RPCCmds.TIMING_USE_ALT_BIT_RATE:
+                case (int)RPCCmds.TIMING_DC_DLY1:
+                case (int)RPCCmds.TIMING_DC_DLY2:
+                case (int)RPCCmds.TIMING_LO_HI_HS_RATIO:
+                case (int)RPCCmds.TIMING_HS_TERM_ADJUST:
+                case (int)RPCCmds.TIMING_HS_TERM_ADJUST2:
+                case (int)RPCCmds.TIMING_DESKEW_ON:
+                case (int)RPCCmds.TIMING_SLEW_RATE_ON:
+                case (int)RPCCmds.TIMING_CLK_CONTINUOUS:
+                case (int)RPCCmds.TIMING_SPREAD_SPECTRUM:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_BOOL);
                     break;
 
-                case (int)RPCCmd.TIMING_USER_UNITS:
-                case (int)RPCCmd.TIMING_ALT_BIT_RATE:
-                case (int)RPCCmd.TIMING_TCLK_PRE:
-                case (int)RPCCmd.TIMING_THS_SKIP:
-                case (int)RPCCmd.TIMING_TESC:
-                case (int)RPCCmd.TIMING_TWAKEUP:
-                case (int)RPCCmd.TIMING_SLEW_RATE:
-                case (int)RPCCmd.TIMING_SLEW_RATE2:
+                case (int)RPCCmds.TIMING_USER_UNITS:
+                case (int)RPCCmds.TIMING_ALT_BIT_RATE:
+                case (int)RPCCmds.TIMING_TCLK_PRE:
+                case (int)RPCCmds.TIMING_THS_SKIP:
+                case (int)RPCCmds.TIMING_TESC:
+                case (int)RPCCmds.TIMING_TWAKEUP:
+                case (int)RPCCmds.TIMING_SLEW_RATE:
+                case (int)RPCCmds.TIMING_SLEW_RATE2:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_INTEGER);
                     break;
-                case (int)RPCCmd.TIMING_USER_NS_UI:
+                case (int)RPCCmds.TIMING_USER_NS_UI:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_INTEGER_INTEGER);
                     break;
-                case (int)RPCCmd.TIMING_USE_PRESET:
-                case (int)RPCCmd.TIMING_SAVE_PRESET:
-                case (int)RPCCmd.TIMING_DEL_PRESET:
+                case (int)RPCCmds.TIMING_USE_PRESET:
+                case (int)RPCCmds.TIMING_SAVE_PRESET:
+                case (int)RPCCmds.TIMING_DEL_PRESET:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_STRING);
                     break;
-                case (int)RPCCmd.TIMING_SORT_PRESETS:
+                case (int)RPCCmds.TIMING_SORT_PRESETS:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_INTEGER);
                     break;
-                case (int)RPCCmd.TIMING_DEL_ALL_PRESETS:
+                case (int)RPCCmds.TIMING_DEL_ALL_PRESETS:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_NONE);
                     break;
 
                 // DP_ constants
-                case (int)RPCCmd.DP_IPROG:
+                case (int)RPCCmds.DP_IPROG:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_INTEGER);
                      break;
-                case (int)RPCCmd.DP_HS2LP_RATIO:                    
+                case (int)RPCCmds.DP_HS2LP_RATIO:                    
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_FLOAT);
                     break;
-                case (int)RPCCmd.DP_PRE0:
-                case (int)RPCCmd.DP_I2X:
+                case (int)RPCCmds.DP_PRE0:
+                case (int)RPCCmds.DP_I2X:
                     err = UISetTiming(cmd, args, RPCArgType.ARGTYPE_INTEGER);
                     break;
 
                 // DSC
-                case (int)RPCCmd.DSC_PPS_FILE:
-                case (int)RPCCmd.DSC_SAVE_PPS_FILE:
-                case (int)RPCCmd.DSC_RC_FILE:
-                case (int)RPCCmd.DSC_CFG_NAME:
+                case (int)RPCCmds.DSC_PPS_FILE:
+                case (int)RPCCmds.DSC_SAVE_PPS_FILE:
+                case (int)RPCCmds.DSC_RC_FILE:
+                case (int)RPCCmds.DSC_CFG_NAME:
                     err = UISetDSCConfig(cmd, args, RPCArgType.ARGTYPE_STRING);
                     break;
-                case (int)RPCCmd.DSC_ENCODE_FILE:
-                case (int)RPCCmd.DSC_DECODE_FILE:
+                case (int)RPCCmds.DSC_ENCODE_FILE:
+                case (int)RPCCmds.DSC_DECODE_FILE:
                     err = UISetDSCConfig(cmd, args, RPCArgType.ARGTYPE_STRING_STRING);
                     break;
-                case (int)RPCCmd.DSC_ENABLE:
+                case (int)RPCCmds.DSC_ENABLE:
                     err = UISetDSCConfig(cmd, args, RPCArgType.ARGTYPE_NONE);
                     break;
 
-                case (int)RPCCmd.DSC_BITSPP:
-                case (int)RPCCmd.DSC_SLICEW:
-                case (int)RPCCmd.DSC_BITSPG:
-                case (int)RPCCmd.DSC_INITDELAY:
-                case (int)RPCCmd.DSC_SLICEH:
-                case (int)RPCCmd.DSC_BPC:
-                case (int)RPCCmd.DSC_VERSION:
-                case (int)RPCCmd.DSC_BITSPPTENTHS:
-                case (int)RPCCmd.PASSTHROUGH2_BITSPANEL:
-                case (int)RPCCmd.PASSTHROUGH2_BITSPTE:
-                case (int)RPCCmd.PASSTHROUGH2_BITSPSE:
+                case (int)RPCCmds.DSC_BITSPP:
+                case (int)RPCCmds.DSC_SLICEW:
+                case (int)RPCCmds.DSC_BITSPG:
+                case (int)RPCCmds.DSC_INITDELAY:
+                case (int)RPCCmds.DSC_SLICEH:
+                case (int)RPCCmds.DSC_BPC:
+                case (int)RPCCmds.DSC_VERSION:
+                case (int)RPCCmds.DSC_BITSPPTENTHS:
+                case (int)RPCCmds.PASSTHROUGH2_BITSPANEL:
+                case (int)RPCCmds.PASSTHROUGH2_BITSPTE:
+                case (int)RPCCmds.PASSTHROUGH2_BITSPSE:
                        err = UISetDSCConfig(cmd, args, RPCArgType.ARGTYPE_INTEGER);
                     break;
 
-                case (int)RPCCmd.GET_FRAME_TIMING:
+                case (int)RPCCmds.GET_FRAME_TIMING:
                     err = UIGetRPCArgs(args, ref argi, ref argi2);
                     if (err < 0) return err;
                     err = SyncWithSlave(argi, argi2, true);
                     break;
 
                 // control cmds
-                case (int)RPCCmd.CONNECT: // (arg=0 or 1)
+                case (int)RPCCmds.CONNECT: // (arg=0 or 1)
                     err = UIGetRPCArgs(args, ref argi);
                     if (err < 0) return err;
                     err = G.mainFrm.Connect(argi, false);
                     break;
-                case (int)RPCCmd.DISCONNECT:
+                case (int)RPCCmds.DISCONNECT:
                     G.mainFrm.Disconnect(true);
                     break;
-                case (int)RPCCmd.USER_MESSAGE_W_ABORT: // retcode = -114 if cancelled by user.
+                case (int)RPCCmds.USER_MESSAGE_W_ABORT: // retcode = -114 if cancelled by user.
                     err = UIGetRPCArgs(args, ref argstr);
                     if (err < 0) return err;
                     bool defaultResponse = MsgBox.m_autoResponseEnable;
@@ -273,117 +274,117 @@ namespace DPhyGen
                         MsgBox.m_autoResponseEnable = defaultResponse; 
                     }
                     break;
-                case (int)RPCCmd.DSI_MODE:              
+                case (int)RPCCmds.DSI_MODE:              
                     err = UIGetRPCArgs(args, ref argi); 
                     if (err < 0) return err;
                     if (argi != 0 && argi != 1) 
                         return -108;
-                    SetStandard(argi, true, allowPrompt: false); 
+                    SetStandard(argi, true, false); 
                     break;
-                case (int)RPCCmd.PG_LOOP_CNT:              
+                case (int)RPCCmds.PG_LOOP_CNT:              
                     err = UIGetRPCArgs(args, ref argi); 
                     if (err < 0) return err;
                     if (argi < 0 || argi > (1 << 23) - 1) return -108;
                     m_loopCnt = argi;
                     break;
-                case (int)RPCCmd.SET_OPTION:
+                case (int)RPCCmds.SET_OPTION:
                     err = UIGetRPCArgs(args, ref argi, ref argBool);
                     if (err < 0) return err;
                     err = SetOption(argi, argBool);
                     break;
-                case (int)RPCCmd.GET_OPTION:
+                case (int)RPCCmds.GET_OPTION:
                     err = UIGetRPCArgs(args, ref argi);
                     if (err < 0) return err;
                     err = (GetOption(argi)) ? 1 : 0;
                     break;
-                case (int)RPCCmd.PG_ABORT:
+                case (int)RPCCmds.PG_ABORT:
                     PGAbortButton_Click(null, null);
                     err = ERR.m_errorCode;
                     break;
-                case (int)RPCCmd.PG_RESET:
+                case (int)RPCCmds.PG_RESET:
                     RestartButton_Click(null, null);
                     err = ERR.m_errorCode;
                     break;
-                case (int)RPCCmd.HW_CONNECTED:
+                case (int)RPCCmds.HW_CONNECTED:
                     err = (G.m_serNum > 0) ? 1 : 0;
                     break;
-                case (int)RPCCmd.PG_RUNNING:
+                case (int)RPCCmds.PG_RUNNING:
                     err = (G.m_inst.IsPGRunning()) ? 1 : 0;
                     break;				
-                case (int)RPCCmd.RESTART_OK:
+                case (int)RPCCmds.RESTART_OK:
                     err = (RestartOK()) ? 1 : 0;          // true if PG is OK to restart.
                     break;
-                case (int)RPCCmd.IS_DUTRESP:
+                case (int)RPCCmds.IS_DUTRESP:
                     err = (m_dsiToPG.IsDUTResponseData(0)) ? 1 : 0;
                     break;
-                case (int)RPCCmd.IS_CROSSREV:
+                case (int)RPCCmds.IS_CROSSREV:
                     err = (G.m_inst.IsCrossPresent()) ? 1 : 0;
                     break;
 
                 // User Interface Events
-                case (int)RPCCmd.GET_CTN_MASK:                     
+                case (int)RPCCmds.GET_CTN_MASK:                     
                     err = m_inst.GetCtnMask();
                     break;
 
-                case (int)RPCCmd.GET_GUI_VERSION:                           
+                case (int)RPCCmds.GET_GUI_VERSION:                           
                     // Get assembly version info for help with debugging
                     System.Version version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
                     float ver = (float)(version.Major + (double)version.Minor/10.0);
                     MyMarshal.MarshalArgsWT(out resp, true, ver);
                     break;
-                case (int)RPCCmd.GET_FW_VERSION:                           
+                case (int)RPCCmds.GET_FW_VERSION:                           
                     // Get firmware version info for help with debugging
                     double fwver = 0.0f;
                     err = m_inst.GetInstVersion(ref fwver);
                     MyMarshal.MarshalArgsWT(out resp, true, (float)fwver);
                     break;
                     
-                case (int)RPCCmd.GET_DEVICE_STATUS:
+                case (int)RPCCmds.GET_DEVICE_STATUS:
                     string status = G.mainFrm.GetStatus();
                     MyMarshal.MarshalArgsWT(out resp, true, status);
                     break;
 
-                case (int)RPCCmd.GET_PG_STATUS:
+                case (int)RPCCmds.GET_PG_STATUS:
                     DisplayPGStatus();
                     byte[] stats = (new string[]     { MasterPGRunningLabel.Text, MasterHSBitRateLabel.Text,  
                                                        MasterDataLabel.Text, MasterContentionLabel.Text, MasterDUTRespLabel.Text, MasterDUTResp2Label.Text }).SerializeToByteArray();
                     MyMarshal.MarshalArgsWT(out resp, true, stats);
                     break; 
-                case (int)RPCCmd.GET_IS_X4:                           
+                case (int)RPCCmds.GET_IS_X4:                           
                     // Return version of FPGA, revA or revX4
                     if(G.m_serNum > 0)
                         err = (m_inst.IsRevB()) ? 1 : 0;
                     break;
-                case (int)RPCCmd.GET_SERIAL_NUM:
+                case (int)RPCCmds.GET_SERIAL_NUM:
                     err = G.m_serNum;
                     break;
 
-                case (int)RPCCmd.RESET_CTN_MASK:                     
+                case (int)RPCCmds.RESET_CTN_MASK:                     
                     err = m_inst.ResetCtn();
                     break;
 
                 // Script macro handling
-                case (int)RPCCmd.RPC_MACRO_START:
+                case (int)RPCCmds.RPC_MACRO_START:
                     RPCMacroStart();
                     break;
-                case (int)RPCCmd.RPC_MACRO_SEND:
+                case (int)RPCCmds.RPC_MACRO_SEND:
                     err = RPCMacroSend();
                     break;
 
-                case (int)RPCCmd.RPC_MACRO_DEFINE:
-                case (int)RPCCmd.BAYER_TYPE:
-                case (int)RPCCmd.READ_CFG_FILE:
-                case (int)RPCCmd.WRITE_CFG_FILE:
-                case (int)RPCCmd.WRITE_SCRIPT:
+                case (int)RPCCmds.RPC_MACRO_DEFINE:
+                case (int)RPCCmds.BAYER_TYPE:
+                case (int)RPCCmds.READ_CFG_FILE:
+                case (int)RPCCmds.WRITE_CFG_FILE:
+                case (int)RPCCmds.WRITE_SCRIPT:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_STRING, ref resp); 
                     break;
 
-                case (int)RPCCmd.READ_APP_CFG_FILE:
-                case (int)RPCCmd.WRITE_APP_CFG_FILE:
+                case (int)RPCCmds.READ_APP_CFG_FILE:
+                case (int)RPCCmds.WRITE_APP_CFG_FILE:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_STRING_INT, ref resp);
                     break;
 
-                case (int)RPCCmd.DEFINE_BUTTON_MACRO:
+                case (int)RPCCmds.DEFINE_BUTTON_MACRO:
                     int bPage = 0, bButton = 0;
                     string bLabelStr = "", script = "";
 
@@ -402,7 +403,7 @@ namespace DPhyGen
                     UpdateCmdButtonLabels();
                     break;
 
-                case (int)RPCCmd.SELECT_COMMAND:
+                case (int)RPCCmds.SELECT_COMMAND:
                     err = UIGetRPCArgs(args, ref argstr);
                     if (err < 0) return err;
                     int cmdIndx = m_curCmdList.FindIndex(x => ((string)x.name) == argstr);
@@ -410,75 +411,75 @@ namespace DPhyGen
                         return ERR.RErr(-108, "Error: can't select nonexistent command: " + argstr);
                     CmdNameCombo.SelectedIndex = cmdIndx;
                     break;
-                case (int)RPCCmd.DELETE_COMMAND:
+                case (int)RPCCmds.DELETE_COMMAND:
                     err = UIGetRPCArgs(args, ref argstr);
                     if (err < 0) return err;
                     DelCmd(argstr, true, false);
                     break;
-                case (int)RPCCmd.SORT_COMMAND_LIST:
+                case (int)RPCCmds.SORT_COMMAND_LIST:
                     err = UIGetRPCArgs(args, ref argi);
                     if (err < 0) return err;
                     m_sortCmdList = (argi != 0);
                     if (m_sortCmdList)
                         m_curCmdList.Sort(BelriTia.Util.CompareByName);
                     break;
-                case (int)RPCCmd.DELETE_ALL_COMMANDS:
+                case (int)RPCCmds.DELETE_ALL_COMMANDS:
                     DelAllCmds(true, false);
                     break;
-                case (int)RPCCmd.RPC_MACRO_MEASURE:
+                case (int)RPCCmds.RPC_MACRO_MEASURE:
                     err = RPCMacroMeasure();
                     break;
-                case (int)RPCCmd.RPC_MACRO_RENAME_COMPONENT_CMD:
+                case (int)RPCCmds.RPC_MACRO_RENAME_COMPONENT_CMD:
                     err = UIGetRPCArgs(args, ref argi, ref argstr);
                     if (err < 0) return err;
                     err = RenameRPCMacroComponentCmd(argi, argstr);
                     break;
-                case (int)RPCCmd.USE_DPHY_USER_TIMING:
-                case (int)RPCCmd.GET_DPHY_USER_TIMING:
-                case (int)RPCCmd.DEL_DPHY_USER_TIMING:
+                case (int)RPCCmds.USE_DPHY_USER_TIMING:
+                case (int)RPCCmds.GET_DPHY_USER_TIMING:
+                case (int)RPCCmds.DEL_DPHY_USER_TIMING:
                     err = UISetDPhyOption(cmd, args, RPCArgType.ARGTYPE_STRING);                    
                     break;
-                case (int)RPCCmd.DEL_DPHY_ALL_USER_TIMINGS:
+                case (int)RPCCmds.DEL_DPHY_ALL_USER_TIMINGS:
                     err = UISetDPhyOption(cmd, args, RPCArgType.ARGTYPE_NONE);            
                     break;
-                case (int)RPCCmd.SORT_DPHY_USER_TIMINGS:
+                case (int)RPCCmds.SORT_DPHY_USER_TIMINGS:
                     err = UISetDPhyOption(cmd, args, RPCArgType.ARGTYPE_INTEGER);
                     break;
-                case (int)RPCCmd.SET_DPHY_PREAMBLE_ON:
+                case (int)RPCCmds.SET_DPHY_PREAMBLE_ON:
                     err = UISetDPhyOption(cmd, args, RPCArgType.ARGTYPE_BOOL);
                     break;
-                case (int)RPCCmd.SET_DPHY_PREAMBLE_FREQ:
+                case (int)RPCCmds.SET_DPHY_PREAMBLE_FREQ:
                     err = UISetDPhyOption(cmd, args, RPCArgType.ARGTYPE_INTEGER);
                     break;
-                case (int)RPCCmd.CLASSIC_DP_CONTROL:
+                case (int)RPCCmds.CLASSIC_DP_CONTROL:
                     err = UISetDPhyParam(args);
                     break;
-                case (int)RPCCmd.USER_CMD_COUNT:
+                case (int)RPCCmds.USER_CMD_COUNT:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_NONE, ref resp);
                     break;
-                case (int)RPCCmd.USER_CMD_INDEX_TO_NAME:
+                case (int)RPCCmds.USER_CMD_INDEX_TO_NAME:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_INTEGER, ref resp);
                     break;
-                case (int)RPCCmd.USER_CMD_NAME_TO_XML_STRING:
+                case (int)RPCCmds.USER_CMD_NAME_TO_XML_STRING:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_STRING, ref resp);
                     break;
-                case (int)RPCCmd.USER_CMD_INDEX_TO_XML_STRING:
+                case (int)RPCCmds.USER_CMD_INDEX_TO_XML_STRING:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_INTEGER, ref resp);
                     break;
-                case (int)RPCCmd.RUN_SCRIPT_FILE:
+                case (int)RPCCmds.RUN_SCRIPT_FILE:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_STRING, ref resp);
                     break;
-                case (int)RPCCmd.SEND_USER_CMD_NAME:
+                case (int)RPCCmds.SEND_USER_CMD_NAME:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_STRING, ref resp);
                     break;
-                case (int)RPCCmd.SEND_USER_CMD_INDEX:
+                case (int)RPCCmds.SEND_USER_CMD_INDEX:
                     err = UINamedCmds(cmd, args, RPCArgType.ARGTYPE_INTEGER, ref resp);
                     break;
     
-                case (int)RPCCmd.GET_CTN_GP_INPUT:
+                case (int)RPCCmds.GET_CTN_GP_INPUT:
                     err = G.m_inst.GetGPInput();                          
                     break;
-                case (int)RPCCmd.SAVE_CTN_GP_INPUT:
+                case (int)RPCCmds.SAVE_CTN_GP_INPUT:
                     err = MyMarshal.ParseArgs(args, ref argstr, ref argi, ref argstr2);
                     if (err == -7)
                         return -176;
@@ -492,7 +493,7 @@ namespace DPhyGen
                     err = FileIO.FileAppendString(argstr, u.ToString("X2") + "h", true);
                     break;
 
-                case (int)RPCCmd.GET_DUT_RESPONSE:
+                case (int)RPCCmds.GET_DUT_RESPONSE:
                     if (m_inst.IsPGRunning() || m_dsiToPG.IsDUTResponseData(0)) // if PG was running
                         m_dsiToPG.ReadDUTResponse();
                     Array vals;
@@ -500,7 +501,7 @@ namespace DPhyGen
                     MyMarshal.MarshalArgsWT(out resp, true, vals);
                     break;
 
-                case (int)RPCCmd.SAVE_DUT_RESPONSE:
+                case (int)RPCCmds.SAVE_DUT_RESPONSE:
                     err = MyMarshal.ParseArgs(args, ref argstr, ref argi, ref argstr2);
 
                     if (err == -7)
@@ -518,11 +519,11 @@ namespace DPhyGen
                     err = FileIO.FileAppendString(argstr, buf, true);
                     break;
 
-                case (int)RPCCmd.SET_FRAMEBUF:
+                case (int)RPCCmds.SET_FRAMEBUF:
                     err = UIFrameCmd(cmd, args);
                     break;
 
-                case (int)RPCCmd.CLEAR_FRAMEBUF:
+                case (int)RPCCmds.CLEAR_FRAMEBUF:
                     err = UIFrameCmd(cmd, args);
                     break;
 
@@ -637,7 +638,7 @@ namespace DPhyGen
 
             int err;
 
-            if (rpcCmd == (int)RPCCmd.SET_FRAMEBUF)
+            if (rpcCmd == (int)RPCCmds.SET_FRAMEBUF)
             {
                 err = MyMarshal.ParseArgs(args, ref bufNum, ref flags, ref path);
                 if (err == -7)
@@ -652,7 +653,7 @@ namespace DPhyGen
                 if (err < 0)
                     return err;
             }
-            else if (rpcCmd == (int)RPCCmd.CLEAR_FRAMEBUF)
+            else if (rpcCmd == (int)RPCCmds.CLEAR_FRAMEBUF)
             {
                 err = MyMarshal.ParseArgs(args, ref bufNum);
                 if (err == -7)
@@ -747,13 +748,13 @@ namespace DPhyGen
 
             switch (cmdCode)
             {
-                case (int)RPCCmd.USE_DPHY_USER_TIMING:
+                case (int)RPCCmds.USE_DPHY_USER_TIMING:
                     int item = m_definedDPhyTimings.FindIndex(x => x.m_name == argsAll.argStr);      
                     if(item == -1)
                         return ERR.RErr(-108, "Error: can't select nonexistent DPhy configuration: " + argsAll.argStr);
                     SetDPhyTiming(m_definedDPhyTimings[item]); 
                     break;
-                case (int)RPCCmd.GET_DPHY_USER_TIMING:
+                case (int)RPCCmds.GET_DPHY_USER_TIMING:
                     int cfgIndx = m_definedDPhyTimings.FindIndex(x => x.m_name == argsAll.argStr);
                     if (cfgIndx >= 0)
                         m_definedDPhyTimings.RemoveAt(cfgIndx);
@@ -761,22 +762,22 @@ namespace DPhyGen
                     Util.AddItemToSortedList<DPhyTiming>(new DPhyTiming(argsAll.argStr, m_DPhyTiming), m_definedDPhyTimings, "DPhy timing list", reportError: false, sort: ref m_sortDPhyTimings);    
 
                     break;
-                case (int)RPCCmd.DEL_DPHY_USER_TIMING:
+                case (int)RPCCmds.DEL_DPHY_USER_TIMING:
                     int indx =  m_definedDPhyTimings.FindIndex(x => x.m_name == argsAll.argStr);
                     if (indx >= 0) m_definedDPhyTimings.RemoveAt(indx);
                     break;
-                case (int)RPCCmd.DEL_DPHY_ALL_USER_TIMINGS:
+                case (int)RPCCmds.DEL_DPHY_ALL_USER_TIMINGS:
                         m_definedDPhyTimings.Clear();
                     break;
-                case (int)RPCCmd.SORT_DPHY_USER_TIMINGS:
+                case (int)RPCCmds.SORT_DPHY_USER_TIMINGS:
                     m_sortDPhyTimings = (argsAll.argi != 0);
                     if(m_sortDPhyTimings)
                         m_definedDPhyTimings.Sort(BelriTia.Util.CompareByName);
                     break;
-                case (int)RPCCmd.SET_DPHY_PREAMBLE_ON:
+                case (int)RPCCmds.SET_DPHY_PREAMBLE_ON:
                     m_DPhyTiming.m_enablePreamble = argsAll.argb;
                     break;
-                case (int)RPCCmd.SET_DPHY_PREAMBLE_FREQ:
+                case (int)RPCCmds.SET_DPHY_PREAMBLE_FREQ:
                     m_DPhyTiming.m_enablePreambleFreq = argsAll.argi;
                     break;
                 default:
@@ -892,27 +893,27 @@ namespace DPhyGen
       
             switch (cmdCode)
             {
-                case (int)RPCCmd.READ_CFG_FILE:
+                case (int)RPCCmds.READ_CFG_FILE:
                     if (!G.mainFrm.ReadCfgFile(argsAll.argStr, true)) err = -1;
                     break;
-                case (int)RPCCmd.WRITE_CFG_FILE:
+                case (int)RPCCmds.WRITE_CFG_FILE:
                     if (!G.mainFrm.SaveCfgFile(argsAll.argStr)) err = -1;
                     break;
-                case (int)RPCCmd.READ_APP_CFG_FILE:
+                case (int)RPCCmds.READ_APP_CFG_FILE:
                     if (!(G.mainFrm.ReadAppConfigFile(argsAll.argStr, false, (argsAll.argi != 0), true)))
                         err = -1;
                     break;
-                case (int)RPCCmd.WRITE_APP_CFG_FILE:
+                case (int)RPCCmds.WRITE_APP_CFG_FILE:
                     if (!(G.mainFrm.SaveAppConfigFile(argsAll.argStr, false, (argsAll.argi != 0))))
                         err = -1;
                     break;
-                case (int)RPCCmd.WRITE_SCRIPT:
+                case (int)RPCCmds.WRITE_SCRIPT:
                     err = ScriptWriteCurrentState(argsAll.argStr);
                     break;
-                case (int)RPCCmd.RPC_MACRO_DEFINE:
-                    err = RPCMacroDefine(argsAll.argStr, showStatus: true);
+                case (int)RPCCmds.RPC_MACRO_DEFINE:
+                    err = RPCMacroDefine(argsAll.argStr, true);
                     break;
-                case (int)RPCCmd.BAYER_TYPE:
+                case (int)RPCCmds.BAYER_TYPE:
                     for (int i = 0; i < FrameConvert.BAYER_TYPE_NAMES.Length; i++)
                     {
                         if (FrameConvert.BAYER_TYPE_NAMES[i] == argsAll.argStr.Trim())
@@ -920,39 +921,39 @@ namespace DPhyGen
                     }
                     err = -172;
                     break;
-                case (int)RPCCmd.USER_CMD_COUNT:
+                case (int)RPCCmds.USER_CMD_COUNT:
                     return m_curCmdList.Count;
-                case (int)RPCCmd.USER_CMD_INDEX_TO_NAME:
+                case (int)RPCCmds.USER_CMD_INDEX_TO_NAME:
                     err = GetCmdFromIndex(argsAll.argi, ref cmd);
                     if (err < 0) return err;
                     MyMarshal.MarshalArgsWT(out resp, true, cmd.name);
                     break;
-                case (int)RPCCmd.USER_CMD_NAME_TO_XML_STRING:
+                case (int)RPCCmds.USER_CMD_NAME_TO_XML_STRING:
                     err = GetCmdFromName(argsAll.argStr, ref cmd);
                     if (err < 0) return err;
                     err = ScriptWriteCmd(cmd, false, false, "", m_isDSI, ref respStr);
                     MyMarshal.MarshalArgsWT(out resp, true, respStr);
                     break;
-                case (int)RPCCmd.USER_CMD_INDEX_TO_XML_STRING:
+                case (int)RPCCmds.USER_CMD_INDEX_TO_XML_STRING:
                     err = GetCmdFromIndex(argsAll.argi, ref cmd);
                     if (err < 0) return err;
                     err = ScriptWriteCmd(cmd, false, false, "", m_isDSI, ref respStr);
                     MyMarshal.MarshalArgsWT(out resp, true, respStr);
                     break;
-                case (int)RPCCmd.RUN_SCRIPT_FILE:
-                    err = ProcessRPCScript(argsAll.argStr, masterSyncOnly: false);
+                case (int)RPCCmds.RUN_SCRIPT_FILE:
+                    err = ProcessRPCScript(argsAll.argStr, true);
                     break;
-                case (int)RPCCmd.SEND_USER_CMD_NAME:
+                case (int)RPCCmds.SEND_USER_CMD_NAME:
                     err = GetCmdFromName(argsAll.argStr, ref cmd);
                     if (err < 0) return err;
                     // send but don't add to command list.
-                    SendCommand(cmd, addToList:false, loop: m_loop, saveResults: false);
+                    SendCommand(cmd, false, m_loop, false);
                     break;
-                case (int)RPCCmd.SEND_USER_CMD_INDEX:
+                case (int)RPCCmds.SEND_USER_CMD_INDEX:
                     err = GetCmdFromIndex(argsAll.argi, ref cmd);
                     if (err < 0) return err;
                     // send but don't add to command list.
-                    SendCommand(cmd, addToList: false, loop: m_loop, saveResults: false);
+                    SendCommand(cmd, false, m_loop, false);
                     break;
                 default:
                     err = -3;

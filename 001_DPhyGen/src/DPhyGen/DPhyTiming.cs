@@ -97,6 +97,11 @@ namespace DPhyGen
 			Init(name, hsBitRate, lpFreq);
 		}
 
+		// Default timing for the form's starting HS bit rate and LP frequency.
+		public DPhyTiming(string name) : this(name, 100e6, 10e6)
+		{
+		}
+
 		public DPhyTiming(string name, DPhyTiming timing)
 		{
 			CopyTiming(timing, true);

@@ -942,7 +942,7 @@ namespace DPhyGen
         /// Downloads, or writes to file, and starts the program; on restart the program already in
         /// memory is only run again. Any failure stops the generator.
         /// </summary>
-        public int EndAndRunProgram(bool restart, int initialHoldTrailProgramState)
+        public int EndAndRunProgram(bool restart, int initialHoldTrailProgramState = PROGRAM_NOT_IN_HOLD_TRAIL_STATE)
         {
             int returnValue = ERR.RET_OK;
             // Without an instrument, nothing runs unless output goes to a file.

@@ -477,8 +477,8 @@ namespace DPhyGen
             {
                 try
                 {
-                    SDB.Cmd cmd = new SDB.Cmd();
-                    cmd.cmdDef = SDBLib.CmdDefs.FindCmdDef("Picture Parameter Set", vp.m_standard);
+                    Cmd cmd = new Cmd();
+                    cmd.cmdDef = CmdDefs.FindCmdDef("Picture Parameter Set", vp.m_standard);
                     cmd.argVals[0] = vp.m_VC.ToString();
                     cmd.DTMode = 2;
                     cmd.payload = frameData[0].dscImage.ppsBuf;

@@ -34,7 +34,7 @@ namespace DPhyGenCtlRPC
         {
             try
             {
-                string boathouseName = Assembly.GetExecutingAssembly().GetName().Name + "Server";
+                string boathouseName = "DPhyGenCtlServer";   // the URI RPCClient asks for
                 System.Collections.IDictionary properties = new System.Collections.Hashtable();
 
                 properties["port"] = port.ToString();

@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+#pragma warning disable CA1416
+
+using BelriTia;
+
+namespace DPhyGen
+{
+    /// <summary>
+    /// Picks the instrument to connect to. The choice is left as the current device of
+    /// G.m_commSupport (0 = offline), where MainForm.UpdatePostConnect reads it.
+    /// </summary>
+    public class ConnectDlg : Form
+    {
+        public int m_VID;
+        public int m_PID;
+        public bool m_fwUpdateOnly = false;
+        public List<int> m_devIDs = new List<int>();
+        public PELNOFENCommSupport m_commSupport;
+
+        private ComboBox DevCB;
+        private CheckBox FwUpdateOnlyCheck;
+        private Button OKButton;
+        private Button cancelButton;
+        private Button ScanButton;
+        private Label label1;
+
+        /// <summary>
+        /// allowFwUpdateOnly shows the check box for a connection made only to update firmware.
+        /// </summary>
+        public ConnectDlg(int VID, int PID, bool allowFwUpdateOnly)
+        {
+            InitializeComponent();
+            StartPosition = FormStartPosition.CenterParent;
+            m_VID = VID;
+            m_PID = PID;
+            m_commSupport = G.m_commSupport;
+            FwUpdateOnlyCheck.Visible = allowFwUpdateOnly;
+            Load += new EventHandler(ConnectDlg_Load);
+        }
+
+        private void ConnectDlg_Load(object sender, EventArgs e)
+        {
+            ColorMgr.UpdateColors(this);
+            Scan();
+        }
+
+        /// <summary>
+        /// Makes serNum the current device: it must be found on the bus and its semaphore taken.
+        /// Serial 0, or a failure, releases the current devices, which leaves the app offline.
+        /// </summary>
+        public bool ValidateAndAcquireSerNum(int serNum)
+        {
+            if (serNum == 0)
+            {
+                m_commSupport.ReleaseCurDevList(new int[0]);
+                return true;
+            }
+            List<int> devIDs = m_commSupport.m_pelnofenComm.FindDeviceIDs(m_VID, m_PID, -1);
+            if (devIDs.Contains(serNum) && m_commSupport.AcquireCurDevList(serNum))
+                return true;
+            m_commSupport.ReleaseCurDevList(new int[0]);
+            return false;
+        }
+
+        private void Scan()
+        {
+            m_devIDs.Clear();
+            DevCB.Items.Clear();
+            List<int> devIDs = m_commSupport.m_pelnofenComm.FindDeviceIDs(m_VID, m_PID, -1);
+            foreach (int serNum in devIDs)
+            {
+                string devStr;
+                if (m_commSupport.HaveSema(serNum))
+                    devStr = serNum.ToString() + " (current)";
+                else if (m_commSupport.AcquireSema(serNum))
+                {
+                    // Only probed; OK takes the semaphore for good.
+                    m_commSupport.ReleaseSema(serNum);
+                    devStr = serNum.ToString();
+                }
+                else
+                    continue;   // held by another process
+                DevCB.Items.Add(devStr);
+                m_devIDs.Add(serNum);
+            }
+            DevCB.Items.Add("Offline");
+            m_devIDs.Add(0);
+            int inx = m_devIDs.IndexOf(m_commSupport.GetFirstDev());
+            DevCB.SelectedIndex = inx < 0 ? 0 : inx;
+        }
+
+        private void OKButton_Click(object sender, EventArgs e)
+        {
+            int serNum = m_devIDs[DevCB.SelectedIndex];
+            if (!ValidateAndAcquireSerNum(serNum))
+            {
+                MsgBox.OK("Can't connect to instrument serial #" + serNum.ToString() + ".  Please select another instrument.", "Connection Error");
+                Scan();
+                return;
+            }
+            m_fwUpdateOnly = FwUpdateOnlyCheck.Visible && FwUpdateOnlyCheck.Checked && serNum != 0;
+            Close();
+        }
+
+        private void cancelButton_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void ScanButton_Click(object sender, EventArgs e)
+        {
+            Scan();
+        }
+
+        private void InitializeComponent()
+        {
+            label1 = new Label();
+            DevCB = new ComboBox();
+            ScanButton = new Button();
+            FwUpdateOnlyCheck = new CheckBox();
+            OKButton = new Button();
+            cancelButton = new Button();
+            SuspendLayout();
+
+            label1.AutoSize = true;
+            label1.Location = new Point(17, 20);
+            label1.Name = "label1";
+            label1.Text = "Instrument Serial #";
+
+            DevCB.DropDownStyle = ComboBoxStyle.DropDownList;
+            DevCB.Location = new Point(18, 41);
+            DevCB.Name = "DevCB";
+            DevCB.Size = new Size(130, 23);
+            DevCB.TabIndex = 0;
+
+            ScanButton.Location = new Point(156, 39);
+            ScanButton.Name = "ScanButton";
+            ScanButton.Size = new Size(63, 28);
+            ScanButton.TabIndex = 1;
+            ScanButton.Text = "Scan";
+            ScanButton.Click += new EventHandler(ScanButton_Click);
+
+            FwUpdateOnlyCheck.AutoSize = true;
+            FwUpdateOnlyCheck.Location = new Point(18, 78);
+            FwUpdateOnlyCheck.Name = "FwUpdateOnlyCheck";
+            FwUpdateOnlyCheck.TabIndex = 2;
+            FwUpdateOnlyCheck.Text = "Connect for firmware update only";
+
+            OKButton.Location = new Point(40, 115);
+            OKButton.Name = "OKButton";
+            OKButton.Size = new Size(69, 40);
+            OKButton.TabIndex = 3;
+            OKButton.Text = "OK";
+            OKButton.Click += new EventHandler(OKButton_Click);
+
+            cancelButton.Location = new Point(127, 115);
+            cancelButton.Name = "cancelButton";
+            cancelButton.Size = new Size(69, 40);
+            cancelButton.TabIndex = 4;
+            cancelButton.Text = "Cancel";
+            cancelButton.Click += new EventHandler(cancelButton_Click);
+
+            AcceptButton = OKButton;
+            CancelButton = cancelButton;
+            AutoScaleMode = AutoScaleMode.None;
+            ClientSize = new Size(240, 172);
+            Controls.Add(label1);
+            Controls.Add(DevCB);
+            Controls.Add(ScanButton);
+            Controls.Add(FwUpdateOnlyCheck);
+            Controls.Add(OKButton);
+            Controls.Add(cancelButton);
+            Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Pixel);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            Name = "ConnectDlg";
+            Text = "Connect";
+            ResumeLayout(false);
+            PerformLayout();
+        }
+    }
+}
