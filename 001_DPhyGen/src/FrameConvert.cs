@@ -3870,7 +3870,7 @@ public class FrameConvert
          {
          // Rows are copied out the same way. Line padding from the bitmap is dropped, so fd.pixels
          // is tightly packed.
-         BmpData = bmp.LockBits(new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, bmp.PixelFormat);
+         BmpData = bmp.LockBits(new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, bmp.PixelFormat);
 
          int NP = bmp.Width * bmp.Height * 3;
 
@@ -3997,9 +3997,7 @@ public class FrameConvert
             return ret;
             }
 
-         // The image is scaled only when the size changes. If only degRotate is set with unchanged
-         // size, the frame passes through the bitmap round trip unrotated.
-         if (srcFd.X != newWidth || srcFd.Y != newHeight)
+         if (srcFd.X != newWidth || srcFd.Y != newHeight || degRotate != 0)
             {
             // Resize/rotate image
             bmp = (System.Drawing.Bitmap)(ImageHandling.ResizeImage(bmp, newWidth, newHeight, degRotate));

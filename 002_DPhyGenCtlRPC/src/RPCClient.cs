@@ -21,7 +21,8 @@ namespace DPhyGenCtlRPC {
 				Disconnect();
 
 			if (hostName.Trim() == "" || hostName == "localhost") {
-				hostName = Dns.GetHostName();
+				string rpcHost = Environment.GetEnvironmentVariable("DPHYGEN_RPC_HOST");
+				hostName = string.IsNullOrEmpty(rpcHost) ? Dns.GetHostName() : rpcHost;
 			}
 
 			try {
@@ -90,7 +91,7 @@ namespace DPhyGenCtlRPC {
 			int status = 0;
 
 			if (m_server == null)
-				return -10004;
+				return -100004;
 		
 			try {
 				status = m_server.RPCCmd(m_clientID, cmd, args, ref resp);

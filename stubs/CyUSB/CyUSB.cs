@@ -6,6 +6,7 @@
 // "1234,1235". Each serial becomes one simulated instrument with VendorID 0x8776, ProductID 0x5437 and
 // BcdDevice = serial. With the variable unset or empty the device list is empty, so the program runs offline as
 // with no instrument plugged in. The variable is read when a USBDeviceList is built and by USBDeviceList.Add().
+// A second variable, DPHYGEN_SIM_DUT_RESP, gives the words a simulated DUT answers with (see SimDevice.cs).
 //
 // Tests and people reach the simulated instruments, with their registers and memories, through
 // SimDevice.Find(serial).

@@ -27,9 +27,10 @@
 //   for start, bit 3 running (reg 30 bit 0); jumpers (bits 12-15), GP inputs and cross cable (bit 16) all 0.
 //   Reg 160 = 0x5F (DDR controller ready), reg 162 bit 6 = DDR write complete, bit 8 = DDR test write done.
 //   Regs 140-149 (RDATA) show what the read-select bit held in a control register routes there: reg 53 bit 3
-//   clock counter (bits 5-8) / reg 35 bit 3 DDR status 0x06 / reg 68 bit 1 DUT response FIFO (always empty) /
-//   reg 4 bit 28 EEPROM byte at reg 28 / reg 4 bit 5 contention (none) / reg 65 bit 24 wait status / reg 67
-//   bit 6 insert status / reg 88 bit 17 IO expander / otherwise 0.
+//   clock counter (bits 5-8) / reg 35 bit 3 DDR status 0x06 / reg 68 bit 1 DUT response FIFO (count << 16 |
+//   first word; bit 0 of reg 68 pops, bit 2 empties) / reg 4 bit 28 EEPROM byte at reg 28 / reg 4 bit 5
+//   contention (none) / reg 65 bit 24 wait status / reg 67 bit 6 insert status / reg 88 bit 17 IO expander /
+//   otherwise 0.
 //   Clock counters over the gate (reg 53 bit 0 high): counters 0 and 15 count the 40 MHz reference, counter 1
 //   the serial clock / 32. The serial clock is worked out from the DDS word (reg 74 at the reg 4 bit 6 strobe)
 //   and the VCO range (reg 60 bits 0-3 at the reg 60 bit 8 strobe), as SetBitRate programs them:
@@ -38,6 +39,9 @@
 //   Insert status (latched until reset by reg 67 bit 5): bit 0 insertion code seen, whenever the PG runs (the
 //   simulated program reaches an insertion point at once); bit 1 inserted, when insertion is enabled (bit 0) in a
 //   running PG or forced (bit 7).
+//   DUT: a simulated DUT answers each PG start (reg 30 bit 0 rising) made with the DUT response FIFO enabled
+//   (reg 68 bit 3) with the words of DutWords, taken from the environment variable DPHYGEN_SIM_DUT_RESP
+//   (comma-separated, decimal or 0x hex, e.g. "0x21,0x5"). Unset: no DUT answers and the FIFO stays empty.
 //   EEPROM: 2048 bytes holding the rev B default calibration of DPhyInstEEPROMData, in the layout
 //   ReadEEPROMData reads; written through the reg 4 bit 29 strobe with the byte in reg 74.
 //   The last SOF chunk (a new FPGA configuration) resets the FPGA registers to power-on values; memories keep
@@ -94,6 +98,7 @@ namespace CyUSB
         public byte[] SofImage;                          // last FPGA configuration image sent by SOF
         public bool NewFlash;                            // flash generation flag of the last flash command
         public double SerialClockHz;                     // serial clock worked out from the PLL registers
+        public List<int> DutWords = new List<int>();     // what the simulated DUT sends back on each PG start
 
         private Dictionary<int, List<byte>> m_rams = new Dictionary<int, List<byte>>();
         private Dictionary<int, List<byte>> m_flash = new Dictionary<int, List<byte>>();
@@ -110,6 +115,7 @@ namespace CyUSB
         private Stopwatch m_gate = new Stopwatch();
         private int m_insertStatus;
         private uint m_ioExp;
+        private Queue<int> m_dutFifo = new Queue<int>();
 
         private SimDevice(int serial)
         {
@@ -119,6 +125,15 @@ namespace CyUSB
             for (int i = 0; i < Eeprom.Length; i++)
                 Eeprom[i] = 0xFF;
             WriteDefaultCal();
+            foreach (string item in (Environment.GetEnvironmentVariable("DPHYGEN_SIM_DUT_RESP") ?? "").Split(','))
+            {
+                string s = item.Trim();
+                int word;
+                if (s.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ?
+                    int.TryParse(s.Substring(2), System.Globalization.NumberStyles.HexNumber, null, out word) :
+                    int.TryParse(s, out word))
+                    DutWords.Add(word & 0xFFFF);
+            }
         }
 
         public bool Running { get { return (Regs[30] & 1) != 0; } }
@@ -352,6 +367,10 @@ namespace CyUSB
                         m_ramPtr = (int)Regs[74] * recSize;
                     }
                     break;
+                case 30:
+                    if ((rise & 0x1) != 0 && (Regs[68] & 0x8) != 0)
+                        DutWords.ForEach(w => m_dutFifo.Enqueue(w));
+                    break;
                 case 35:
                     if ((rise & 0x1) != 0)
                         m_ddrWrLeft = 0;
@@ -382,6 +401,12 @@ namespace CyUSB
                     if ((rise & 0x20) != 0)
                         m_insertStatus = 0;
                     break;
+                case 68:
+                    if ((rise & 0x4) != 0)
+                        m_dutFifo.Clear();
+                    if ((rise & 0x1) != 0 && m_dutFifo.Count > 0)
+                        m_dutFifo.Dequeue();
+                    break;
                 case 88:
                     if ((rise & 0x10000) != 0)
                         m_ioExp = val & 0xFFFF;
@@ -408,7 +433,7 @@ namespace CyUSB
             if ((Regs[35] & 0x8) != 0)
                 return i == 0 ? 0x06u : 0;
             if ((Regs[68] & 0x2) != 0)
-                return 0;
+                return i == 0 ? (uint)(m_dutFifo.Count << 16 | (m_dutFifo.Count > 0 ? m_dutFifo.Peek() : 0)) : 0;
             if ((Regs[4] & 0x10000000) != 0)
                 return i == 0 && Regs[28] < Eeprom.Length ? Eeprom[Regs[28]] : 0u;
             if ((Regs[65] & 0x1000000) != 0)
@@ -432,6 +457,7 @@ namespace CyUSB
             m_ddrWrLeft = 0;
             m_insertStatus = 0;
             m_ioExp = 0;
+            m_dutFifo.Clear();
             Array.Clear(m_clkCnt, 0, m_clkCnt.Length);
         }
 

@@ -1,7 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using BelriTia;
 using DPhyGen;
 using Xunit;
 
-public class StartupTests {
+public class StartupTests : IDisposable {
+    // test output folder: holds the built program and the DefaultApp.Config and default.cfg the build copies next to it
+    static readonly string ExeDir = AppDomain.CurrentDomain.BaseDirectory;
+    static readonly string DefCfg = Path.Combine(ExeDir, "default.cfg");
+
+    MainForm M { get { return TestApp.Main; } }
+    DPhyGenForm F { get { return TestApp.Form; } }
+
+    public StartupTests() { var m = TestApp.Main; MsgBox.m_autoResponseEnable = true; }
+
+    public void Dispose() {
+        MsgBox.m_autoResponseEnable = true;
+        M.ReadCfgFile(DefCfg, false);   // back to the shipped command set, bare title
+        MsgBox.m_autoResponseEnable = false;
+    }
+
+    // Answers the next dialog that matches: act runs on the UI thread inside the dialog's modal loop.
+    static void Answer(Func<Form, bool> match, Action<Form> act) {
+        var t = new Timer { Interval = 50 };
+        t.Tick += (s, e) => {
+            foreach (Form f in Application.OpenForms)
+                if (f.Visible && match(f)) { t.Stop(); t.Dispose(); act(f); return; }
+        };
+        t.Start();
+    }
+
+    static void TypeIn(string text) {
+        Answer(f => f is TextFieldEntry, f => {
+            ((TextBox)TestApp.Get(f, "m_textBox")).Text = text;
+            ((Button)TestApp.Get(f, "m_okButton")).PerformClick();
+        });
+    }
+
+    // answers the program's message box titled title with the button text
+    static void Press(string title, string button) {
+        Answer(f => f.Text == title, f => f.Controls[0].Controls.OfType<FlowLayoutPanel>().First()
+            .Controls.OfType<Button>().First(b => b.Text == button).PerformClick());
+    }
+
+    // answers the (Mono) file dialog titled "Open" or "Save As" with the file name fn
+    static void FileDialog(string title, string fn) {
+        Answer(f => f.Text == title, f => {
+            f.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = fn;
+            f.Controls.OfType<Button>().First(b => b.Text == (title == "Open" ? "Open" : "Save")).PerformClick();
+        });
+    }
+
+    static void Click(string menuItem) {
+        ((ToolStripMenuItem)TestApp.Get(TestApp.Main, menuItem)).PerformClick();
+    }
+
+    static ToolStripMenuItem Item(string menuItem) { return (ToolStripMenuItem)TestApp.Get(TestApp.Main, menuItem); }
+
+    static List<string> Mru() { return (List<string>)TestApp.Get(TestApp.Get(TestApp.Main, "mruMenu"), "m_files"); }
+
     [Fact]
     public void StartsOfflineWithCommandSetLoaded() {
         var main = TestApp.Main;
@@ -10,5 +72,335 @@ public class StartupTests {
         Assert.NotNull(G.m_dsiToPG);
         Assert.Equal(0, G.m_serNum);
         Assert.Contains("DPhyGenCtl", main.Text);
+    }
+
+    [Fact]
+    public void ShippedDefaultsLoadThroughTheStartPath() {
+        Assert.True((bool)TestApp.Call(M, "XferAppSettings", Path.Combine(ExeDir, "DefaultApp.Config"), false, true, false));
+        Assert.True(M.ReadCfgFile(DefCfg, false));
+        Assert.Equal("DPhyGenCtl", M.Text);   // default.cfg never becomes the current file
+        Assert.Equal("Offline", ((ToolStripStatusLabel)TestApp.Get(M, "devLabel")).Text);
+    }
+
+    [Fact]
+    public void CommandLineSerialAndPortStartRpcServer() {
+        int port = 47000 + Process.GetCurrentProcess().Id % 1000;
+        var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ExeDir, "DPhyGenCtl.exe") + "\" 0 " + port + " 1") {
+            UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+        psi.EnvironmentVariables["DPHYGEN_RPC_HOST"] = "127.0.0.1";
+        psi.EnvironmentVariables["HOME"] = TestApp.Scratch;
+        Process p = Process.Start(psi);
+        try {
+            bool up = false;
+            for (int i = 0; i < 100 && !up && !p.HasExited; i++) {
+                try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); up = true; } }
+                catch (SocketException) { System.Threading.Thread.Sleep(200); }
+            }
+            Assert.True(up, "RPC port from the command line not served");
+        } finally {
+            if (!p.HasExited) p.Kill();
+            p.WaitForExit(5000);
+        }
+    }
+
+    [Fact]
+    public void AppConfigSavedAndLoadedThroughMenus() {
+        string fn = TestApp.File("app1");
+        int old = F.m_loopCnt;
+        try {
+            F.m_loopCnt = 1234;
+            FileDialog("Save As", fn);
+            Click("saveAppConfigToolStripMenuItem");   // "also save CFG info?" answered Yes
+            Assert.Equal(fn + ".config saved.", M.GetStatus());
+            F.m_loopCnt = 7;
+            FileDialog("Open", fn + ".config");
+            Click("loadAppSettingsToolStripMenuItem");
+            Assert.Equal(1234, F.m_loopCnt);
+            Assert.Equal(fn + ".config loaded.", M.GetStatus());
+        } finally { F.m_loopCnt = old; }
+    }
+
+    [Fact]
+    public void ExitSaveWritesAppConfigThatTheStartReads() {
+        string app = Path.Combine(Directory.GetParent(Application.CommonAppDataPath).FullName, "App.Config");
+        int old = F.m_loopCnt;
+        try {
+            F.m_loopCnt = 4321;
+            Assert.True((bool)TestApp.Call(M, "WriteAppSettings"));
+            F.m_loopCnt = 1;
+            Assert.True((bool)TestApp.Call(M, "ReadAppSettings", false));
+            Assert.Equal(4321, F.m_loopCnt);
+        } finally { F.m_loopCnt = old; File.Delete(app); }
+    }
+
+    [Fact]
+    public void AppConfigCarriesCmdsOnlyWhenSavedWithThem() {
+        string withCmds = TestApp.File("with.config"), without = TestApp.File("without.config");
+        List<Cmd> list = (List<Cmd>)TestApp.Get(F, "m_DSICmdList");
+        list.Add(new Cmd { name = "InAppConfig" });
+        Assert.True(M.SaveAppConfigFile(withCmds, false, true));
+        Assert.True(M.SaveAppConfigFile(without, false, false));
+        list.RemoveAll(c => c.name == "InAppConfig");
+        Assert.True(M.ReadAppConfigFile(without, false, true, false));   // asked for cmds, file has none
+        Assert.DoesNotContain(((List<Cmd>)TestApp.Get(F, "m_DSICmdList")), c => c.name == "InAppConfig");
+        Assert.True(M.ReadAppConfigFile(withCmds, false, true, false));
+        Assert.Contains(((List<Cmd>)TestApp.Get(F, "m_DSICmdList")), c => c.name == "InAppConfig");
+    }
+
+    [Fact]
+    public void BadAppConfigFilesAreReported() {
+        string good = TestApp.File("full.config"), cut = TestApp.File("cut.config");
+        Assert.False(M.ReadAppConfigFile(TestApp.File("missing.config"), false, false, true));
+        Assert.StartsWith("Error loading app config file: ", M.GetStatus());
+        Assert.True(M.SaveAppConfigFile(good, false, false));
+        byte[] b = File.ReadAllBytes(good);
+        File.WriteAllBytes(cut, b.Take(b.Length / 2).ToArray());
+        Assert.False(M.ReadAppConfigFile(cut, false, false, true));
+        Assert.Equal(0, G.m_serNum);
+    }
+
+    [Fact]
+    public void CfgSaveAsLoadAndSaveThroughMenus() {
+        string fn = TestApp.File("set1");
+        List<Cmd> list = (List<Cmd>)TestApp.Get(F, "m_DSICmdList");
+        list.Add(new Cmd { name = "Saved1" });
+        FileDialog("Save As", fn);
+        Click("fileSaveAsMenu");
+        Assert.Equal(fn + ".cfg saved.", M.GetStatus());
+        Assert.Equal("DPhyGenCtl - set1.cfg", M.Text);
+        list.RemoveAll(c => c.name == "Saved1");
+        Assert.True(M.ReadCfgFile(DefCfg, true));
+        Assert.Equal("DPhyGenCtl", M.Text);
+        FileDialog("Open", fn + ".cfg");
+        Click("fileOpenMenu");
+        Assert.Equal(fn + ".cfg loaded.", M.GetStatus());
+        Assert.Equal("DPhyGenCtl - set1.cfg", M.Text);
+        Assert.Equal(fn + ".cfg", Mru()[0]);
+        Assert.Contains(((List<Cmd>)TestApp.Get(F, "m_DSICmdList")), c => c.name == "Saved1");
+        // File > Save writes back to the current file
+        ((List<Cmd>)TestApp.Get(F, "m_DSICmdList")).Add(new Cmd { name = "Saved2" });
+        Click("fileSaveMenu");
+        Assert.Equal(fn + ".cfg saved.", M.GetStatus());
+        Assert.True(M.ReadCfgFile(fn + ".cfg", false));
+        Assert.Contains(((List<Cmd>)TestApp.Get(F, "m_DSICmdList")), c => c.name == "Saved2");
+    }
+
+    [Fact]
+    public void BadCfgFilesAreReported() {
+        string junk = TestApp.File("junk.cfg");
+        File.WriteAllText(junk, "not a command set");
+        Assert.False(M.ReadCfgFile(junk, true));
+        Assert.Equal("Error reading " + junk, M.GetStatus());
+        string ro = Path.Combine(TestApp.Scratch, "no_such_dir", "default.cfg");
+        Assert.False(M.SaveCfgFile(ro));
+        Assert.Equal("Error saving " + ro, M.GetStatus());
+    }
+
+    [Fact]
+    public void RestoreFactoryDefaultsAsksAndReloads() {
+        MsgBox.m_autoResponseEnable = false;
+        Press("Restore Factory Defaults", "Cancel");
+        Click("restoreFactoryDefaultsToolStripMenuItem");
+        Assert.Equal("Canceled.", M.GetStatus());
+        MsgBox.m_autoResponseEnable = true;
+        Click("restoreFactoryDefaultsToolStripMenuItem");
+        // the program reads the files from its start folder (under the test host that is the host's folder)
+        bool shipped = File.Exists(Path.Combine(Application.StartupPath, "default.cfg"));
+        Assert.Equal(shipped ? "Restored factory defaults." : "Error restoring factory defaults.", M.GetStatus());
+        Assert.Equal("DPhyGenCtl", M.Text);
+    }
+
+    [Fact]
+    public void RecentFilesKeepNewestFirstAtMost16() {
+        var names = new List<string>();
+        for (int i = 0; i < 17; i++) {
+            names.Add(TestApp.File("mru" + i + ".cfg"));
+            Assert.True(M.SaveCfgFile(names[i]));
+        }
+        List<string> mru = Mru();
+        Assert.Equal(16, mru.Count);
+        Assert.Equal(names[16], mru[0]);
+        Assert.DoesNotContain(names[0], mru);
+        Assert.True(M.SaveCfgFile(names[5]));   // again: moves to the top, no duplicate
+        Assert.Equal(names[5], Mru()[0]);
+        Assert.Equal(16, Mru().Count);
+        Assert.Contains(((ToolStripMenuItem)TestApp.Get(M, "fileMenu")).DropDownItems.OfType<ToolStripMenuItem>(),
+            mi => mi.Text.StartsWith("&1 ") && mi.Text.EndsWith("mru5.cfg"));
+    }
+
+    [Fact]
+    public void RecentFileClickLoadsOrOffersRemoval() {
+        string a = TestApp.File("r_a.cfg"), b = TestApp.File("r_b.cfg");
+        Assert.True(M.SaveCfgFile(a));
+        Assert.True(M.SaveCfgFile(b));
+        TestApp.Call(M, "OnMruFile", 1, a);
+        Assert.Equal(a, Mru()[0]);
+        Assert.Equal("DPhyGenCtl - r_a.cfg", M.Text);
+        File.Delete(b);
+        TestApp.Call(M, "OnMruFile", 1, b);   // unreadable: "remove?" answered Yes
+        Assert.DoesNotContain(b, Mru());
+    }
+
+    [Fact]
+    public void ClearRecentFilesAsksFirst() {
+        Assert.True(M.SaveCfgFile(TestApp.File("c.cfg")));
+        Click("clearMRUFilesToolStripMenuItem");   // default answer No keeps the list
+        Assert.NotEmpty(Mru());
+        MsgBox.m_autoResponseEnable = false;
+        Press("Warning", "Yes");
+        Click("clearMRUFilesToolStripMenuItem");
+        Assert.Empty(Mru());
+    }
+
+    [Fact]
+    public void StandardMenuSwitchesStandardAndOptionEnables() {
+        Click("cSIToolStripMenuItem");
+        Assert.True(F.m_isCSI);
+        Assert.True(Item("cSIToolStripMenuItem").Checked);
+        Assert.False(Item("dSIToolStripMenuItem").Checked);
+        Assert.True(Item("enableCSIPerlaneScramblingToolStripMenuItem").Enabled);
+        Assert.False(Item("enableDSIScramblingToolStripMenuItem").Enabled);
+        Click("dSIToolStripMenuItem");
+        Assert.True(F.m_isDSI);
+        Assert.False(Item("enableCSIPerlaneScramblingToolStripMenuItem").Enabled);
+    }
+
+    [Fact]
+    public void OptionFlagItemTogglesItsFlag() {
+        bool old = F.m_enableEoTp;
+        Click("enableEoTPacketsToolStripMenuItem");
+        Assert.Equal(!old, F.m_enableEoTp);
+        Click("enableEoTPacketsToolStripMenuItem");
+        Assert.Equal(old, F.m_enableEoTp);
+    }
+
+    [Fact]
+    public void LoopOptionAsksCountAndRejectsOutOfRange() {
+        int oldCnt = F.m_loopCnt;
+        try {
+            TypeIn("5");
+            Click("loopCommandToolStripMenuItem");
+            Assert.True(F.m_loop);
+            Assert.Equal(5, F.m_loopCnt);
+            M.UpdateMenus();
+            Assert.Equal("Loop commands... (5)", Item("loopCommandToolStripMenuItem").Text);
+            Click("loopCommandToolStripMenuItem");   // unticking asks nothing
+            Assert.False(F.m_loop);
+            TypeIn("9000000");
+            Click("loopCommandToolStripMenuItem");
+            Assert.False(F.m_loop);
+            Assert.Equal(5, F.m_loopCnt);
+            Assert.Equal("Error: loop count must be between 0 and 8 million", M.GetStatus());
+            Assert.False(Item("loopCommandToolStripMenuItem").Checked);
+        } finally { F.m_loop = false; F.m_loopCnt = oldCnt; M.UpdateMenus(); }
+    }
+
+    [Fact]
+    public void RawAsBayerAsksBayerType() {
+        int oldType = F.m_bayerType;
+        bool oldRaw = F.m_rawIsBayer;
+        F.m_rawIsBayer = false;
+        Click("cSIToolStripMenuItem");   // the item is enabled in CSI only
+        try {
+            Answer(f => f is ComboFieldEntry, f => {
+                f.Controls.OfType<ComboBox>().First().SelectedIndex = 2;
+                f.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            });
+            Click("encodeRAWFormatAsBayerToolStripMenuItem");
+            Assert.True(F.m_rawIsBayer);
+            Assert.Equal(2, F.m_bayerType);
+            M.UpdateMenus();
+            Assert.Equal("Encode RAW format as Bayer... (BGGR)", Item("encodeRAWFormatAsBayerToolStripMenuItem").Text);
+            Click("encodeRAWFormatAsBayerToolStripMenuItem");   // unticking asks nothing
+            Assert.False(F.m_rawIsBayer);
+        } finally { F.m_rawIsBayer = oldRaw; F.m_bayerType = oldType; Click("dSIToolStripMenuItem"); }
+    }
+
+    [Fact]
+    public void GuiOptionsDialogSetsFlagsOnOkOnly() {
+        Assert.False(F.m_suppressStopPGMsg);
+        Answer(f => f is GUIOptionsDlg, f => f.Close());
+        Click("gUIOptionsToolStripMenuItem");
+        Assert.False(F.m_suppressStopPGMsg);
+        Answer(f => f is GUIOptionsDlg, f => {
+            ((CheckBox)TestApp.Get(f, "SuppressStopPGMsgCheckBox")).Checked = true;
+            ((Button)TestApp.Get(f, "OKButton")).PerformClick();
+        });
+        Click("gUIOptionsToolStripMenuItem");
+        Assert.True(F.m_suppressStopPGMsg);
+        F.m_suppressStopPGMsg = false;
+    }
+
+    [Fact]
+    public void ComputeEccShowsEccOrInputError() {
+        TypeIn("05h 11h 00h");   // DCS short write exit_sleep_mode: 05 11 00 36
+        Click("computeECCToolStripMenuItem1");
+        Assert.Equal("ECC of (05h 11h 00h) == 36h", M.GetStatus());
+        TypeIn("05h 11h");
+        Click("computeECCToolStripMenuItem1");
+        Assert.Equal("Error: expected three bytes to compute ECC.", M.GetStatus());
+        TypeIn("05h 100h 00h");
+        Click("computeECCToolStripMenuItem1");
+        Assert.Equal("Error: data [1] out of range (256)", M.GetStatus());
+    }
+
+    [Fact]
+    public void ComputeCrcShowsCrcOrInputError() {
+        TypeIn("31h 32h 33h 34h 35h 36h 37h 38h 39h");   // "123456789": CRC-16 x^16+x^12+x^5+1, init FFFFh, LSB first
+        Click("computeCRCToolStripMenuItem1");
+        Assert.Equal("CRC == 6F91h", M.GetStatus());
+        TypeIn("1 2 300");
+        Click("computeCRCToolStripMenuItem1");
+        Assert.Equal("Error: data [2] out of range (300)", M.GetStatus());
+    }
+
+    [Fact]
+    public void ReferenceTablesOpenAndReopenAfterClose() {
+        Click("viewDataTypesToolStripMenuItem1");
+        Form dsi = Application.OpenForms.Cast<Form>().First(f => f.Text == "DSI Data Types");
+        Assert.True(dsi.Visible);
+        dsi.Close();
+        TestApp.Pump(100);
+        Click("viewDataTypesToolStripMenuItem1");   // kept and shown again
+        Assert.True(dsi.Visible);
+        dsi.Close();
+        Click("cSIToolStripMenuItem");
+        Click("viewDataTypesToolStripMenuItem1");
+        Form csi = Application.OpenForms.Cast<Form>().First(f => f.Text == "CSI Data Types");
+        Assert.True(csi.Visible);
+        csi.Close();
+        Click("dSIToolStripMenuItem");
+        Click("fileCommandSummaryToolStripMenuItem");
+        Form fc = Application.OpenForms.Cast<Form>().First(f => f.Text == "File Component Commands");
+        Assert.True(fc.Visible);
+        fc.Close();
+    }
+
+    [Fact]
+    public void HelpDialogsOpenAndClose() {
+        var seen = new List<string>();
+        foreach (string item in new[] { "keyboardShortcutsToolStripMenuItem", "tipsToolStripMenuItem", "aboutAboutMenu" }) {
+            Answer(f => f.Modal, f => { seen.Add(f.GetType().Name); f.Close(); });
+            Click(item);
+        }
+        Assert.Equal(new[] { "KeyHelpDlg", "TipDlg", "AboutBox" }, seen);
+    }
+
+    [Fact]
+    public void LicenceEntryCancelAndLicensedCallsRefused() {
+        Answer(f => f is TextFieldEntry, f => f.Close());
+        Click("enterLicenseToolStripMenuItem");
+        Assert.Equal("License entry canceled.", M.GetStatus());
+        byte[] pps = null;
+        Assert.Equal(-6, DSCCodec.GetOrGeneratePPS(TestApp.File("x.bmp"), 640, 480, new DSCConfig(), 0, ref pps));
+        Assert.Equal("Error: instrument is not licensed for DSC compression support", ERR.m_errorMsg);
+        Assert.Equal(ERR.ERR_INSTRUMENT_UNLICENSED, G.m_dsiToPG.CheckLicense(true));
+        Assert.Equal("Error: instrument is not licensed for CSI compression", ERR.m_errorMsg);
+    }
+
+    [Fact]
+    public void ErrIdNamesKnownCodes() {
+        Assert.Equal("Error -148 (ERR_INSTRUMENT_BROKEN_SESSION) ", ERR.ErrID(-148));
+        Assert.Equal("Error -9999 ", ERR.ErrID(-9999));
     }
 }

@@ -441,7 +441,9 @@ namespace BelriTia
         public static bool GrantFullAccess(string fullPath)
         {
             DirectoryInfo dirinfo = new DirectoryInfo(fullPath);
-            DirectorySecurity security = dirinfo.GetAccessControl();
+            DirectorySecurity security;
+            try { security = dirinfo.GetAccessControl(); }
+            catch (PlatformNotSupportedException) { return false; }     // no Windows ACLs (Mono)
             // WorldSid is the Everyone group, so every user gets full control of this folder.
             SecurityIdentifier i = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
 

@@ -425,11 +425,10 @@ namespace DPhyGen {
         public int ParseFileArgument(FileFileDesc fileDesc, string fnArg, bool checkExists, ref string fileName) {
             fnArg = ParseStringArgument(fnArg);
             // Relative names are resolved against the folder of the file that contains the
-            // command. Inline script text, test-pattern names and paths with a drive colon are
-            // left as they are.
+            // command. Inline script text, test-pattern names and rooted paths are left as they are.
             if ((!fileDesc.isInternalFile) && (!isInternalFile(fnArg))) {
                 string dir = FileIO.GetDir(Path.GetFullPath( fileDesc.fileName ));
-                if (!FrameConvert.IsTestPatName(fnArg) && !fnArg.Contains(':')) {
+                if (!FrameConvert.IsTestPatName(fnArg) && !fnArg.Contains(':') && !Path.IsPathRooted(fnArg)) {
                     fnArg = dir + fnArg;
                 }
             }
@@ -643,7 +642,7 @@ namespace DPhyGen {
             // When no length is given (int.MaxValue), the CRC runs from startInx to the end of the
             // buffer.
             if (len == int.MaxValue)
-                len = buf.Length;
+                len = buf.Length - startInx;
             if ((startInx < 0) || ((startInx + len) > buf.Length))
                 throw (new ArgumentException("CRC buffer indexes are out of range: " + startInx + " " + len));
 

@@ -205,11 +205,12 @@ namespace DPhyGen
                                                                  m_hwConfig.LPLowVoltage.ToString("F2");
                 list[listCount++] = "# SET_LP_HIGH_VOLT " +
                                                                  m_hwConfig.LPHighVoltage.ToString("F2");
-                for (int i = 0; i < 5; i++)
-                    list[listCount++] = "# SET_LANE_DELAY " + i.ToString() + " " +
-                            (1e12 * (double)m_hwConfig.delays[i]).ToString("F0") + "E-12";
                 list[listCount++] = "# SET_AUTO_SET_CLOCK_DELAY " +
                                                                  (m_hwConfig.autoSetClkDly ? "1" : "0");
+                // With the automatic clock delay on, lane 4's delay control is disabled: its line is left out.
+                for (int i = 0; i < (m_hwConfig.autoSetClkDly ? 4 : 5); i++)
+                    list[listCount++] = "# SET_LANE_DELAY " + i.ToString() + " " +
+                            (1e12 * (double)m_hwConfig.delays[i]).ToString("F0") + "E-12";
                 list[listCount++] = "# SET_LP_LOW_CONT_THRESH " +
                                                                  m_hwConfig.lp0ContThresh.ToString("F2");
                 list[listCount++] = "# SET_LP_HIGH_CONT_THRESH " +
@@ -482,6 +483,8 @@ namespace DPhyGen
             // leaves no server running.
             if (m_RPCServer != null)
             {
+                // Init repeats the port the command line enabled: keep that server and its client.
+                if (port == m_RPCPort && m_RPCEnable) return 0;
                 m_RPCServer.Dispose();
                 m_RPCServer = null;
             }

@@ -474,7 +474,7 @@ namespace DPhyGen
 
 
 			// Launch DPhyGenCtl and don't wait for it to finish
-			string	 cmd = FileIO.AppDir() + "\\DPhyGenCtl.exe";
+			string	 cmd = Path.Combine(FileIO.AppDir(), "DPhyGenCtl.exe");	// Process.Start maps no backslash under Mono
 										// DPhyGen with path
 			string	 args = serNum.ToString() + " " + RPCPortNum +  " 1";
 			try

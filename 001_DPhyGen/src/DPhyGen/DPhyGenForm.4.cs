@@ -22,8 +22,10 @@ namespace DPhyGen
             // Set lock so updating the combo box won't trigger its index changed event
             m_lock = true;
             // The DataSource is cleared first so the combo rebinds and shows list changes, because
-            // assigning the same list reference again would not refresh it.
+            // assigning the same list reference again would not refresh it. A new BindingContext
+            // drops the cached position, which is past the end after a delete.
             CmdNameCombo.DataSource = null;
+            CmdNameCombo.BindingContext = new BindingContext();
             CmdNameCombo.DataSource = m_curCmdList;
 
             if (setAsCurrent)

@@ -688,7 +688,7 @@ namespace DPhyGen
                 // Writing to a file goes through the normal send path; G.m_runToFile tells it to
                 // write instead of sending to the hardware.
                 G.m_pgForm.SendButton_Click(null, null);
-                if (m_autoDefineCmdAfterRunToFile)
+                if (m_autoDefineCmdAfterRunToFile && ERR.m_errorCode >= 0)
                 {
                     Cmd pgFileCmd = new Cmd();
                     pgFileCmd.cmdDef = CmdDefs.FindNonPktCmdCmdDef((int)DsiCmds.PGFile);

@@ -593,7 +593,11 @@ namespace DPhyGen
         public void ShowPPS(string fn)
         {
             byte[] dscPPS = null;
-            GeneratePPSFromFile(fn, ref dscPPS);
+            if (GeneratePPSFromFile(fn, ref dscPPS) < 0)
+            {
+                PSError();
+                return;
+            }
             DSCSupport.ShowPPS(this, dscPPS);
         }
 

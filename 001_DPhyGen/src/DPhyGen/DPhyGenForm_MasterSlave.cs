@@ -489,6 +489,7 @@ namespace DPhyGen
                     if (argi == 0 && File.Exists(argstr)) File.Delete(argstr);       // argi == 0 means wipe out file first.
                     err = G.m_inst.GetGPInput();
                     if (err < 0) return err;
+                    u = (uint)err;
                     if (argstr2 != "") err = FileIO.FileAppendString(argstr, "\r\n// " + argstr2, true);   // add comment
                     err = FileIO.FileAppendString(argstr, u.ToString("X2") + "h", true);
                     break;

@@ -132,6 +132,7 @@ namespace DPhyGen
 			// Resizing first ensures both sides have PARAM_CNT2 entries before Array.Copy uses
 			// this object's length.
 			ResizeParameterArrays();
+			timing.ResizeParameterArrays();
 			int paramCnt = m_userSetInUI.Length;
 			Array.Copy(timing.m_userSetInUI, m_userSetInUI, paramCnt);
 			Array.Copy(timing.m_userSetInLPUI, m_userSetInLPUI, paramCnt);

@@ -975,11 +975,10 @@ namespace DPhyGen
                         {
                             hsRateForPGFile = m_phyData.m_timing.m_hsBitRate;
                         }
-                        m_inst.WritePGFile(G.m_runToFileFn,"Demo", G.m_pgForm.GetStandard(), 
+                        return m_inst.WritePGFile(G.m_runToFileFn,"Demo", G.m_pgForm.GetStandard(), 
                                           hsRateForPGFile,
                                           m_phyData.m_hwConfig.laneCnt,
                                           m_maxInsertSerUI, m_insertClkIsOn);
-                        return ERR.RET_OK;
                     }
 
                     if (m_notify != null)

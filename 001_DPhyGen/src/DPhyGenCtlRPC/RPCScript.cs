@@ -173,7 +173,9 @@ namespace DPhyGenCtlRPC
             Encoding enc = Encoding.ASCII;
             int fnBytes = enc.GetByteCount(fn);
 
-            return fnBytes + ((fnBytes >= 256) ? 4 : 1);
+            int prefixBytes = 1;    // BinaryWriter's 7-bit encoded length: 1 byte below 128, 2 below 16384, ...
+            for (int n = fnBytes; n >= 0x80; n >>= 7) prefixBytes++;
+            return fnBytes + prefixBytes;
         }
 
         public int MIPICmd(int cmdCode, int DCSCmdCode, bool BTA, int DTMode, int VC,

@@ -14,6 +14,7 @@ namespace DPhyGenCtlRPC
         private static RPCCallback m_callback = null;
         private static int m_clientID = 0;
         private static int m_nextClientID = 1;
+        private static bool m_uriRegistered = false;    // Mono refuses a second registration of the URI
 
         private System.Runtime.Remoting.Channels.Tcp.TcpChannel m_tcpChannel;
 
@@ -39,11 +40,15 @@ namespace DPhyGenCtlRPC
 
                 properties["port"] = port.ToString();
                 properties["name"] = "tcp" + port.ToString();
+                string bindTo = System.Environment.GetEnvironmentVariable("DPHYGEN_RPC_HOST");
+                if (!string.IsNullOrEmpty(bindTo)) properties["bindTo"] = bindTo;   // e.g. 127.0.0.1: loopback only
 
                 m_tcpChannel = new TcpChannel(properties, null, null);
                 ChannelServices.RegisterChannel(m_tcpChannel, false);
 
-                RemotingConfiguration.RegisterWellKnownServiceType(typeof(RPCServerInterface), boathouseName, WellKnownObjectMode.SingleCall);
+                if (!m_uriRegistered)
+                    RemotingConfiguration.RegisterWellKnownServiceType(typeof(RPCServerInterface), boathouseName, WellKnownObjectMode.SingleCall);
+                m_uriRegistered = true;
 
                 this.SetCallback(callback);
 
@@ -80,6 +85,8 @@ namespace DPhyGenCtlRPC
                 
             if (cmd == RPCBaseCmds.ATTACH)
             {
+                if (m_clientID != 0 && clientID != m_clientID)
+                    return RPCBaseErrs.SERVER_BUSY;     // another client is attached
                 m_clientID = m_nextClientID++;
                 m_callback(cmd, args, ref resp);
                 return m_clientID;
