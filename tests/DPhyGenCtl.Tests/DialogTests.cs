@@ -23,8 +23,15 @@ static class Dlg {
             timer.Stop();
             timer.Dispose();
             if (dlg == null) return;
-            act(dlg);
-            if (!dlg.IsDisposed && dlg.Visible) dlg.Close();    // a dialog act left open would block the test
+            // It shows as visible while its Load still runs, and a Load that pumps messages (DoEvents) lets this
+            // timer in there: act once its own modal loop goes idle, i.e. after Load returned.
+            EventHandler idle = null;
+            idle = (s2, e2) => {
+                Application.Idle -= idle;
+                act(dlg);
+                if (!dlg.IsDisposed && dlg.Visible) dlg.Close();    // a dialog act left open would block the test
+            };
+            Application.Idle += idle;
         };
         timer.Start();
     }
@@ -318,6 +325,47 @@ public class DialogTests {
             Assert.True(debugDlg.Visible);
             Dlg.Click(debugDlg, "CloseButton");
         } finally {
+            if (debugDlg.Visible) debugDlg.Hide();
+            main.Disconnect(true);
+        }
+    }
+
+    [Fact]
+    public void CalDlgFromDebugDlgShowsEEPROMChecksGridAndAppliesItOnClose() {
+        var main = TestApp.Main;
+        var debugDlg = (DebugDlg)TestApp.Get(main, "m_debugDlg");
+        Dlg.PlugIn(4401);
+        Assert.Equal(0, main.Connect(4401, false));
+        object oldCal = TestApp.Get(G.m_inst, "m_calData");
+        var eeprom = new DPhyInstEEPROMData(G.m_inst.m_isRevB);
+        Assert.True(G.m_inst.ReadEEPROMData(eeprom) >= 0);
+        int rows = 0;
+        string loaded = null, badWrite = null, reread = null;
+        try {
+            TestApp.Call(main, "ProcessCmdKey", new Message(), Keys.Control | Keys.D);
+            Dlg.NoMsgBox(() => {
+                Dlg.When<DPhyGenInstCalDlg>(d => {
+                    DataGridView grid = Dlg.Ctl<DataGridView>(d, "VoltCalGrid");
+                    rows = grid.RowCount;
+                    loaded = (string)grid.Rows[19].Cells[3].Value;       // Dly Min, lane 2
+                    grid.Rows[19].Cells[3].Value = "x";
+                    Dlg.Click(d, "WriteEEPROMButton");                   // refused: the cell does not parse
+                    badWrite = ((ToolStripStatusLabel)TestApp.Get(d, "statusLabel")).Text;
+                    Dlg.Click(d, "ReadEEPROMButton");                    // overwrite confirmed by the default answer
+                    reread = (string)grid.Rows[19].Cells[3].Value;
+                    grid.Rows[19].Cells[3].Value = (eeprom.minDly[2] + 7).ToString();
+                });
+                Dlg.Click(debugDlg, "CalButton");
+            });
+            Assert.Equal(G.m_inst.m_isRevB ? 34 : 21, rows);
+            Assert.Equal(eeprom.minDly[2].ToString(), loaded);
+            Assert.StartsWith("Error: can't parse Dly Min (ps) field for lane 2", badWrite);
+            Assert.Equal(loaded, reread);
+            Assert.Equal(eeprom.minDly[2] + 7, ((DPhyInstEEPROMData)TestApp.Get(G.m_inst, "m_calData")).minDly[2]);
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is DPhyGenInstCalDlg && f.Visible);
+            Assert.True(debugDlg.Visible);
+        } finally {
+            G.m_inst.SetCalData((DPhyInstEEPROMData)oldCal);
             if (debugDlg.Visible) debugDlg.Hide();
             main.Disconnect(true);
         }

@@ -452,7 +452,7 @@ namespace BelriTia
         /// last four characters, the separator and the digits. The 420 and 422 suffixes force YUV
         /// input whatever YUV says. rec709 is applied only to YUV presets.
         /// </summary>
-        public void AddDSCConfig(List<DSCConfig> list, string name, bool YUV, bool rec709) {
+        public static void AddDSCConfig(List<DSCConfig> list, string name, bool YUV, bool rec709) {
             DSCConfig config = new DSCConfig();
             config.configFn = FileIO.AppDir() + "\\rc_" + name + ".cfg";
             if (name.EndsWith("420"))

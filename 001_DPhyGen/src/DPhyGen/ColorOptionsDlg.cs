@@ -12,7 +12,7 @@ namespace DPhyGen
     /// Edits the colour scheme (the Clr colours saved in App.Config). Every change is applied at
     /// once and the callback repaints the main window; Cancel puts the starting colours back.
     /// </summary>
-    public class ColorOptionsDlg : Form
+    public class ColorOptionsDlg : DlgBase
     {
         private MainForm m_mainForm;
         private Util.CallbackB m_updateColors;
@@ -25,8 +25,6 @@ namespace DPhyGen
             "Tab Text", "Tab Background", "Tab Highlight Background", "Tab Highlight Text" };
 
         private Button[] m_colorButtons;
-        private Button OKButton;
-        private Button cancelButton;
 
         public ColorOptionsDlg(MainForm mainForm, Util.CallbackB updateColors)
         {
@@ -102,7 +100,7 @@ namespace DPhyGen
             Close();
         }
 
-        private void cancelButton_Click(object sender, EventArgs e)
+        protected override void cancelButton_Click(object sender, EventArgs e)
         {
             ApplyColors(m_startColors);
             Close();
@@ -110,52 +108,17 @@ namespace DPhyGen
 
         private void InitializeComponent()
         {
-            SuspendLayout();
-            AutoScaleMode = AutoScaleMode.None;
-            Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Pixel);
-
+            BeginLayout();
             m_colorButtons = new Button[COLOR_NAMES.Length];
             for (int i = 0; i < COLOR_NAMES.Length; i++)
             {
-                Label label = new Label();
-                label.AutoSize = true;
-                label.Location = new Point(15, 18 + 28 * i);
-                label.Text = COLOR_NAMES[i];
-                Controls.Add(label);
-                Button button = new Button();
-                button.Name = "ColorButton" + i.ToString();
-                button.Location = new Point(230, 15 + 28 * i);
-                button.Size = new Size(60, 22);
-                button.Click += new EventHandler(ColorButton_Click);
-                Controls.Add(button);
-                m_colorButtons[i] = button;
+                AddLabel(COLOR_NAMES[i], 15, 15 + 28 * i);
+                m_colorButtons[i] = AddButton("", "ColorButton" + i.ToString(), 230, 15 + 28 * i, new EventHandler(ColorButton_Click), 60, 22);
             }
             int y = 25 + 28 * COLOR_NAMES.Length;
 
-            OKButton = new Button();
-            OKButton.Name = "OKButton";
-            OKButton.Location = new Point(60, y);
-            OKButton.Size = new Size(80, 28);
-            OKButton.Text = "OK";
-            OKButton.Click += new EventHandler(OKButton_Click);
-            Controls.Add(OKButton);
-            cancelButton = new Button();
-            cancelButton.Name = "cancelButton";
-            cancelButton.Location = new Point(160, y);
-            cancelButton.Size = new Size(80, 28);
-            cancelButton.Text = "Cancel";
-            cancelButton.Click += new EventHandler(cancelButton_Click);
-            Controls.Add(cancelButton);
-            AcceptButton = OKButton;
-            CancelButton = cancelButton;
-
-            ClientSize = new Size(310, y + 45);
-            ControlBox = false;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            Name = "ColorOptionsDlg";
-            Text = "Color Options";
-            ResumeLayout(false);
-            PerformLayout();
+            AddOKCancel(60, 160, y, new EventHandler(OKButton_Click));
+            EndLayout(310, y + 45, false, "ColorOptionsDlg", "Color Options");
         }
     }
 }

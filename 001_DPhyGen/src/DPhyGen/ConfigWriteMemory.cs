@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
 
 #pragma warning disable CA1416
@@ -13,7 +12,7 @@ namespace DPhyGen
     /// Options of the Write Memory commands: partitioning of the data, the image decode format
     /// and the RGB bit order. The results are valid only if m_changed (OK).
     /// </summary>
-    public class ConfigWriteMemory : Form
+    public class ConfigWriteMemory : DlgBase
     {
         public bool m_changed = false;
         public bool m_enable;
@@ -44,8 +43,6 @@ namespace DPhyGen
         private TextBox PartIntervalTB;
         private ComboBox DecodeFmtCB;
         private ComboBox RGBBitOrderCB;
-        private Button OKButton;
-        private Button cancelButton;
 
         public ConfigWriteMemory(bool enable, bool quantizeToLineLengthMultiple, int partitionLength, double partitionInterval,
             int decodeFmt, int RGBBitOrder)
@@ -111,97 +108,25 @@ namespace DPhyGen
             Close();
         }
 
-        private void cancelButton_Click(object sender, EventArgs e)
-        {
-            Close();
-        }
-
-        private Label AddLabel(string text, int x, int y)
-        {
-            Label label = new Label();
-            label.AutoSize = true;
-            label.Location = new Point(x, y + 3);
-            label.Text = text;
-            Controls.Add(label);
-            return label;
-        }
-
         private void InitializeComponent()
         {
-            SuspendLayout();
-            AutoScaleMode = AutoScaleMode.None;
-            Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Pixel);
-
-            EnableCheck = new CheckBox();
-            EnableCheck.AutoSize = true;
-            EnableCheck.Name = "EnableCheck";
-            EnableCheck.Location = new Point(15, 15);
-            EnableCheck.Text = "Enable Partitioning";
+            BeginLayout();
+            EnableCheck = AddCheck("Enable Partitioning", "EnableCheck", 15, 15);
             EnableCheck.CheckedChanged += new EventHandler(EnableCheck_CheckedChanged);
-            Controls.Add(EnableCheck);
-
-            QuantizeCheck = new CheckBox();
-            QuantizeCheck.AutoSize = true;
-            QuantizeCheck.Name = "QuantizeCheck";
-            QuantizeCheck.Location = new Point(15, 40);
-            QuantizeCheck.Text = "Quantize to Multiple of Line Length";
-            Controls.Add(QuantizeCheck);
+            QuantizeCheck = AddCheck("Quantize to Multiple of Line Length", "QuantizeCheck", 15, 40);
 
             AddLabel("Partition Length (bytes)", 15, 72);
-            PartLenTB = new TextBox();
-            PartLenTB.Name = "PartLenTB";
-            PartLenTB.Location = new Point(190, 72);
-            PartLenTB.Size = new Size(90, 21);
-            Controls.Add(PartLenTB);
-
+            PartLenTB = AddTextBox("PartLenTB", 190, 72, 90);
             AddLabel("Partition Interval (us)", 15, 102);
-            PartIntervalTB = new TextBox();
-            PartIntervalTB.Name = "PartIntervalTB";
-            PartIntervalTB.Location = new Point(190, 102);
-            PartIntervalTB.Size = new Size(90, 21);
-            Controls.Add(PartIntervalTB);
-
+            PartIntervalTB = AddTextBox("PartIntervalTB", 190, 102, 90);
             AddLabel("Decode Format", 15, 135);
-            DecodeFmtCB = new ComboBox();
-            DecodeFmtCB.Name = "DecodeFmtCB";
-            DecodeFmtCB.DropDownStyle = ComboBoxStyle.DropDownList;
-            DecodeFmtCB.Location = new Point(190, 135);
-            DecodeFmtCB.Size = new Size(130, 23);
-            Controls.Add(DecodeFmtCB);
-
+            DecodeFmtCB = AddComboBox("DecodeFmtCB", 190, 135, 130);
             AddLabel("RGB Bit Order", 15, 168);
-            RGBBitOrderCB = new ComboBox();
-            RGBBitOrderCB.Name = "RGBBitOrderCB";
-            RGBBitOrderCB.DropDownStyle = ComboBoxStyle.DropDownList;
-            RGBBitOrderCB.Location = new Point(190, 168);
-            RGBBitOrderCB.Size = new Size(130, 23);
+            RGBBitOrderCB = AddComboBox("RGBBitOrderCB", 190, 168, 130);
             RGBBitOrderCB.Items.AddRange(new object[] { "Legacy (MSB first)", "DCS Annex A (LSB first)" });
-            Controls.Add(RGBBitOrderCB);
 
-            OKButton = new Button();
-            OKButton.Name = "OKButton";
-            OKButton.Location = new Point(70, 210);
-            OKButton.Size = new Size(80, 28);
-            OKButton.Text = "OK";
-            OKButton.Click += new EventHandler(OKButton_Click);
-            Controls.Add(OKButton);
-            cancelButton = new Button();
-            cancelButton.Name = "cancelButton";
-            cancelButton.Location = new Point(170, 210);
-            cancelButton.Size = new Size(80, 28);
-            cancelButton.Text = "Cancel";
-            cancelButton.Click += new EventHandler(cancelButton_Click);
-            Controls.Add(cancelButton);
-            AcceptButton = OKButton;
-            CancelButton = cancelButton;
-
-            ClientSize = new Size(340, 255);
-            ControlBox = false;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            Name = "ConfigWriteMemory";
-            Text = "Write Memory Configuration";
-            ResumeLayout(false);
-            PerformLayout();
+            AddOKCancel(70, 170, 210, new EventHandler(OKButton_Click));
+            EndLayout(340, 255, false, "ConfigWriteMemory", "Write Memory Configuration");
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
 
 #pragma warning disable CA1416
@@ -13,7 +12,7 @@ namespace DPhyGen
     /// Picks the instrument to connect to. The choice is left as the current device of
     /// G.m_commSupport (0 = offline), where MainForm.UpdatePostConnect reads it.
     /// </summary>
-    public class ConnectDlg : Form
+    public class ConnectDlg : DlgBase
     {
         public int m_VID;
         public int m_PID;
@@ -23,10 +22,7 @@ namespace DPhyGen
 
         private ComboBox DevCB;
         private CheckBox FwUpdateOnlyCheck;
-        private Button OKButton;
-        private Button cancelButton;
         private Button ScanButton;
-        private Label label1;
 
         /// <summary>
         /// allowFwUpdateOnly shows the check box for a connection made only to update firmware.
@@ -106,11 +102,6 @@ namespace DPhyGen
             Close();
         }
 
-        private void cancelButton_Click(object sender, EventArgs e)
-        {
-            Close();
-        }
-
         private void ScanButton_Click(object sender, EventArgs e)
         {
             Scan();
@@ -118,70 +109,13 @@ namespace DPhyGen
 
         private void InitializeComponent()
         {
-            label1 = new Label();
-            DevCB = new ComboBox();
-            ScanButton = new Button();
-            FwUpdateOnlyCheck = new CheckBox();
-            OKButton = new Button();
-            cancelButton = new Button();
-            SuspendLayout();
-
-            label1.AutoSize = true;
-            label1.Location = new Point(17, 20);
-            label1.Name = "label1";
-            label1.Text = "Instrument Serial #";
-
-            DevCB.DropDownStyle = ComboBoxStyle.DropDownList;
-            DevCB.Location = new Point(18, 41);
-            DevCB.Name = "DevCB";
-            DevCB.Size = new Size(130, 23);
-            DevCB.TabIndex = 0;
-
-            ScanButton.Location = new Point(156, 39);
-            ScanButton.Name = "ScanButton";
-            ScanButton.Size = new Size(63, 28);
-            ScanButton.TabIndex = 1;
-            ScanButton.Text = "Scan";
-            ScanButton.Click += new EventHandler(ScanButton_Click);
-
-            FwUpdateOnlyCheck.AutoSize = true;
-            FwUpdateOnlyCheck.Location = new Point(18, 78);
-            FwUpdateOnlyCheck.Name = "FwUpdateOnlyCheck";
-            FwUpdateOnlyCheck.TabIndex = 2;
-            FwUpdateOnlyCheck.Text = "Connect for firmware update only";
-
-            OKButton.Location = new Point(40, 115);
-            OKButton.Name = "OKButton";
-            OKButton.Size = new Size(69, 40);
-            OKButton.TabIndex = 3;
-            OKButton.Text = "OK";
-            OKButton.Click += new EventHandler(OKButton_Click);
-
-            cancelButton.Location = new Point(127, 115);
-            cancelButton.Name = "cancelButton";
-            cancelButton.Size = new Size(69, 40);
-            cancelButton.TabIndex = 4;
-            cancelButton.Text = "Cancel";
-            cancelButton.Click += new EventHandler(cancelButton_Click);
-
-            AcceptButton = OKButton;
-            CancelButton = cancelButton;
-            AutoScaleMode = AutoScaleMode.None;
-            ClientSize = new Size(240, 172);
-            Controls.Add(label1);
-            Controls.Add(DevCB);
-            Controls.Add(ScanButton);
-            Controls.Add(FwUpdateOnlyCheck);
-            Controls.Add(OKButton);
-            Controls.Add(cancelButton);
-            Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Pixel);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            Name = "ConnectDlg";
-            Text = "Connect";
-            ResumeLayout(false);
-            PerformLayout();
+            BeginLayout();
+            AddLabel("Instrument Serial #", 17, 17);
+            DevCB = AddComboBox("DevCB", 18, 41, 130);
+            ScanButton = AddButton("Scan", "ScanButton", 156, 39, new EventHandler(ScanButton_Click), 63);
+            FwUpdateOnlyCheck = AddCheck("Connect for firmware update only", "FwUpdateOnlyCheck", 18, 78);
+            AddOKCancel(40, 127, 115, new EventHandler(OKButton_Click), 69, 40);
+            EndLayout(240, 172, true, "ConnectDlg", "Connect");
         }
     }
 }

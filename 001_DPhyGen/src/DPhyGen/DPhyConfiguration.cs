@@ -14,14 +14,12 @@ namespace DPhyGen
     /// an HS UI, an LP UI and a ns part; the actual value the instrument uses is shown beside it.
     /// The caller takes m_timing, m_definedTimings and m_sortTimings back only if m_changed (OK).
     /// </summary>
-    public class DPhyConfiguration : Form
+    public class DPhyConfiguration : DlgBase
     {
         public bool m_changed = false;
         public bool m_sortTimings = true;
         public DPhyTiming m_timing;
         public List<DPhyTiming> m_definedTimings;
-
-        private bool m_loading = false;
 
         // rows of the grid, in DPhyTiming *_INX order
         private static readonly string[] PARAM_NAMES = {
@@ -30,16 +28,10 @@ namespace DPhyGen
             "PREAMBLE", "SKEW-CAL", "ALT-CAL" };
         private const int UI_COL = 1, LPUI_COL = 2, NS_COL = 3, ACTUAL_COL = 4;
 
-        private ComboBox DefinedCB;
-        private Button EditListButton;
-        private TextBox NameTB;
-        private Button SaveButton;
         private Label RatesLabel;
         private DataGridView ParamGrid;
         private CheckBox PreambleCheck;
         private TextBox PreambleFreqTB;
-        private Button OKButton;
-        private Button cancelButton;
 
         public DPhyConfiguration(DPhyTiming timing, List<DPhyTiming> definedTimings, bool sortTimings)
         {
@@ -60,12 +52,7 @@ namespace DPhyGen
 
         private void ShowList()
         {
-            m_loading = true;
-            DefinedCB.Items.Clear();
-            foreach (DPhyTiming timing in m_definedTimings)
-                DefinedCB.Items.Add(timing);
-            DefinedCB.SelectedIndex = m_definedTimings.FindIndex(x => x.m_name == m_timing.m_name);
-            m_loading = false;
+            ShowList(m_definedTimings, x => x.m_name == m_timing.m_name);
         }
 
         private void ShowTiming()
@@ -155,19 +142,9 @@ namespace DPhyGen
         /// </summary>
         private void SaveButton_Click(object sender, EventArgs e)
         {
-            if (!ReadTiming()) return;
-            if (m_timing.m_name == "")
-            {
-                MsgBox.OK("Please enter a name for the DPhy timing.", "DPhy Timing Error");
-                return;
-            }
-            DPhyTiming copy = new DPhyTiming(m_timing.m_name, m_timing);
-            int inx = m_definedTimings.FindIndex(x => x.m_name == copy.m_name);
-            if (inx >= 0)
-                m_definedTimings[inx] = copy;
-            else
-                Util.AddItemToSortedList<DPhyTiming>(copy, m_definedTimings, "DPhy timing list", false, ref m_sortTimings);
-            ShowList();
+            if (ReadTiming() && SaveToList(m_definedTimings, new DPhyTiming(m_timing.m_name, m_timing), x => x.m_name,
+                "DPhy timing list", ref m_sortTimings, "DPhy timing", "DPhy Timing Error"))
+                ShowList();
         }
 
         private void TimingRenameCallback(DPhyTiming timing, string name)
@@ -187,16 +164,8 @@ namespace DPhyGen
 
         private void EditListButton_Click(object sender, EventArgs e)
         {
-            var listDlg = new ListDlg<DPhyTiming>(m_definedTimings, m_sortTimings,
-                new ListDlg<DPhyTiming>.RenameCallback(TimingRenameCallback),
-                new ListDlg<DPhyTiming>.DefaultCallback(TimingListDefaultCallback));
-            listDlg.ShowDialog(this);
-            if (!listDlg.m_cancel)
-            {
-                m_definedTimings = new List<DPhyTiming>(listDlg.m_list);
-                m_sortTimings = listDlg.m_sort;
+            if (EditList(ref m_definedTimings, ref m_sortTimings, TimingRenameCallback, TimingListDefaultCallback))
                 ShowList();
-            }
         }
 
         private void OKButton_Click(object sender, EventArgs e)
@@ -207,58 +176,13 @@ namespace DPhyGen
             Close();
         }
 
-        private void cancelButton_Click(object sender, EventArgs e)
-        {
-            Close();
-        }
-
         #region layout
-
-        private Label AddLabel(string text, int x, int y)
-        {
-            Label label = new Label();
-            label.AutoSize = true;
-            label.Location = new Point(x, y + 3);
-            label.Text = text;
-            Controls.Add(label);
-            return label;
-        }
-
-        private Button AddButton(string text, string name, int x, int y, EventHandler click)
-        {
-            Button button = new Button();
-            button.Name = name;
-            button.Location = new Point(x, y);
-            button.Size = new Size(80, 28);
-            button.Text = text;
-            button.Click += click;
-            Controls.Add(button);
-            return button;
-        }
 
         private void InitializeComponent()
         {
-            SuspendLayout();
-            AutoScaleMode = AutoScaleMode.None;
-            Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Pixel);
-
-            AddLabel("Presets", 15, 15);
-            DefinedCB = new ComboBox();
-            DefinedCB.Name = "DefinedCB";
-            DefinedCB.DropDownStyle = ComboBoxStyle.DropDownList;
-            DefinedCB.Location = new Point(80, 15);
-            DefinedCB.Size = new Size(220, 23);
-            DefinedCB.SelectedIndexChanged += new EventHandler(DefinedCB_SelectedIndexChanged);
-            Controls.Add(DefinedCB);
-            EditListButton = AddButton("Edit List...", "EditListButton", 310, 12, new EventHandler(EditListButton_Click));
-
-            AddLabel("Name", 15, 48);
-            NameTB = new TextBox();
-            NameTB.Name = "NameTB";
-            NameTB.Location = new Point(80, 48);
-            NameTB.Size = new Size(220, 21);
-            Controls.Add(NameTB);
-            SaveButton = AddButton("Save", "SaveButton", 310, 45, new EventHandler(SaveButton_Click));
+            BeginLayout();
+            AddListRows("Presets", 80, new EventHandler(DefinedCB_SelectedIndexChanged), new EventHandler(EditListButton_Click),
+                new EventHandler(SaveButton_Click));
 
             RatesLabel = new Label();
             RatesLabel.AutoSize = true;
@@ -290,30 +214,11 @@ namespace DPhyGen
             ParamGrid.CellEndEdit += new DataGridViewCellEventHandler(ParamGrid_CellEndEdit);
             Controls.Add(ParamGrid);
 
-            PreambleCheck = new CheckBox();
-            PreambleCheck.AutoSize = true;
-            PreambleCheck.Name = "PreambleCheck";
-            PreambleCheck.Location = new Point(15, 532);
-            PreambleCheck.Text = "Preamble at or above (Mbps)";
-            Controls.Add(PreambleCheck);
-            PreambleFreqTB = new TextBox();
-            PreambleFreqTB.Name = "PreambleFreqTB";
-            PreambleFreqTB.Location = new Point(230, 530);
-            PreambleFreqTB.Size = new Size(70, 21);
-            Controls.Add(PreambleFreqTB);
+            PreambleCheck = AddCheck("Preamble at or above (Mbps)", "PreambleCheck", 15, 532);
+            PreambleFreqTB = AddTextBox("PreambleFreqTB", 230, 530, 70);
 
-            OKButton = AddButton("OK", "OKButton", 130, 565, new EventHandler(OKButton_Click));
-            cancelButton = AddButton("Cancel", "cancelButton", 230, 565, new EventHandler(cancelButton_Click));
-            AcceptButton = OKButton;
-            CancelButton = cancelButton;
-
-            ClientSize = new Size(440, 610);
-            ControlBox = false;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            Name = "DPhyConfiguration";
-            Text = "DPhy Timing Configuration";
-            ResumeLayout(false);
-            PerformLayout();
+            AddOKCancel(130, 230, 565, new EventHandler(OKButton_Click));
+            EndLayout(440, 610, false, "DPhyConfiguration", "DPhy Timing Configuration");
         }
 
         #endregion

@@ -1555,7 +1555,8 @@ namespace DPhyGen
 
         public int Abort()
         {
-            return 0;
+            if (IsOffline()) return 0;
+            return StopPG();
         }
 
         public bool IsPGRunning()

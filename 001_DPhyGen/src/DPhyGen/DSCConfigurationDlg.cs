@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
 
 #pragma warning disable CA1416
@@ -13,27 +12,19 @@ namespace DPhyGen
     /// Edits a copy of the DSC configuration and of the list of defined configurations. The
     /// caller takes m_config, m_definedConfigs and m_sortConfigs back only if m_changed (OK).
     /// </summary>
-    public class DSCConfigurationDlg : Form
+    public class DSCConfigurationDlg : DlgBase
     {
         public bool m_changed = false;
         public bool m_sortConfigs = true;
         public DSCConfig m_config;
         public List<DSCConfig> m_definedConfigs;
 
-        private bool m_loading = false;
-
-        private ComboBox DefinedCB;
-        private Button EditListButton;
-        private TextBox NameTB;
-        private Button SaveButton;
         private TextBox ConfigFileTB;
         private Button BrowseButton;
         private TextBox SliceWidthTB;
         private TextBox SliceHeightTB;
         private CheckBox DSCVersion12Check, UseYUVInputCheck, UseRec709Check, Simple422Check, Native422Check,
             Native420Check, BlockPredictionCheck, OneChunkPerPacketCheck;
-        private Button OKButton;
-        private Button cancelButton;
 
         public DSCConfigurationDlg(DSCConfig config, List<DSCConfig> definedConfigs)
         {
@@ -56,45 +47,10 @@ namespace DPhyGen
             List<DSCConfig> list = new List<DSCConfig>();
             string[] names = { "8bpc_8bpp", "8bpc_12bpp", "10bpc_8bpp", "10bpc_10bpp", "10bpc_12bpp", "12bpc_12bpp" };
             foreach (string name in names)
-                AddDSCConfig(list, name, false, true);
+                PPSConfigDlg.AddDSCConfig(list, name, false, true);
             foreach (string name in names)
-                AddDSCConfig(list, name, true, true);
+                PPSConfigDlg.AddDSCConfig(list, name, true, true);
             return list;
-        }
-
-        /// <summary>
-        /// Adds a configuration whose name encodes the format: "foo_420" becomes "YUV_420_foo"
-        /// with file rc_foo_420.cfg in the application folder; the 420 and 422 suffixes force YUV
-        /// input. A name already listed is not added again.
-        /// </summary>
-        private static void AddDSCConfig(List<DSCConfig> list, string name, bool YUV, bool rec709)
-        {
-            DSCConfig config = new DSCConfig();
-            config.configFn = FileIO.AppDir() + "\\rc_" + name + ".cfg";
-            if (name.EndsWith("420"))
-            {
-                config.name = "YUV_420_" + name.Substring(0, name.Length - 4);
-                config.useYUVInput = true;
-                config.native420 = true;
-                config.useRec709 = rec709;
-            }
-            else if (name.EndsWith("422"))
-            {
-                config.name = "YUV_422_" + name.Substring(0, name.Length - 4);
-                config.useYUVInput = true;
-                config.native422 = true;
-                config.useRec709 = rec709;
-            }
-            else if (YUV)
-            {
-                config.name = "YUV_444_" + name;
-                config.useYUVInput = true;
-                config.useRec709 = rec709;
-            }
-            else
-                config.name = "RGB_444_" + name;
-            if (list.Find(x => x.name == config.name) == null)
-                list.Add(config);
         }
 
         private void ConfigRenameCallback(DSCConfig config, string name)
@@ -104,12 +60,7 @@ namespace DPhyGen
 
         private void ShowList()
         {
-            m_loading = true;
-            DefinedCB.Items.Clear();
-            foreach (DSCConfig config in m_definedConfigs)
-                DefinedCB.Items.Add(config);
-            DefinedCB.SelectedIndex = m_definedConfigs.FindIndex(x => x.name == m_config.name);
-            m_loading = false;
+            ShowList(m_definedConfigs, x => x.name == m_config.name);
         }
 
         private void ShowConfig()
@@ -187,19 +138,9 @@ namespace DPhyGen
         /// </summary>
         private void SaveButton_Click(object sender, EventArgs e)
         {
-            if (!ReadConfig()) return;
-            if (m_config.name == "")
-            {
-                MsgBox.OK("Please enter a name for the DSC configuration.", "DSC Configuration Error");
-                return;
-            }
-            DSCConfig copy = new DSCConfig(m_config);
-            int inx = m_definedConfigs.FindIndex(x => x.name == copy.name);
-            if (inx >= 0)
-                m_definedConfigs[inx] = copy;
-            else
-                Util.AddItemToSortedList<DSCConfig>(copy, m_definedConfigs, "DSC Config list", false, ref m_sortConfigs);
-            ShowList();
+            if (ReadConfig() && SaveToList(m_definedConfigs, new DSCConfig(m_config), x => x.name,
+                "DSC Config list", ref m_sortConfigs, "DSC configuration", "DSC Configuration Error"))
+                ShowList();
         }
 
         private void BrowseButton_Click(object sender, EventArgs e)
@@ -214,16 +155,8 @@ namespace DPhyGen
 
         private void EditListButton_Click(object sender, EventArgs e)
         {
-            var listDlg = new ListDlg<DSCConfig>(m_definedConfigs, m_sortConfigs,
-                new ListDlg<DSCConfig>.RenameCallback(ConfigRenameCallback),
-                new ListDlg<DSCConfig>.DefaultCallback(ConfigListDefaultCallback));
-            listDlg.ShowDialog(this);
-            if (!listDlg.m_cancel)
-            {
-                m_definedConfigs = new List<DSCConfig>(listDlg.m_list);
-                m_sortConfigs = listDlg.m_sort;
+            if (EditList(ref m_definedConfigs, ref m_sortConfigs, ConfigRenameCallback, ConfigListDefaultCallback))
                 ShowList();
-            }
         }
 
         private void OKButton_Click(object sender, EventArgs e)
@@ -233,75 +166,13 @@ namespace DPhyGen
             Close();
         }
 
-        private void cancelButton_Click(object sender, EventArgs e)
-        {
-            Close();
-        }
-
         #region layout
-
-        private Label AddLabel(string text, int x, int y)
-        {
-            Label label = new Label();
-            label.AutoSize = true;
-            label.Location = new Point(x, y + 3);
-            label.Text = text;
-            Controls.Add(label);
-            return label;
-        }
-
-        private TextBox AddTextBox(string name, int x, int y, int width)
-        {
-            TextBox tb = new TextBox();
-            tb.Name = name;
-            tb.Location = new Point(x, y);
-            tb.Size = new Size(width, 21);
-            Controls.Add(tb);
-            return tb;
-        }
-
-        private CheckBox AddCheck(string text, string name, int x, int y)
-        {
-            CheckBox check = new CheckBox();
-            check.AutoSize = true;
-            check.Name = name;
-            check.Location = new Point(x, y);
-            check.Text = text;
-            Controls.Add(check);
-            return check;
-        }
-
-        private Button AddButton(string text, string name, int x, int y, EventHandler click)
-        {
-            Button button = new Button();
-            button.Name = name;
-            button.Location = new Point(x, y);
-            button.Size = new Size(80, 28);
-            button.Text = text;
-            button.Click += click;
-            Controls.Add(button);
-            return button;
-        }
 
         private void InitializeComponent()
         {
-            SuspendLayout();
-            AutoScaleMode = AutoScaleMode.None;
-            Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Pixel);
-
-            AddLabel("Defined Configs", 15, 15);
-            DefinedCB = new ComboBox();
-            DefinedCB.Name = "DefinedCB";
-            DefinedCB.DropDownStyle = ComboBoxStyle.DropDownList;
-            DefinedCB.Location = new Point(110, 15);
-            DefinedCB.Size = new Size(220, 23);
-            DefinedCB.SelectedIndexChanged += new EventHandler(DefinedCB_SelectedIndexChanged);
-            Controls.Add(DefinedCB);
-            EditListButton = AddButton("Edit List...", "EditListButton", 340, 12, new EventHandler(EditListButton_Click));
-
-            AddLabel("Name", 15, 48);
-            NameTB = AddTextBox("NameTB", 110, 48, 220);
-            SaveButton = AddButton("Save", "SaveButton", 340, 45, new EventHandler(SaveButton_Click));
+            BeginLayout();
+            AddListRows("Defined Configs", 110, new EventHandler(DefinedCB_SelectedIndexChanged), new EventHandler(EditListButton_Click),
+                new EventHandler(SaveButton_Click));
 
             AddLabel("Config File", 15, 81);
             ConfigFileTB = AddTextBox("ConfigFileTB", 110, 81, 220);
@@ -322,18 +193,8 @@ namespace DPhyGen
             Native420Check = AddCheck("Native 4:2:0", "Native420Check", 200, 200);
             OneChunkPerPacketCheck = AddCheck("One Chunk per Packet", "OneChunkPerPacketCheck", 200, 225);
 
-            OKButton = AddButton("OK", "OKButton", 130, 265, new EventHandler(OKButton_Click));
-            cancelButton = AddButton("Cancel", "cancelButton", 230, 265, new EventHandler(cancelButton_Click));
-            AcceptButton = OKButton;
-            CancelButton = cancelButton;
-
-            ClientSize = new Size(440, 310);
-            ControlBox = false;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            Name = "DSCConfigurationDlg";
-            Text = "DSC Configuration";
-            ResumeLayout(false);
-            PerformLayout();
+            AddOKCancel(130, 230, 265, new EventHandler(OKButton_Click));
+            EndLayout(440, 310, false, "DSCConfigurationDlg", "DSC Configuration");
         }
 
         #endregion

@@ -13,7 +13,7 @@ namespace DPhyGen
     /// and opens the calibration dialog. It is created once by MainForm, initialized on first use
     /// and only hidden when closed.
     /// </summary>
-    public class DebugDlg : Form
+    public class DebugDlg : DlgBase
     {
         /// <summary>
         /// Last register address and value entered, saved with the app settings.
@@ -131,61 +131,16 @@ namespace DPhyGen
 
         private void InitializeComponent()
         {
-            SuspendLayout();
-            AutoScaleMode = AutoScaleMode.None;
-            Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Pixel);
+            BeginLayout();
+            AddLabel("Register", 15, 15);
+            RegAddrTB = AddTextBox("RegAddrTB", 80, 15, 60);
+            AddLabel("Value", 15, 45);
+            RegValTB = AddTextBox("RegValTB", 80, 45, 100);
+            ReadButton = AddButton("Read", "ReadButton", 195, 12, new EventHandler(ReadButton_Click), 70);
+            WriteButton = AddButton("Write", "WriteButton", 195, 42, new EventHandler(WriteButton_Click), 70);
 
-            Label label1 = new Label();
-            label1.AutoSize = true;
-            label1.Location = new Point(15, 18);
-            label1.Text = "Register";
-            Controls.Add(label1);
-            RegAddrTB = new TextBox();
-            RegAddrTB.Name = "RegAddrTB";
-            RegAddrTB.Location = new Point(80, 15);
-            RegAddrTB.Size = new Size(60, 21);
-            Controls.Add(RegAddrTB);
-
-            Label label2 = new Label();
-            label2.AutoSize = true;
-            label2.Location = new Point(15, 48);
-            label2.Text = "Value";
-            Controls.Add(label2);
-            RegValTB = new TextBox();
-            RegValTB.Name = "RegValTB";
-            RegValTB.Location = new Point(80, 45);
-            RegValTB.Size = new Size(100, 21);
-            Controls.Add(RegValTB);
-
-            ReadButton = new Button();
-            ReadButton.Name = "ReadButton";
-            ReadButton.Location = new Point(195, 12);
-            ReadButton.Size = new Size(70, 28);
-            ReadButton.Text = "Read";
-            ReadButton.Click += new EventHandler(ReadButton_Click);
-            Controls.Add(ReadButton);
-            WriteButton = new Button();
-            WriteButton.Name = "WriteButton";
-            WriteButton.Location = new Point(195, 42);
-            WriteButton.Size = new Size(70, 28);
-            WriteButton.Text = "Write";
-            WriteButton.Click += new EventHandler(WriteButton_Click);
-            Controls.Add(WriteButton);
-
-            CalButton = new Button();
-            CalButton.Name = "CalButton";
-            CalButton.Location = new Point(15, 82);
-            CalButton.Size = new Size(120, 28);
-            CalButton.Text = "Calibration...";
-            CalButton.Click += new EventHandler(CalButton_Click);
-            Controls.Add(CalButton);
-            CloseButton = new Button();
-            CloseButton.Name = "CloseButton";
-            CloseButton.Location = new Point(195, 82);
-            CloseButton.Size = new Size(70, 28);
-            CloseButton.Text = "Close";
-            CloseButton.Click += new EventHandler(CloseButton_Click);
-            Controls.Add(CloseButton);
+            CalButton = AddButton("Calibration...", "CalButton", 15, 82, new EventHandler(CalButton_Click), 120);
+            CloseButton = AddButton("Close", "CloseButton", 195, 82, new EventHandler(CloseButton_Click), 70);
 
             StatusLabel = new Label();
             StatusLabel.Name = "StatusLabel";
@@ -193,14 +148,7 @@ namespace DPhyGen
             StatusLabel.Size = new Size(250, 20);
             Controls.Add(StatusLabel);
 
-            ClientSize = new Size(280, 150);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            Name = "DebugDlg";
-            Text = "Debug";
-            ResumeLayout(false);
-            PerformLayout();
+            EndLayout(280, 150, true, "DebugDlg", "Debug");
         }
     }
 }

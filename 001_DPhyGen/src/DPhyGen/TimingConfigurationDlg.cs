@@ -13,7 +13,7 @@ namespace DPhyGen
     /// Edits a copy of the video frame timing and of the list of defined timings. The caller
     /// takes m_frameTiming, m_definedFrameTimings and m_sortTimings back only if m_changed (OK).
     /// </summary>
-    public class TimingConfigurationDlg : Form
+    public class TimingConfigurationDlg : DlgBase
     {
         /// <summary>
         /// Set from the GUI options: Cancel after edits closes without asking.
@@ -29,16 +29,11 @@ namespace DPhyGen
         private int m_laneCnt;
         private double m_bytesPerPix;
         private bool m_edited = false;
-        private bool m_loading = false;
 
         // base parameter names, in FrameTiming.BASE_PARAM_* order, and the unit each is shown in
         private static readonly string[] BASE_NAMES = { "Line Time (us)", "Pixel Clock (MHz)", "Frame Rate (Hz)", "HS Bit Rate (Mbps)" };
         private static readonly double[] BASE_UNITS = { 1e-6, 1e6, 1, 1e6 };
 
-        private ComboBox DefinedCB;
-        private Button EditListButton;
-        private TextBox NameTB;
-        private Button SaveButton;
         private TextBox HActiveTB, HSyncTB, HBackPorchTB, HFrontPorchTB;
         private TextBox VActiveTB, VSyncTB, VBackPorchTB, VFrontPorchTB;
         private ComboBox BaseParamCB;
@@ -46,8 +41,6 @@ namespace DPhyGen
         private CheckBox BurstModeCheck, SyncPulsesCheck, LSLECheck, FrameIncrCheck, LineIncrCheck;
         private ComboBox DualIFModeCB;
         private Label ResultLabel;
-        private Button OKButton;
-        private Button cancelButton;
 
         public TimingConfigurationDlg(int standard, FrameTiming frameTiming, List<FrameTiming> definedFrameTimings,
             int laneCnt, double bytesPerPix, bool masterSlave)
@@ -74,12 +67,7 @@ namespace DPhyGen
 
         private void ShowList()
         {
-            m_loading = true;
-            DefinedCB.Items.Clear();
-            foreach (FrameTiming timing in m_definedFrameTimings)
-                DefinedCB.Items.Add(timing);
-            DefinedCB.SelectedIndex = m_definedFrameTimings.FindIndex(x => x.name == m_frameTiming.name);
-            m_loading = false;
+            ShowList(m_definedFrameTimings, x => x.name == m_frameTiming.name);
         }
 
         private void ShowTiming()
@@ -223,18 +211,9 @@ namespace DPhyGen
         /// </summary>
         private void SaveButton_Click(object sender, EventArgs e)
         {
-            if (!ReadTiming(true)) return;
-            if (m_frameTiming.name == "")
-            {
-                MsgBox.OK("Please enter a name for the timing.", "Timing Error");
+            if (!ReadTiming(true) || !SaveToList(m_definedFrameTimings, new FrameTiming(m_frameTiming), x => x.name,
+                "Frame Timing list", ref m_sortTimings, "timing", "Timing Error"))
                 return;
-            }
-            FrameTiming copy = new FrameTiming(m_frameTiming);
-            int inx = m_definedFrameTimings.FindIndex(x => x.name == copy.name);
-            if (inx >= 0)
-                m_definedFrameTimings[inx] = copy;
-            else
-                Util.AddItemToSortedList<FrameTiming>(copy, m_definedFrameTimings, "Frame Timing list", false, ref m_sortTimings);
             m_edited = true;
             ShowList();
         }
@@ -276,14 +255,8 @@ namespace DPhyGen
 
         private void EditListButton_Click(object sender, EventArgs e)
         {
-            var listDlg = new ListDlg<FrameTiming>(m_definedFrameTimings, m_sortTimings,
-                new ListDlg<FrameTiming>.RenameCallback(TimingRenameCallback),
-                new ListDlg<FrameTiming>.DefaultCallback(TimingListDefaultCallback));
-            listDlg.ShowDialog(this);
-            if (!listDlg.m_cancel)
+            if (EditList(ref m_definedFrameTimings, ref m_sortTimings, TimingRenameCallback, TimingListDefaultCallback))
             {
-                m_definedFrameTimings = new List<FrameTiming>(listDlg.m_list);
-                m_sortTimings = listDlg.m_sort;
                 m_edited = true;
                 ShowList();
             }
@@ -296,7 +269,7 @@ namespace DPhyGen
             Close();
         }
 
-        private void cancelButton_Click(object sender, EventArgs e)
+        protected override void cancelButton_Click(object sender, EventArgs e)
         {
             if (m_edited && !SuppressDiscardMsg &&
                 !MsgBox.YesNo("Discard the changes to the frame timing?", "Discard Changes"))
@@ -306,75 +279,19 @@ namespace DPhyGen
 
         #region layout
 
-        private Label AddLabel(string text, int x, int y)
-        {
-            Label label = new Label();
-            label.AutoSize = true;
-            label.Location = new Point(x, y + 3);
-            label.Text = text;
-            Controls.Add(label);
-            return label;
-        }
-
         private TextBox AddField(string label, string name, int x, int y)
         {
             AddLabel(label, x, y);
-            TextBox tb = new TextBox();
-            tb.Name = name;
-            tb.Location = new Point(x + 95, y);
-            tb.Size = new Size(70, 21);
+            TextBox tb = AddTextBox(name, x + 95, y, 70);
             tb.TextChanged += new EventHandler(Field_Changed);
-            Controls.Add(tb);
             return tb;
-        }
-
-        private CheckBox AddCheck(string text, string name, int x, int y)
-        {
-            CheckBox check = new CheckBox();
-            check.AutoSize = true;
-            check.Name = name;
-            check.Location = new Point(x, y);
-            check.Text = text;
-            check.CheckedChanged += new EventHandler(Field_Changed);
-            Controls.Add(check);
-            return check;
-        }
-
-        private Button AddButton(string text, string name, int x, int y, EventHandler click)
-        {
-            Button button = new Button();
-            button.Name = name;
-            button.Location = new Point(x, y);
-            button.Size = new Size(80, 28);
-            button.Text = text;
-            button.Click += click;
-            Controls.Add(button);
-            return button;
         }
 
         private void InitializeComponent()
         {
-            SuspendLayout();
-            AutoScaleMode = AutoScaleMode.None;
-            Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Pixel);
-
-            AddLabel("Defined Timings", 15, 15);
-            DefinedCB = new ComboBox();
-            DefinedCB.Name = "DefinedCB";
-            DefinedCB.DropDownStyle = ComboBoxStyle.DropDownList;
-            DefinedCB.Location = new Point(110, 15);
-            DefinedCB.Size = new Size(220, 23);
-            DefinedCB.SelectedIndexChanged += new EventHandler(DefinedCB_SelectedIndexChanged);
-            Controls.Add(DefinedCB);
-            EditListButton = AddButton("Edit List...", "EditListButton", 340, 12, new EventHandler(EditListButton_Click));
-
-            AddLabel("Name", 15, 48);
-            NameTB = new TextBox();
-            NameTB.Name = "NameTB";
-            NameTB.Location = new Point(110, 48);
-            NameTB.Size = new Size(220, 21);
-            Controls.Add(NameTB);
-            SaveButton = AddButton("Save", "SaveButton", 340, 45, new EventHandler(SaveButton_Click));
+            BeginLayout();
+            AddListRows("Defined Timings", 110, new EventHandler(DefinedCB_SelectedIndexChanged), new EventHandler(EditListButton_Click),
+                new EventHandler(SaveButton_Click));
 
             AddLabel("Horizontal (pixels)", 15, 85);
             HActiveTB = AddField("Active", "HActiveTB", 15, 110);
@@ -387,37 +304,25 @@ namespace DPhyGen
             VBackPorchTB = AddField("Back Porch", "VBackPorchTB", 220, 164);
             VFrontPorchTB = AddField("Front Porch", "VFrontPorchTB", 220, 191);
 
-            BaseParamCB = new ComboBox();
-            BaseParamCB.Name = "BaseParamCB";
-            BaseParamCB.DropDownStyle = ComboBoxStyle.DropDownList;
-            BaseParamCB.Location = new Point(15, 228);
-            BaseParamCB.Size = new Size(160, 23);
+            BaseParamCB = AddComboBox("BaseParamCB", 15, 228, 160);
             BaseParamCB.Items.AddRange(BASE_NAMES);
             BaseParamCB.SelectedIndexChanged += new EventHandler(BaseParamCB_SelectedIndexChanged);
-            Controls.Add(BaseParamCB);
-            BaseValueTB = new TextBox();
-            BaseValueTB.Name = "BaseValueTB";
-            BaseValueTB.Location = new Point(185, 228);
-            BaseValueTB.Size = new Size(100, 21);
+            BaseValueTB = AddTextBox("BaseValueTB", 185, 228, 100);
             BaseValueTB.TextChanged += new EventHandler(Field_Changed);
-            Controls.Add(BaseValueTB);
 
             BurstModeCheck = AddCheck("Burst Mode", "BurstModeCheck", 15, 262);
             SyncPulsesCheck = AddCheck("Sync Pulses", "SyncPulsesCheck", 15, 286);
             LSLECheck = AddCheck("Line Start/End Packets", "LSLECheck", 15, 262);
             FrameIncrCheck = AddCheck("Increment Frame Number", "FrameIncrCheck", 15, 286);
             LineIncrCheck = AddCheck("Increment Line Number", "LineIncrCheck", 15, 310);
+            foreach (CheckBox check in new[] { BurstModeCheck, SyncPulsesCheck, LSLECheck, FrameIncrCheck, LineIncrCheck })
+                check.CheckedChanged += new EventHandler(Field_Changed);
 
             AddLabel("Dual Interface", 15, 340);
-            DualIFModeCB = new ComboBox();
-            DualIFModeCB.Name = "DualIFModeCB";
-            DualIFModeCB.DropDownStyle = ComboBoxStyle.DropDownList;
-            DualIFModeCB.Location = new Point(110, 340);
-            DualIFModeCB.Size = new Size(150, 23);
+            DualIFModeCB = AddComboBox("DualIFModeCB", 110, 340, 150);
             // FrameTiming.DUAL_IF_MODE_* order
             DualIFModeCB.Items.AddRange(new object[] { "Clone Image", "Dual Image", "Left/Right Image", "Even/Odd Pixel" });
             DualIFModeCB.SelectedIndexChanged += new EventHandler(Field_Changed);
-            Controls.Add(DualIFModeCB);
 
             ResultLabel = new Label();
             ResultLabel.Name = "ResultLabel";
@@ -425,20 +330,11 @@ namespace DPhyGen
             ResultLabel.Size = new Size(190, 80);
             Controls.Add(ResultLabel);
 
-            OKButton = AddButton("OK", "OKButton", 130, 380, new EventHandler(OKButton_Click));
-            cancelButton = AddButton("Cancel", "cancelButton", 230, 380, new EventHandler(cancelButton_Click));
-            AcceptButton = OKButton;
-            CancelButton = cancelButton;
+            AddOKCancel(130, 230, 380, new EventHandler(OKButton_Click));
             // Escape still clicks Cancel, but the form stays open if the discard is refused.
             cancelButton.DialogResult = DialogResult.None;
 
-            ClientSize = new Size(440, 425);
-            ControlBox = false;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            Name = "TimingConfigurationDlg";
-            Text = "Frame Timing Configuration";
-            ResumeLayout(false);
-            PerformLayout();
+            EndLayout(440, 425, false, "TimingConfigurationDlg", "Frame Timing Configuration");
         }
 
         #endregion
