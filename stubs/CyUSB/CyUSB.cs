@@ -39,7 +39,7 @@ namespace CyUSB
     }
 
     /// <summary>
-    /// The simulated instruments named by DPHYGEN_SIM_SERIALS. The callback is kept but never called: simulated
+    /// The simulated instruments named by DPHYGEN_SIM_SERIALS. The callback is never called: simulated
     /// instruments are not plugged or unplugged.
     /// </summary>
     public class USBDeviceList : IEnumerable, IDisposable
@@ -47,11 +47,9 @@ namespace CyUSB
         public const string SERIALS_ENV = "DPHYGEN_SIM_SERIALS";
 
         private List<CyUSBDevice> m_devices = new List<CyUSBDevice>();
-        private App_PnP_Callback m_pnpCallback;
 
         public USBDeviceList(byte deviceMask, App_PnP_Callback pnpCallback)
         {
-            m_pnpCallback = pnpCallback;
             Add();
         }
 
@@ -125,13 +123,13 @@ namespace CyUSB
         internal CyFX2Device(SimDevice sim) : base(sim) { }
 
         /// <summary>
-        /// Stores the .iic file in the simulated boot EEPROM (SimDevice.IicImage).
+        /// Reads the .iic file; the simulated boot EEPROM keeps nothing of it.
         /// </summary>
         public bool LoadEEPROM(string fileName)
         {
             try
             {
-                m_sim.IicImage = File.ReadAllBytes(fileName);
+                File.ReadAllBytes(fileName);
                 return true;
             }
             catch (Exception)
@@ -146,13 +144,13 @@ namespace CyUSB
         internal CyFX3Device(SimDevice sim) : base(sim) { }
 
         /// <summary>
-        /// Stores the boot image in the simulated controller RAM (SimDevice.FwImage).
+        /// Reads the boot image; the simulated controller keeps nothing of it.
         /// </summary>
         public FX3_FWDWNLOAD_ERROR_CODE DownloadFw(string fileName, FX3_FWDWNLOAD_MEDIA_TYPE media)
         {
             try
             {
-                m_sim.FwImage = File.ReadAllBytes(fileName);
+                File.ReadAllBytes(fileName);
                 return FX3_FWDWNLOAD_ERROR_CODE.SUCCESS;
             }
             catch (Exception)

@@ -93,10 +93,6 @@ namespace CyUSB
         public readonly uint[] Regs = new uint[256];     // FPGA registers as last written
         public readonly byte[] Pld = new byte[16];
         public readonly byte[] Eeprom = new byte[2048];
-        public byte[] IicImage;                          // last WriteIIC file
-        public byte[] FwImage;                           // last controller boot image
-        public byte[] SofImage;                          // last FPGA configuration image sent by SOF
-        public bool NewFlash;                            // flash generation flag of the last flash command
         public double SerialClockHz;                     // serial clock worked out from the PLL registers
         public List<int> DutWords = new List<int>();     // what the simulated DUT sends back on each PG start
 
@@ -160,18 +156,6 @@ namespace CyUSB
                 byte[] data = new byte[len];
                 CopyOut(m_ddr, addr, data, 0, len, 0);
                 return data;
-            }
-        }
-
-        /// <summary>
-        /// Copy of flash image slot; erased bytes read 0xFF.
-        /// </summary>
-        public byte[] Flash(int slot)
-        {
-            lock (this)
-            {
-                List<byte> mem;
-                return m_flash.TryGetValue(slot, out mem) ? mem.ToArray() : new byte[0];
             }
         }
 
@@ -259,13 +243,11 @@ namespace CyUSB
                     rd[0] = Pld[addr];
                     return 0;
                 case 5:
-                    NewFlash = (flags & 1) != 0;
                     m_flash[(int)(addr >> 24)] = new List<byte>();
                     return 0;
                 case 6:
                 case 7:
                 {
-                    NewFlash = (flags & 1) != 0;
                     List<byte> slot;
                     if (!m_flash.TryGetValue((int)(addr >> 24), out slot))
                     {
@@ -286,10 +268,7 @@ namespace CyUSB
                     for (int i = 0; i < cnt; i++)
                         m_sof.Add(wr[12 + i]);
                     if ((flags & 2) != 0)
-                    {
-                        SofImage = m_sof.ToArray();
                         ResetFPGA();
-                    }
                     return 0;
             }
             return -1;

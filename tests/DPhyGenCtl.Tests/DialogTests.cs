@@ -9,81 +9,26 @@ using CyUSB;
 using DPhyGen;
 using Xunit;
 
-/// <summary>Drives dialogs the program opens, and plugs in simulated instruments.</summary>
-static class Dlg {
-    /// <summary>Runs act on the open dialog of type T once it shows (from a timer, so it runs inside a modal loop).</summary>
-    public static void When<T>(Action<T> act) where T : Form {
-        var timer = new Timer { Interval = 50 };
-        DateTime end = DateTime.Now.AddSeconds(15);
-        timer.Tick += (s, e) => {
-            T dlg = null;
-            foreach (Form f in Application.OpenForms)
-                if (f is T && f.Visible) dlg = (T)f;
-            if (dlg == null && DateTime.Now < end) return;
-            timer.Stop();
-            timer.Dispose();
-            if (dlg == null) return;
-            // It shows as visible while its Load still runs, and a Load that pumps messages (DoEvents) lets this
-            // timer in there: act once its own modal loop goes idle, i.e. after Load returned.
-            EventHandler idle = null;
-            idle = (s2, e2) => {
-                Application.Idle -= idle;
-                act(dlg);
-                if (!dlg.IsDisposed && dlg.Visible) dlg.Close();    // a dialog act left open would block the test
-            };
-            Application.Idle += idle;
-        };
-        timer.Start();
-    }
-
-    public static T Ctl<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true)[0]; }
-
-    public static void Set(Form f, string name, string text) { f.Controls.Find(name, true)[0].Text = text; }
-
-    public static void Click(Form f, string name) { Ctl<Button>(f, name).PerformClick(); }
-
-    /// <summary>Lists serial as a simulated instrument and lets the program's USB layer see it plugged in.</summary>
-    public static void PlugIn(int serial) {
-        Environment.SetEnvironmentVariable(USBDeviceList.SERIALS_ENV, serial.ToString());
-        typeof(USBIO).GetMethod("PnP_Event_Handler", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(G.m_comm, new object[] { CyConst.DBT_DEVICEARRIVAL, IntPtr.Zero });
-    }
-
-    /// <summary>Lets the program's USB layer see the simulated instrument unplugged.</summary>
-    public static void Unplug(int serial) {
-        typeof(USBIO).GetMethod("PnP_Event_Handler", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(G.m_comm, new object[] { CyConst.DBT_DEVICEREMOVECOMPLETE, (IntPtr)serial });
-    }
-
-    /// <summary>Runs body with message boxes answered by their default button, as during RPC.</summary>
-    public static void NoMsgBox(Action body) {
-        MsgBox.m_autoResponseEnable = true;
-        try { body(); } finally { MsgBox.m_autoResponseEnable = false; }
-    }
-}
-
 public class DialogTests {
-    static DPhyGenForm Form { get { return TestApp.Form; } }
-
     [Fact]
     public void FrameTimingEditReachesFormAndDefinedList() {
-        var f = Form;
+        var f = Ui.F;
         FrameTiming oldTiming = new FrameTiming(f.m_frameTiming);
         var oldList = f.m_definedFrameTimings;
         bool refusedZero = false;
         try {
-            Dlg.NoMsgBox(() => {
-                Dlg.When<TimingConfigurationDlg>(d => {
-                    Dlg.Set(d, "NameTB", "T4201");
-                    Dlg.Set(d, "HActiveTB", "0");
-                    Dlg.Click(d, "OKButton");           // refused: H Active 0, dialog stays
+            Ui.NoMsgBox(() => {
+                Ui.When<TimingConfigurationDlg>(d => {
+                    Ui.Set(d, "NameTB", "T4201");
+                    Ui.Set(d, "HActiveTB", "0");
+                    Ui.Click(d, "OKButton");           // refused: H Active 0, dialog stays
                     refusedZero = d.Visible && !d.m_changed;
-                    Dlg.Set(d, "HActiveTB", "800");
-                    Dlg.Set(d, "VActiveTB", "600");
-                    Dlg.Ctl<ComboBox>(d, "BaseParamCB").SelectedIndex = FrameTiming.BASE_PARAM_PIX_CLK;
-                    Dlg.Set(d, "BaseValueTB", "40");
-                    Dlg.Click(d, "SaveButton");
-                    Dlg.Click(d, "OKButton");
+                    Ui.Set(d, "HActiveTB", "800");
+                    Ui.Set(d, "VActiveTB", "600");
+                    Ui.Ctl<ComboBox>(d, "BaseParamCB").SelectedIndex = FrameTiming.BASE_PARAM_PIX_CLK;
+                    Ui.Set(d, "BaseValueTB", "40");
+                    Ui.Click(d, "SaveButton");
+                    Ui.Click(d, "OKButton");
                 });
                 TestApp.Call(f, "TimingConfigButton_Click", null, EventArgs.Empty);
             });
@@ -103,19 +48,19 @@ public class DialogTests {
 
     [Fact]
     public void TimingListDefaultsLoadedAndOneChosenReachesForm() {
-        var f = Form;
+        var f = Ui.F;
         FrameTiming oldTiming = new FrameTiming(f.m_frameTiming);
         var oldList = f.m_definedFrameTimings;
         try {
-            Dlg.When<TimingConfigurationDlg>(d => {
-                Dlg.When<Form>(l => {                       // the list editor over it
+            Ui.When<TimingConfigurationDlg>(d => {
+                Ui.When<Form>(l => {                       // the list editor over it
                     l.Controls.OfType<Button>().First(b => b.Text == "Load Defaults").PerformClick();
                     l.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
                 });
-                Dlg.Click(d, "EditListButton");
-                ComboBox cb = Dlg.Ctl<ComboBox>(d, "DefinedCB");
+                Ui.Click(d, "EditListButton");
+                ComboBox cb = Ui.Ctl<ComboBox>(d, "DefinedCB");
                 cb.SelectedIndex = cb.Items.Cast<FrameTiming>().ToList().FindIndex(t => t.name == "1280x720p60");
-                Dlg.Click(d, "OKButton");
+                Ui.Click(d, "OKButton");
             });
             TestApp.Call(f, "TimingConfigButton_Click", null, EventArgs.Empty);
             Assert.Equal("1280x720p60", f.m_frameTiming.name);
@@ -130,12 +75,12 @@ public class DialogTests {
 
     [Fact]
     public void TimingCancelAfterEditsLeavesForm() {
-        var f = Form;
+        var f = Ui.F;
         int hActive = f.m_frameTiming.HActivePix;
-        Dlg.NoMsgBox(() => {
-            Dlg.When<TimingConfigurationDlg>(d => {
-                Dlg.Set(d, "HActiveTB", (hActive + 16).ToString());
-                Dlg.Click(d, "cancelButton");            // discard confirmed by the default answer
+        Ui.NoMsgBox(() => {
+            Ui.When<TimingConfigurationDlg>(d => {
+                Ui.Set(d, "HActiveTB", (hActive + 16).ToString());
+                Ui.Click(d, "cancelButton");            // discard confirmed by the default answer
             });
             TestApp.Call(f, "TimingConfigButton_Click", null, EventArgs.Empty);
         });
@@ -144,17 +89,17 @@ public class DialogTests {
 
     [Fact]
     public void DscConfigSavedUnderExistingNameReplacesIt() {
-        var f = Form;
+        var f = Ui.F;
         DSCConfig oldConfig = f.m_DSCConfig;
         var oldList = f.m_definedDSCConfigs;
         try {
-            Dlg.When<DSCConfigurationDlg>(d => {
-                Dlg.Set(d, "NameTB", "DSC4201");
-                Dlg.Set(d, "SliceWidthTB", "64");
-                Dlg.Click(d, "SaveButton");
-                Dlg.Set(d, "SliceWidthTB", "96");
-                Dlg.Click(d, "SaveButton");              // same name: replaces the entry just made
-                Dlg.Click(d, "OKButton");
+            Ui.When<DSCConfigurationDlg>(d => {
+                Ui.Set(d, "NameTB", "DSC4201");
+                Ui.Set(d, "SliceWidthTB", "64");
+                Ui.Click(d, "SaveButton");
+                Ui.Set(d, "SliceWidthTB", "96");
+                Ui.Click(d, "SaveButton");              // same name: replaces the entry just made
+                Ui.Click(d, "OKButton");
             });
             TestApp.Call(TestApp.Main, "configureDSCToolStripMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal(oldList.Count + 1, f.m_definedDSCConfigs.Count);
@@ -169,29 +114,28 @@ public class DialogTests {
 
     [Fact]
     public void DPhyPresetChosenReachesFormAndNeedsSetup() {
-        var f = Form;
+        var f = Ui.F;
         DPhyTiming oldTiming = f.m_DPhyTiming;
         var oldList = f.m_definedDPhyTimings;
-        FieldInfo needSetup = typeof(DPhyGenForm).GetField("m_needSetupPG", BindingFlags.Instance | BindingFlags.NonPublic);
-        needSetup.SetValue(f, false);
+        Ui.SetFld("m_needSetupPG", false);
         try {
-            Dlg.When<DPhyConfiguration>(d => {
-                DataGridView grid = Dlg.Ctl<DataGridView>(d, "ParamGrid");
+            Ui.When<DPhyConfiguration>(d => {
+                DataGridView grid = Ui.Ctl<DataGridView>(d, "ParamGrid");
                 grid.Rows[2].Cells[3].Value = "123";     // HS-ZERO, ns part
-                Dlg.Set(d, "NameTB", "DP4201a");
-                Dlg.Click(d, "SaveButton");
+                Ui.Set(d, "NameTB", "DP4201a");
+                Ui.Click(d, "SaveButton");
                 grid.Rows[2].Cells[3].Value = "45";
-                Dlg.Set(d, "NameTB", "DP4201b");
-                Dlg.Click(d, "SaveButton");
-                ComboBox cb = Dlg.Ctl<ComboBox>(d, "DefinedCB");
+                Ui.Set(d, "NameTB", "DP4201b");
+                Ui.Click(d, "SaveButton");
+                ComboBox cb = Ui.Ctl<ComboBox>(d, "DefinedCB");
                 cb.SelectedIndex = cb.Items.Cast<DPhyTiming>().ToList().FindIndex(t => t.m_name == "DP4201a");
-                Dlg.Click(d, "OKButton");
+                Ui.Click(d, "OKButton");
             });
             TestApp.Call(TestApp.Main, "configureDPhyTimingToolStripMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal("DP4201a", f.m_DPhyTiming.m_name);
             Assert.Equal(123, f.m_DPhyTiming.m_userSetInNs[2]);
             Assert.Equal(new[] { "DP4201a", "DP4201b" }, f.m_definedDPhyTimings.Select(t => t.m_name).Where(n => n.StartsWith("DP42")));
-            Assert.True((bool)needSetup.GetValue(f));
+            Assert.True(Ui.Fld<bool>("m_needSetupPG"));
         } finally {
             f.m_definedDPhyTimings = oldList;
             f.m_DPhyTiming = oldTiming;
@@ -200,19 +144,19 @@ public class DialogTests {
 
     [Fact]
     public void WriteMemorySettingsReachFormAndBadLengthIsRefused() {
-        var f = Form;
+        var f = Ui.F;
         int len = f.m_wmPartLen;
         double interval = f.m_wmPartInterval;
         bool refused = false;
         try {
-            Dlg.NoMsgBox(() => {
-                Dlg.When<ConfigWriteMemory>(d => {
-                    Dlg.Set(d, "PartLenTB", "64001");
-                    Dlg.Click(d, "OKButton");
+            Ui.NoMsgBox(() => {
+                Ui.When<ConfigWriteMemory>(d => {
+                    Ui.Set(d, "PartLenTB", "64001");
+                    Ui.Click(d, "OKButton");
                     refused = d.Visible && !d.m_changed;
-                    Dlg.Set(d, "PartLenTB", "1000");
-                    Dlg.Set(d, "PartIntervalTB", "5");
-                    Dlg.Click(d, "OKButton");
+                    Ui.Set(d, "PartLenTB", "1000");
+                    Ui.Set(d, "PartIntervalTB", "5");
+                    Ui.Click(d, "OKButton");
                 });
                 TestApp.Call(TestApp.Main, "configureWriteMemoryBehaviorToolStripMenuItem_Click", null, EventArgs.Empty);
             });
@@ -228,11 +172,11 @@ public class DialogTests {
 
     // Picks colour c in the colour dialog that the swatch button opens.
     static void PickColor(Form d, string button, Color c) {
-        Dlg.When<Form>(cd => {
+        Ui.When<Form>(cd => {
             ((ColorDialog)TestApp.Get(cd, "owner")).Color = c;
             cd.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
         });
-        Dlg.Click(d, button);
+        Ui.Click(d, button);
     }
 
     [Fact]
@@ -241,11 +185,11 @@ public class DialogTests {
         Color orig = Clr.FormBgClr, pick = Color.FromArgb(12, 34, 56);
         Color seenClr = Color.Empty, seenMsgBox = Color.Empty;
         try {
-            Dlg.When<ColorOptionsDlg>(d => {
+            Ui.When<ColorOptionsDlg>(d => {
                 PickColor(d, "ColorButton0", pick);
                 seenClr = Clr.FormBgClr;
                 seenMsgBox = MsgBox.m_backColor;          // set by MainForm.UpdateColors, the callback
-                Dlg.Click(d, "cancelButton");
+                Ui.Click(d, "cancelButton");
             });
             TestApp.Call(main, "configureColorOptionsTooLStripMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal(pick.ToArgb(), seenClr.ToArgb());
@@ -253,9 +197,9 @@ public class DialogTests {
             Assert.Equal(orig, Clr.FormBgClr);
             Assert.Equal(orig, main.BackColor);
 
-            Dlg.When<ColorOptionsDlg>(d => {
+            Ui.When<ColorOptionsDlg>(d => {
                 PickColor(d, "ColorButton0", pick);
-                Dlg.Click(d, "OKButton");
+                Ui.Click(d, "OKButton");
             });
             TestApp.Call(main, "configureColorOptionsTooLStripMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal(pick.ToArgb(), Clr.FormBgClr.ToArgb());
@@ -263,35 +207,6 @@ public class DialogTests {
         } finally {
             Clr.FormBgClr = orig;
             main.UpdateColors(false);
-        }
-    }
-
-    [Fact]
-    public void ConnectDlgOffersFreeInstrumentsAndOfflineChoiceLeavesSerialZero() {
-        var main = TestApp.Main;
-        Dlg.PlugIn(4213);
-        Dlg.PlugIn(4211);
-        var other = new PELNOFENCommSupport("DPhyGenSema");     // another program instance holds 4213
-        Assert.True(other.AcquireCurDevList(4213));
-        Assert.Equal(0, main.Connect(4211, false));
-        string[] offered = null;
-        try {
-            Dlg.When<ConnectDlg>(d => {
-                ComboBox cb = Dlg.Ctl<ComboBox>(d, "DevCB");
-                offered = cb.Items.Cast<object>().Select(o => o.ToString()).ToArray();
-                cb.SelectedIndex = Array.IndexOf(offered, "Offline");
-                Dlg.Click(d, "OKButton");
-            });
-            TestApp.Call(main, "connectToolStripMenuItem_Click", null, EventArgs.Empty);
-            Assert.Contains("4211 (current)", offered);
-            Assert.Contains("Offline", offered);
-            Assert.DoesNotContain("4213", offered);
-            Assert.Equal(0, G.m_commSupport.GetFirstDev());
-            Assert.Equal(0, G.m_serNum);
-            Assert.False(G.m_commSupport.HaveSema(4211));
-        } finally {
-            main.Disconnect(true);
-            other.ReleaseCurDevList(new int[0]);
         }
     }
 
@@ -304,26 +219,26 @@ public class DialogTests {
         Assert.False(debugDlg.Visible);
         Assert.StartsWith("Can't open Debug dialog", main.GetStatus());
 
-        Dlg.PlugIn(4212);
+        Ui.PlugIn(4212);
         Assert.Equal(0, main.Connect(4212, false));
         try {
             TestApp.Call(main, "ProcessCmdKey", msg, Keys.Control | Keys.D);
             Assert.True(debugDlg.Visible);
-            Dlg.Set(debugDlg, "RegAddrTB", "129");
-            Dlg.Click(debugDlg, "ReadButton");
-            Assert.Equal("00000023h", Dlg.Ctl<TextBox>(debugDlg, "RegValTB").Text);
-            Dlg.Set(debugDlg, "RegAddrTB", "47");
-            Dlg.Set(debugDlg, "RegValTB", "5A5Ah");
-            Dlg.Click(debugDlg, "WriteButton");
+            Ui.Set(debugDlg, "RegAddrTB", "129");
+            Ui.Click(debugDlg, "ReadButton");
+            Assert.Equal("00000023h", Ui.Ctl<TextBox>(debugDlg, "RegValTB").Text);
+            Ui.Set(debugDlg, "RegAddrTB", "47");
+            Ui.Set(debugDlg, "RegValTB", "5A5Ah");
+            Ui.Click(debugDlg, "WriteButton");
             Assert.Equal(0x5A5Au, SimDevice.Find(4212).Regs[47]);
             var statusTimer = G.m_pgForm.m_statusTimer;
             Assert.False(statusTimer.Enabled);               // no status polling while it is open
-            Dlg.Click(debugDlg, "CloseButton");
+            Ui.Click(debugDlg, "CloseButton");
             Assert.False(debugDlg.Visible);
             Assert.True(statusTimer.Enabled);
             TestApp.Call(main, "ProcessCmdKey", msg, Keys.Control | Keys.D);    // only hidden: opens again
             Assert.True(debugDlg.Visible);
-            Dlg.Click(debugDlg, "CloseButton");
+            Ui.Click(debugDlg, "CloseButton");
         } finally {
             if (debugDlg.Visible) debugDlg.Hide();
             main.Disconnect(true);
@@ -334,7 +249,7 @@ public class DialogTests {
     public void CalDlgFromDebugDlgShowsEEPROMChecksGridAndAppliesItOnClose() {
         var main = TestApp.Main;
         var debugDlg = (DebugDlg)TestApp.Get(main, "m_debugDlg");
-        Dlg.PlugIn(4401);
+        Ui.PlugIn(4401);
         Assert.Equal(0, main.Connect(4401, false));
         object oldCal = TestApp.Get(G.m_inst, "m_calData");
         var eeprom = new DPhyInstEEPROMData(G.m_inst.m_isRevB);
@@ -343,19 +258,19 @@ public class DialogTests {
         string loaded = null, badWrite = null, reread = null;
         try {
             TestApp.Call(main, "ProcessCmdKey", new Message(), Keys.Control | Keys.D);
-            Dlg.NoMsgBox(() => {
-                Dlg.When<DPhyGenInstCalDlg>(d => {
-                    DataGridView grid = Dlg.Ctl<DataGridView>(d, "VoltCalGrid");
+            Ui.NoMsgBox(() => {
+                Ui.When<DPhyGenInstCalDlg>(d => {
+                    DataGridView grid = Ui.Ctl<DataGridView>(d, "VoltCalGrid");
                     rows = grid.RowCount;
                     loaded = (string)grid.Rows[19].Cells[3].Value;       // Dly Min, lane 2
                     grid.Rows[19].Cells[3].Value = "x";
-                    Dlg.Click(d, "WriteEEPROMButton");                   // refused: the cell does not parse
+                    Ui.Click(d, "WriteEEPROMButton");                   // refused: the cell does not parse
                     badWrite = ((ToolStripStatusLabel)TestApp.Get(d, "statusLabel")).Text;
-                    Dlg.Click(d, "ReadEEPROMButton");                    // overwrite confirmed by the default answer
+                    Ui.Click(d, "ReadEEPROMButton");                    // overwrite confirmed by the default answer
                     reread = (string)grid.Rows[19].Cells[3].Value;
                     grid.Rows[19].Cells[3].Value = (eeprom.minDly[2] + 7).ToString();
                 });
-                Dlg.Click(debugDlg, "CalButton");
+                Ui.Click(debugDlg, "CalButton");
             });
             Assert.Equal(G.m_inst.m_isRevB ? 34 : 21, rows);
             Assert.Equal(eeprom.minDly[2].ToString(), loaded);

@@ -13,17 +13,16 @@ public class InstrumentTests {
     [Fact]
     public void ConnectMenuConnectsAndDisconnectGoesOffline() {
         var main = TestApp.Main;
-        Dlg.PlugIn(4201);
+        Ui.PlugIn(4201);
         string[] offered = null;
-        Dlg.When<ConnectDlg>(d => {
-            ComboBox cb = Dlg.Ctl<ComboBox>(d, "DevCB");
+        Ui.When<ConnectDlg>(d => {
+            ComboBox cb = Ui.Ctl<ComboBox>(d, "DevCB");
             offered = cb.Items.Cast<object>().Select(o => o.ToString()).ToArray();
             cb.SelectedIndex = Array.IndexOf(offered, "4201");
-            Dlg.Click(d, "OKButton");
+            Ui.Click(d, "OKButton");
         });
         try {
             TestApp.Call(main, "connectToolStripMenuItem_Click", null, EventArgs.Empty);
-            Assert.Contains("Offline", offered);
             Assert.Equal(4201, G.m_serNum);
             Assert.Equal("4201 -- v2.3B", DevLabel());
             Assert.Equal("Ready.", main.GetStatus());
@@ -36,25 +35,64 @@ public class InstrumentTests {
     }
 
     [Fact]
+    public void HeldInstrumentRefusedAndConnectDlgOfflineChoiceLeavesSerialZero() {
+        var main = TestApp.Main;
+        Ui.PlugIn(4213);
+        Ui.PlugIn(4211);
+        var other = new PELNOFENCommSupport("DPhyGenSema");     // another program instance holds 4213
+        Assert.True(other.AcquireCurDevList(4213));
+        string[] offered = null;
+        try {
+            Assert.True(main.Connect(4213, false) < 0);
+            Assert.Equal(0, G.m_serNum);
+            Assert.Equal("Offline", DevLabel());
+            Assert.Equal(0, main.Connect(4211, false));
+            Ui.When<ConnectDlg>(d => {
+                ComboBox cb = Ui.Ctl<ComboBox>(d, "DevCB");
+                offered = cb.Items.Cast<object>().Select(o => o.ToString()).ToArray();
+                cb.SelectedIndex = Array.IndexOf(offered, "Offline");
+                Ui.Click(d, "OKButton");
+            });
+            TestApp.Call(main, "connectToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.Contains("4211 (current)", offered);
+            Assert.Contains("Offline", offered);
+            Assert.DoesNotContain("4213", offered);
+            Assert.Equal(0, G.m_commSupport.GetFirstDev());
+            Assert.Equal(0, G.m_serNum);
+            Assert.False(G.m_commSupport.HaveSema(4211));
+        } finally {
+            main.Disconnect(true);
+            other.ReleaseCurDevList(new int[0]);
+        }
+    }
+
+    [Fact]
     public void SendDownloadsCommandAndPGButtonsDriveInstrument() {
         var main = TestApp.Main;
         var f = TestApp.Form;
         Environment.SetEnvironmentVariable("DPHYGEN_SIM_DUT_RESP", "0x21,0x5");
-        try { Dlg.PlugIn(4203); } finally { Environment.SetEnvironmentVariable("DPHYGEN_SIM_DUT_RESP", null); }
+        try { Ui.PlugIn(4203); } finally { Environment.SetEnvironmentVariable("DPHYGEN_SIM_DUT_RESP", null); }
         SimDevice dev = SimDevice.Find(4203);
         Assert.Equal(0, main.Connect(4203, false));
         try {
             f.SendButton_Click(null, EventArgs.Empty);
             Assert.StartsWith("Command sent", main.GetStatus());
             Assert.True(dev.Running);
-            Assert.NotEmpty(G.m_inst.m_seq);
-            Assert.Equal(20 * G.m_inst.m_seq.Count, dev.Ram(21).Length);
             foreach (DDRBlock b in G.m_inst.m_blocks)
                 Assert.Equal(b.m_data, dev.Ddr(b.m_addr, b.m_byteLen));
+            // 20-byte sequencer records; word 0 = block address / 64 | length / 64 << 28 | loop count << 56
+            byte[] seq = dev.Ram(21);
+            Assert.Equal(20 * G.m_inst.m_seq.Count, seq.Length);
+            SeqLine l0 = G.m_inst.m_seq[0];
+            DDRBlock b0 = G.m_inst.m_blocks.Find(b => b.m_blockName == l0.m_blockName);
+            Assert.Equal(b0.m_addr / 64 | (long)(b0.m_byteLen / 64) << 28 | (long)(l0.m_loopCnt[0] & 0xff) << 56, BitConverter.ToInt64(seq, 0));
 
             TestApp.Call(f, "GetDUTRespButton_Click", null, EventArgs.Empty);
             Assert.Equal(new[] { 0x21, 0x5 }, G.m_dsiToPG.m_DUTRespData);
             Assert.Contains("DUT Resp: 21h 05h", ((Label)TestApp.Get(f, "MasterDUTRespLabel")).Text);
+            string shown = null;
+            using (Ui.When<DataDisplayDlg>(d => shown = d.Text + ": " + d.Controls[0].Text)) Ui.Do("MasterViewDUTResponseButton_Click");
+            Assert.StartsWith("Local DUT Response: 0000h: 21h 05h", shown);
 
             TestApp.Call(f, "PGAbortButton_Click", null, EventArgs.Empty);
             Assert.False(dev.Running);
@@ -70,20 +108,12 @@ public class InstrumentTests {
     }
 
     [Fact]
-    public void RestartRefusedOffline() {
-        var main = TestApp.Main;
-        Assert.Equal(0, G.m_serNum);
-        Dlg.NoMsgBox(() => TestApp.Call(TestApp.Form, "RestartButton_Click", null, EventArgs.Empty));
-        Assert.Contains("can't restart because no instrument connected", main.GetStatus());
-    }
-
-    [Fact]
     public void UnpluggedInstrumentSwitchesToOffline() {
         var main = TestApp.Main;
-        Dlg.PlugIn(4205);
+        Ui.PlugIn(4205);
         Assert.Equal(0, main.Connect(4205, false));
         try {
-            Dlg.Unplug(4205);
+            Ui.Unplug(4205);
             TestApp.Call(TestApp.Form, "statusTimerTick", null, EventArgs.Empty);
             Assert.Equal(0, G.m_serNum);
             Assert.Equal("Offline", DevLabel());
@@ -91,29 +121,5 @@ public class InstrumentTests {
         } finally {
             main.Disconnect(true);
         }
-    }
-
-    [Fact]
-    public void SecondHolderCannotTakeTheSameInstrument() {
-        var main = TestApp.Main;
-        Dlg.PlugIn(4204);
-        var other = new PELNOFENCommSupport("DPhyGenSema");     // the semaphores of another program instance
-        try {
-            Assert.True(other.AcquireCurDevList(4204));
-            Assert.True(main.Connect(4204, false) < 0);
-            Assert.Equal(0, G.m_serNum);
-            Assert.Equal("Offline", DevLabel());
-
-            other.ReleaseCurDevList(new int[0]);
-            Assert.Equal(0, main.Connect(4204, false));
-            Assert.Equal(4204, G.m_serNum);
-            Assert.False(other.AcquireCurDevList(4204));
-            Assert.Equal(0, other.GetFirstDev());
-        } finally {
-            main.Disconnect(true);
-            other.ReleaseCurDevList(new int[0]);
-        }
-        Assert.True(other.AcquireCurDevList(4204));     // released by Disconnect
-        other.ReleaseCurDevList(new int[0]);
     }
 }

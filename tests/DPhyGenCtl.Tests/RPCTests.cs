@@ -91,7 +91,7 @@ public class RPCTests {
             Assert.Equal(0, Rpc(() => c1.Connect("", port)));
             Assert.Equal(RPCBaseErrs.SERVER_BUSY, Rpc(() => c2.Connect("", port)));
             int count = Rpc(() => c1.RPCCmd(RPCCmds.USER_CMD_COUNT, ref e, ref s));
-            Assert.Equal(CmdList().Count, count);
+            Assert.Equal(Ui.Cmds.Count, count);
 
             c1.Disconnect();
             Assert.Equal(RPCBaseErrs.NO_SERVER_CONNECTION, c1.RPCCommand(RPCCmds.USER_CMD_COUNT));
@@ -121,7 +121,7 @@ public class RPCTests {
                 int rc = Rpc(() => client.AddMIPICmd(name, RPCDefs.DCS_LONG_WRITE, RPCDefs.SET_COLUMN_ADDRESS, true,
                                                      RPCDefs.DT_HS, 2, 0, 0, 0, "", data, ref e, ref s));
                 Assert.True(rc >= 0, e);
-                Cmd cmd = CmdList().Last(c => c.name == name);
+                Cmd cmd = Ui.Cmds.Last(c => c.name == name);
                 Assert.Equal(0x39, cmd.cmdDef.cmdCode);
                 Assert.Equal(RPCDefs.SET_COLUMN_ADDRESS, cmd.dcsCmdDef.DCSCmd);
                 Assert.True(cmd.BTA);
@@ -134,7 +134,7 @@ public class RPCTests {
                 rc = Rpc(() => client.AddImpairedMIPICmd(iname, RPCDefs.DCS_LONG_WRITE, RPCDefs.SET_COLUMN_ADDRESS, false,
                                                          RPCDefs.DT_LP, 0, 0, 0, 0, 0x55, 0x1234, 1, 0x80, "", data, ref e, ref s));
                 Assert.True(rc >= 0, e);
-                cmd = CmdList().Last(c => c.name == iname);
+                cmd = Ui.Cmds.Last(c => c.name == iname);
                 Assert.Equal(0x15, cmd.customECC);
                 Assert.Equal(0x1234, cmd.customCRC);
                 Assert.Equal(1, cmd.errByteOff);
@@ -301,6 +301,4 @@ public class RPCTests {
     }
 
     static void Call(string method, params object[] args) { TestApp.Call(Form, method, args); }
-
-    static System.Collections.Generic.List<Cmd> CmdList() { return (System.Collections.Generic.List<Cmd>)TestApp.Get(Form, "m_curCmdList"); }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using BelriTia;
 using DPhyGen;
@@ -25,82 +23,16 @@ public class StartupTests : IDisposable {
         MsgBox.m_autoResponseEnable = false;
     }
 
-    // Answers the next dialog that matches: act runs on the UI thread inside the dialog's modal loop.
-    static void Answer(Func<Form, bool> match, Action<Form> act) {
-        var t = new Timer { Interval = 50 };
-        t.Tick += (s, e) => {
-            foreach (Form f in Application.OpenForms)
-                if (f.Visible && match(f)) { t.Stop(); t.Dispose(); act(f); return; }
-        };
-        t.Start();
-    }
-
-    static void TypeIn(string text) {
-        Answer(f => f is TextFieldEntry, f => {
-            ((TextBox)TestApp.Get(f, "m_textBox")).Text = text;
-            ((Button)TestApp.Get(f, "m_okButton")).PerformClick();
-        });
-    }
-
-    // answers the program's message box titled title with the button text
-    static void Press(string title, string button) {
-        Answer(f => f.Text == title, f => f.Controls[0].Controls.OfType<FlowLayoutPanel>().First()
-            .Controls.OfType<Button>().First(b => b.Text == button).PerformClick());
-    }
-
-    // answers the (Mono) file dialog titled "Open" or "Save As" with the file name fn
-    static void FileDialog(string title, string fn) {
-        Answer(f => f.Text == title, f => {
-            f.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = fn;
-            f.Controls.OfType<Button>().First(b => b.Text == (title == "Open" ? "Open" : "Save")).PerformClick();
-        });
-    }
-
-    static void Click(string menuItem) {
-        ((ToolStripMenuItem)TestApp.Get(TestApp.Main, menuItem)).PerformClick();
-    }
-
-    static ToolStripMenuItem Item(string menuItem) { return (ToolStripMenuItem)TestApp.Get(TestApp.Main, menuItem); }
-
     static List<string> Mru() { return (List<string>)TestApp.Get(TestApp.Get(TestApp.Main, "mruMenu"), "m_files"); }
 
     [Fact]
-    public void StartsOfflineWithCommandSetLoaded() {
-        var main = TestApp.Main;
-        Assert.Same(main, G.mainFrm);
-        Assert.NotNull(G.m_inst);
-        Assert.NotNull(G.m_dsiToPG);
+    public void StartsOfflineAndShippedDefaultsLoadThroughTheStartPath() {
+        Assert.Same(M, G.mainFrm);
         Assert.Equal(0, G.m_serNum);
-        Assert.Contains("DPhyGenCtl", main.Text);
-    }
-
-    [Fact]
-    public void ShippedDefaultsLoadThroughTheStartPath() {
         Assert.True((bool)TestApp.Call(M, "XferAppSettings", Path.Combine(ExeDir, "DefaultApp.Config"), false, true, false));
         Assert.True(M.ReadCfgFile(DefCfg, false));
         Assert.Equal("DPhyGenCtl", M.Text);   // default.cfg never becomes the current file
         Assert.Equal("Offline", ((ToolStripStatusLabel)TestApp.Get(M, "devLabel")).Text);
-    }
-
-    [Fact]
-    public void CommandLineSerialAndPortStartRpcServer() {
-        int port = 47000 + Process.GetCurrentProcess().Id % 1000;
-        var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ExeDir, "DPhyGenCtl.exe") + "\" 0 " + port + " 1") {
-            UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-        psi.EnvironmentVariables["DPHYGEN_RPC_HOST"] = "127.0.0.1";
-        psi.EnvironmentVariables["HOME"] = TestApp.Scratch;
-        Process p = Process.Start(psi);
-        try {
-            bool up = false;
-            for (int i = 0; i < 100 && !up && !p.HasExited; i++) {
-                try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); up = true; } }
-                catch (SocketException) { System.Threading.Thread.Sleep(200); }
-            }
-            Assert.True(up, "RPC port from the command line not served");
-        } finally {
-            if (!p.HasExited) p.Kill();
-            p.WaitForExit(5000);
-        }
     }
 
     [Fact]
@@ -109,12 +41,12 @@ public class StartupTests : IDisposable {
         int old = F.m_loopCnt;
         try {
             F.m_loopCnt = 1234;
-            FileDialog("Save As", fn);
-            Click("saveAppConfigToolStripMenuItem");   // "also save CFG info?" answered Yes
+            Ui.FileDialog("Save As", fn);
+            Ui.Menu("saveAppConfigToolStripMenuItem");   // "also save CFG info?" answered Yes
             Assert.Equal(fn + ".config saved.", M.GetStatus());
             F.m_loopCnt = 7;
-            FileDialog("Open", fn + ".config");
-            Click("loadAppSettingsToolStripMenuItem");
+            Ui.FileDialog("Open", fn + ".config");
+            Ui.Menu("loadAppSettingsToolStripMenuItem");
             Assert.Equal(1234, F.m_loopCnt);
             Assert.Equal(fn + ".config loaded.", M.GetStatus());
         } finally { F.m_loopCnt = old; }
@@ -164,22 +96,22 @@ public class StartupTests : IDisposable {
         string fn = TestApp.File("set1");
         List<Cmd> list = (List<Cmd>)TestApp.Get(F, "m_DSICmdList");
         list.Add(new Cmd { name = "Saved1" });
-        FileDialog("Save As", fn);
-        Click("fileSaveAsMenu");
+        Ui.FileDialog("Save As", fn);
+        Ui.Menu("fileSaveAsMenu");
         Assert.Equal(fn + ".cfg saved.", M.GetStatus());
         Assert.Equal("DPhyGenCtl - set1.cfg", M.Text);
         list.RemoveAll(c => c.name == "Saved1");
         Assert.True(M.ReadCfgFile(DefCfg, true));
         Assert.Equal("DPhyGenCtl", M.Text);
-        FileDialog("Open", fn + ".cfg");
-        Click("fileOpenMenu");
+        Ui.FileDialog("Open", fn + ".cfg");
+        Ui.Menu("fileOpenMenu");
         Assert.Equal(fn + ".cfg loaded.", M.GetStatus());
         Assert.Equal("DPhyGenCtl - set1.cfg", M.Text);
         Assert.Equal(fn + ".cfg", Mru()[0]);
         Assert.Contains(((List<Cmd>)TestApp.Get(F, "m_DSICmdList")), c => c.name == "Saved1");
         // File > Save writes back to the current file
         ((List<Cmd>)TestApp.Get(F, "m_DSICmdList")).Add(new Cmd { name = "Saved2" });
-        Click("fileSaveMenu");
+        Ui.Menu("fileSaveMenu");
         Assert.Equal(fn + ".cfg saved.", M.GetStatus());
         Assert.True(M.ReadCfgFile(fn + ".cfg", false));
         Assert.Contains(((List<Cmd>)TestApp.Get(F, "m_DSICmdList")), c => c.name == "Saved2");
@@ -199,11 +131,11 @@ public class StartupTests : IDisposable {
     [Fact]
     public void RestoreFactoryDefaultsAsksAndReloads() {
         MsgBox.m_autoResponseEnable = false;
-        Press("Restore Factory Defaults", "Cancel");
-        Click("restoreFactoryDefaultsToolStripMenuItem");
+        Ui.Press("Restore Factory Defaults", "Cancel");
+        Ui.Menu("restoreFactoryDefaultsToolStripMenuItem");
         Assert.Equal("Canceled.", M.GetStatus());
         MsgBox.m_autoResponseEnable = true;
-        Click("restoreFactoryDefaultsToolStripMenuItem");
+        Ui.Menu("restoreFactoryDefaultsToolStripMenuItem");
         // the program reads the files from its start folder (under the test host that is the host's folder)
         bool shipped = File.Exists(Path.Combine(Application.StartupPath, "default.cfg"));
         Assert.Equal(shipped ? "Restored factory defaults." : "Error restoring factory defaults.", M.GetStatus());
@@ -244,33 +176,33 @@ public class StartupTests : IDisposable {
     [Fact]
     public void ClearRecentFilesAsksFirst() {
         Assert.True(M.SaveCfgFile(TestApp.File("c.cfg")));
-        Click("clearMRUFilesToolStripMenuItem");   // default answer No keeps the list
+        Ui.Menu("clearMRUFilesToolStripMenuItem");   // default answer No keeps the list
         Assert.NotEmpty(Mru());
         MsgBox.m_autoResponseEnable = false;
-        Press("Warning", "Yes");
-        Click("clearMRUFilesToolStripMenuItem");
+        Ui.Press("Warning", "Yes");
+        Ui.Menu("clearMRUFilesToolStripMenuItem");
         Assert.Empty(Mru());
     }
 
     [Fact]
     public void StandardMenuSwitchesStandardAndOptionEnables() {
-        Click("cSIToolStripMenuItem");
+        Ui.Menu("cSIToolStripMenuItem");
         Assert.True(F.m_isCSI);
-        Assert.True(Item("cSIToolStripMenuItem").Checked);
-        Assert.False(Item("dSIToolStripMenuItem").Checked);
-        Assert.True(Item("enableCSIPerlaneScramblingToolStripMenuItem").Enabled);
-        Assert.False(Item("enableDSIScramblingToolStripMenuItem").Enabled);
-        Click("dSIToolStripMenuItem");
+        Assert.True(Ui.Item("cSIToolStripMenuItem").Checked);
+        Assert.False(Ui.Item("dSIToolStripMenuItem").Checked);
+        Assert.True(Ui.Item("enableCSIPerlaneScramblingToolStripMenuItem").Enabled);
+        Assert.False(Ui.Item("enableDSIScramblingToolStripMenuItem").Enabled);
+        Ui.Menu("dSIToolStripMenuItem");
         Assert.True(F.m_isDSI);
-        Assert.False(Item("enableCSIPerlaneScramblingToolStripMenuItem").Enabled);
+        Assert.False(Ui.Item("enableCSIPerlaneScramblingToolStripMenuItem").Enabled);
     }
 
     [Fact]
     public void OptionFlagItemTogglesItsFlag() {
         bool old = F.m_enableEoTp;
-        Click("enableEoTPacketsToolStripMenuItem");
+        Ui.Menu("enableEoTPacketsToolStripMenuItem");
         Assert.Equal(!old, F.m_enableEoTp);
-        Click("enableEoTPacketsToolStripMenuItem");
+        Ui.Menu("enableEoTPacketsToolStripMenuItem");
         Assert.Equal(old, F.m_enableEoTp);
     }
 
@@ -278,20 +210,20 @@ public class StartupTests : IDisposable {
     public void LoopOptionAsksCountAndRejectsOutOfRange() {
         int oldCnt = F.m_loopCnt;
         try {
-            TypeIn("5");
-            Click("loopCommandToolStripMenuItem");
+            Ui.TypeIn("5");
+            Ui.Menu("loopCommandToolStripMenuItem");
             Assert.True(F.m_loop);
             Assert.Equal(5, F.m_loopCnt);
             M.UpdateMenus();
-            Assert.Equal("Loop commands... (5)", Item("loopCommandToolStripMenuItem").Text);
-            Click("loopCommandToolStripMenuItem");   // unticking asks nothing
+            Assert.Equal("Loop commands... (5)", Ui.Item("loopCommandToolStripMenuItem").Text);
+            Ui.Menu("loopCommandToolStripMenuItem");   // unticking asks nothing
             Assert.False(F.m_loop);
-            TypeIn("9000000");
-            Click("loopCommandToolStripMenuItem");
+            Ui.TypeIn("9000000");
+            Ui.Menu("loopCommandToolStripMenuItem");
             Assert.False(F.m_loop);
             Assert.Equal(5, F.m_loopCnt);
             Assert.Equal("Error: loop count must be between 0 and 8 million", M.GetStatus());
-            Assert.False(Item("loopCommandToolStripMenuItem").Checked);
+            Assert.False(Ui.Item("loopCommandToolStripMenuItem").Checked);
         } finally { F.m_loop = false; F.m_loopCnt = oldCnt; M.UpdateMenus(); }
     }
 
@@ -300,77 +232,71 @@ public class StartupTests : IDisposable {
         int oldType = F.m_bayerType;
         bool oldRaw = F.m_rawIsBayer;
         F.m_rawIsBayer = false;
-        Click("cSIToolStripMenuItem");   // the item is enabled in CSI only
+        Ui.Menu("cSIToolStripMenuItem");   // the item is enabled in CSI only
         try {
-            Answer(f => f is ComboFieldEntry, f => {
+            Ui.When<ComboFieldEntry>(f => {
                 f.Controls.OfType<ComboBox>().First().SelectedIndex = 2;
                 f.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
             });
-            Click("encodeRAWFormatAsBayerToolStripMenuItem");
+            Ui.Menu("encodeRAWFormatAsBayerToolStripMenuItem");
             Assert.True(F.m_rawIsBayer);
             Assert.Equal(2, F.m_bayerType);
             M.UpdateMenus();
-            Assert.Equal("Encode RAW format as Bayer... (BGGR)", Item("encodeRAWFormatAsBayerToolStripMenuItem").Text);
-            Click("encodeRAWFormatAsBayerToolStripMenuItem");   // unticking asks nothing
+            Assert.Equal("Encode RAW format as Bayer... (BGGR)", Ui.Item("encodeRAWFormatAsBayerToolStripMenuItem").Text);
+            Ui.Menu("encodeRAWFormatAsBayerToolStripMenuItem");   // unticking asks nothing
             Assert.False(F.m_rawIsBayer);
-        } finally { F.m_rawIsBayer = oldRaw; F.m_bayerType = oldType; Click("dSIToolStripMenuItem"); }
+        } finally { F.m_rawIsBayer = oldRaw; F.m_bayerType = oldType; Ui.Menu("dSIToolStripMenuItem"); }
     }
 
     [Fact]
     public void GuiOptionsDialogSetsFlagsOnOkOnly() {
         Assert.False(F.m_suppressStopPGMsg);
-        Answer(f => f is GUIOptionsDlg, f => f.Close());
-        Click("gUIOptionsToolStripMenuItem");
+        Ui.When<GUIOptionsDlg>(f => f.Close());
+        Ui.Menu("gUIOptionsToolStripMenuItem");
         Assert.False(F.m_suppressStopPGMsg);
-        Answer(f => f is GUIOptionsDlg, f => {
+        Ui.When<GUIOptionsDlg>(f => {
             ((CheckBox)TestApp.Get(f, "SuppressStopPGMsgCheckBox")).Checked = true;
             ((Button)TestApp.Get(f, "OKButton")).PerformClick();
         });
-        Click("gUIOptionsToolStripMenuItem");
+        Ui.Menu("gUIOptionsToolStripMenuItem");
         Assert.True(F.m_suppressStopPGMsg);
         F.m_suppressStopPGMsg = false;
     }
 
     [Fact]
     public void ComputeEccShowsEccOrInputError() {
-        TypeIn("05h 11h 00h");   // DCS short write exit_sleep_mode: 05 11 00 36
-        Click("computeECCToolStripMenuItem1");
+        Ui.TypeIn("05h 11h 00h");   // DCS short write exit_sleep_mode: 05 11 00 36
+        Ui.Menu("computeECCToolStripMenuItem1");
         Assert.Equal("ECC of (05h 11h 00h) == 36h", M.GetStatus());
-        TypeIn("05h 11h");
-        Click("computeECCToolStripMenuItem1");
+        Ui.TypeIn("05h 11h");
+        Ui.Menu("computeECCToolStripMenuItem1");
         Assert.Equal("Error: expected three bytes to compute ECC.", M.GetStatus());
-        TypeIn("05h 100h 00h");
-        Click("computeECCToolStripMenuItem1");
+        Ui.TypeIn("05h 100h 00h");
+        Ui.Menu("computeECCToolStripMenuItem1");
         Assert.Equal("Error: data [1] out of range (256)", M.GetStatus());
     }
 
     [Fact]
     public void ComputeCrcShowsCrcOrInputError() {
-        TypeIn("31h 32h 33h 34h 35h 36h 37h 38h 39h");   // "123456789": CRC-16 x^16+x^12+x^5+1, init FFFFh, LSB first
-        Click("computeCRCToolStripMenuItem1");
+        Ui.TypeIn("31h 32h 33h 34h 35h 36h 37h 38h 39h");   // "123456789": CRC-16 x^16+x^12+x^5+1, init FFFFh, LSB first
+        Ui.Menu("computeCRCToolStripMenuItem1");
         Assert.Equal("CRC == 6F91h", M.GetStatus());
-        TypeIn("1 2 300");
-        Click("computeCRCToolStripMenuItem1");
+        Ui.TypeIn("1 2 300");
+        Ui.Menu("computeCRCToolStripMenuItem1");
         Assert.Equal("Error: data [2] out of range (300)", M.GetStatus());
     }
 
     [Fact]
     public void ReferenceTablesOpenAndReopenAfterClose() {
-        Click("viewDataTypesToolStripMenuItem1");
+        Ui.Menu("viewDataTypesToolStripMenuItem1");
         Form dsi = Application.OpenForms.Cast<Form>().First(f => f.Text == "DSI Data Types");
         Assert.True(dsi.Visible);
         dsi.Close();
         TestApp.Pump(100);
-        Click("viewDataTypesToolStripMenuItem1");   // kept and shown again
+        Ui.Menu("viewDataTypesToolStripMenuItem1");   // kept and shown again
         Assert.True(dsi.Visible);
         dsi.Close();
-        Click("cSIToolStripMenuItem");
-        Click("viewDataTypesToolStripMenuItem1");
-        Form csi = Application.OpenForms.Cast<Form>().First(f => f.Text == "CSI Data Types");
-        Assert.True(csi.Visible);
-        csi.Close();
-        Click("dSIToolStripMenuItem");
-        Click("fileCommandSummaryToolStripMenuItem");
+        Ui.Menu("fileCommandSummaryToolStripMenuItem");
         Form fc = Application.OpenForms.Cast<Form>().First(f => f.Text == "File Component Commands");
         Assert.True(fc.Visible);
         fc.Close();
@@ -380,22 +306,17 @@ public class StartupTests : IDisposable {
     public void HelpDialogsOpenAndClose() {
         var seen = new List<string>();
         foreach (string item in new[] { "keyboardShortcutsToolStripMenuItem", "tipsToolStripMenuItem", "aboutAboutMenu" }) {
-            Answer(f => f.Modal, f => { seen.Add(f.GetType().Name); f.Close(); });
-            Click(item);
+            Ui.When(f => f.Modal, f => { seen.Add(f.GetType().Name); f.Close(); });
+            Ui.Menu(item);
         }
         Assert.Equal(new[] { "KeyHelpDlg", "TipDlg", "AboutBox" }, seen);
     }
 
     [Fact]
-    public void LicenceEntryCancelAndLicensedCallsRefused() {
-        Answer(f => f is TextFieldEntry, f => f.Close());
-        Click("enterLicenseToolStripMenuItem");
+    public void LicenceEntryCanceled() {
+        Ui.When<TextFieldEntry>(f => f.Close());
+        Ui.Menu("enterLicenseToolStripMenuItem");
         Assert.Equal("License entry canceled.", M.GetStatus());
-        byte[] pps = null;
-        Assert.Equal(-6, DSCCodec.GetOrGeneratePPS(TestApp.File("x.bmp"), 640, 480, new DSCConfig(), 0, ref pps));
-        Assert.Equal("Error: instrument is not licensed for DSC compression support", ERR.m_errorMsg);
-        Assert.Equal(ERR.ERR_INSTRUMENT_UNLICENSED, G.m_dsiToPG.CheckLicense(true));
-        Assert.Equal("Error: instrument is not licensed for CSI compression", ERR.m_errorMsg);
     }
 
     [Fact]

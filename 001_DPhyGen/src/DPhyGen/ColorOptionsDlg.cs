@@ -14,7 +14,6 @@ namespace DPhyGen
     /// </summary>
     public class ColorOptionsDlg : DlgBase
     {
-        private MainForm m_mainForm;
         private Util.CallbackB m_updateColors;
         private Color[] m_startColors;
 
@@ -28,7 +27,6 @@ namespace DPhyGen
 
         public ColorOptionsDlg(MainForm mainForm, Util.CallbackB updateColors)
         {
-            m_mainForm = mainForm;
             m_updateColors = updateColors;
             m_startColors = GetColors();
             InitializeComponent();

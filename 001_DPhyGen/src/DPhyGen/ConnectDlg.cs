@@ -22,7 +22,6 @@ namespace DPhyGen
 
         private ComboBox DevCB;
         private CheckBox FwUpdateOnlyCheck;
-        private Button ScanButton;
 
         /// <summary>
         /// allowFwUpdateOnly shows the check box for a connection made only to update firmware.
@@ -112,7 +111,7 @@ namespace DPhyGen
             BeginLayout();
             AddLabel("Instrument Serial #", 17, 17);
             DevCB = AddComboBox("DevCB", 18, 41, 130);
-            ScanButton = AddButton("Scan", "ScanButton", 156, 39, new EventHandler(ScanButton_Click), 63);
+            AddButton("Scan", "ScanButton", 156, 39, new EventHandler(ScanButton_Click), 63);
             FwUpdateOnlyCheck = AddCheck("Connect for firmware update only", "FwUpdateOnlyCheck", 18, 78);
             AddOKCancel(40, 127, 115, new EventHandler(OKButton_Click), 69, 40);
             EndLayout(240, 172, true, "ConnectDlg", "Connect");

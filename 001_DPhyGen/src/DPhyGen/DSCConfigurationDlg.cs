@@ -20,7 +20,6 @@ namespace DPhyGen
         public List<DSCConfig> m_definedConfigs;
 
         private TextBox ConfigFileTB;
-        private Button BrowseButton;
         private TextBox SliceWidthTB;
         private TextBox SliceHeightTB;
         private CheckBox DSCVersion12Check, UseYUVInputCheck, UseRec709Check, Simple422Check, Native422Check,
@@ -176,7 +175,7 @@ namespace DPhyGen
 
             AddLabel("Config File", 15, 81);
             ConfigFileTB = AddTextBox("ConfigFileTB", 110, 81, 220);
-            BrowseButton = AddButton("Browse...", "BrowseButton", 340, 78, new EventHandler(BrowseButton_Click));
+            AddButton("Browse...", "BrowseButton", 340, 78, new EventHandler(BrowseButton_Click));
 
             AddLabel("Slice Width", 15, 114);
             SliceWidthTB = AddTextBox("SliceWidthTB", 110, 114, 70);

@@ -33,10 +33,6 @@ namespace DPhyGen
 
         private TextBox RegAddrTB;
         private TextBox RegValTB;
-        private Button ReadButton;
-        private Button WriteButton;
-        private Button CalButton;
-        private Button CloseButton;
         private Label StatusLabel;
 
         public DebugDlg()
@@ -136,11 +132,11 @@ namespace DPhyGen
             RegAddrTB = AddTextBox("RegAddrTB", 80, 15, 60);
             AddLabel("Value", 15, 45);
             RegValTB = AddTextBox("RegValTB", 80, 45, 100);
-            ReadButton = AddButton("Read", "ReadButton", 195, 12, new EventHandler(ReadButton_Click), 70);
-            WriteButton = AddButton("Write", "WriteButton", 195, 42, new EventHandler(WriteButton_Click), 70);
+            AddButton("Read", "ReadButton", 195, 12, new EventHandler(ReadButton_Click), 70);
+            AddButton("Write", "WriteButton", 195, 42, new EventHandler(WriteButton_Click), 70);
 
-            CalButton = AddButton("Calibration...", "CalButton", 15, 82, new EventHandler(CalButton_Click), 120);
-            CloseButton = AddButton("Close", "CloseButton", 195, 82, new EventHandler(CloseButton_Click), 70);
+            AddButton("Calibration...", "CalButton", 15, 82, new EventHandler(CalButton_Click), 120);
+            AddButton("Close", "CloseButton", 195, 82, new EventHandler(CloseButton_Click), 70);
 
             StatusLabel = new Label();
             StatusLabel.Name = "StatusLabel";

@@ -18,9 +18,7 @@ namespace DPhyGen
         protected bool m_loading = false;
 
         protected ComboBox DefinedCB;
-        protected Button EditListButton;
         protected TextBox NameTB;
-        protected Button SaveButton;
         protected Button OKButton;
         protected Button cancelButton;
 
@@ -173,10 +171,10 @@ namespace DPhyGen
             AddLabel(label, 15, 15);
             DefinedCB = AddComboBox("DefinedCB", x, 15, 220);
             DefinedCB.SelectedIndexChanged += listChanged;
-            EditListButton = AddButton("Edit List...", "EditListButton", x + 230, 12, editList);
+            AddButton("Edit List...", "EditListButton", x + 230, 12, editList);
             AddLabel("Name", 15, 48);
             NameTB = AddTextBox("NameTB", x, 48, 220);
-            SaveButton = AddButton("Save", "SaveButton", x + 230, 45, save);
+            AddButton("Save", "SaveButton", x + 230, 45, save);
         }
 
         #endregion
