@@ -206,7 +206,8 @@ namespace DPhyGen {
         if (G.m_pgForm.ScriptRecording) {
             recordingLabel.AutoSize = false;
             recordingLabel.Width = 60;
-            recordingLabel.Text = "RGB(250, 190, 30)Recording";
+            recordingLabel.ForeColor = Color.FromArgb(250, 190, 30);
+            recordingLabel.Text = "Recording";
             recordingLabel.BorderSides = ToolStripStatusLabelBorderSides.Left | ToolStripStatusLabelBorderSides.Right;
         } else {
             recordingLabel.AutoSize = true;
