@@ -115,7 +115,8 @@ public class ScriptTests {
                 Ui.Click(d, "cancelButton");
             }))
                 Assert.Equal(0, F.SyncWithSlave(true));
-            Assert.Equal(new[] { "4711", "Offline" }, items);
+            Assert.Contains("4711", items);                 // instruments plugged in by earlier tests may be listed too
+            Assert.Equal("Offline", items[items.Length - 1]);
             Assert.True(stayedOpen);
             Assert.False(F.IsSlaveConnected());
         } finally {
