@@ -300,5 +300,71 @@ public class RPCTests {
         return 0;
     }
 
+    [Fact]
+    public void RecordedMacroStepsAreFoundWhenBuiltAndPlayed() {
+        int oldHSync = Form.m_frameTiming.HSyncPix;
+        string pg = TestApp.File("rpc_macro.pg");
+        WithServer(port => {
+            var client = new DPhyGenCtlRPCClient();
+            Assert.Equal(0, Rpc(() => client.Connect("", port)));
+            string e = "", s = "";
+            try {
+                // no macro started: define and send are refused
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.RPC_MACRO_SEND, ref e, ref s)) < 0);
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.RPC_MACRO_DEFINE, "rpc macro", ref e, ref s)) < 0);
+
+                // a non-MIPI command and a MIPI command are recorded, not run
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.RPC_MACRO_START, ref e, ref s)) == 0, e);
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.SET_TIMING_HSYNC, oldHSync + 3, ref e, ref s)) == 0, e);
+                Assert.True(Rpc(() => client.MIPICmd(RPCDefs.DCS_SHORT_WRITE, RPCDefs.SET_DISPLAY_ON, false,
+                                                        RPCDefs.DT_LP, 0, 0, 0, 0, "", null, ref e, ref s)) == 0, e);
+                Assert.Equal(oldHSync, Form.m_frameTiming.HSyncPix);
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.RPC_MACRO_DEFINE, "rpc macro", ref e, ref s)) == 0, e);
+                Cmd macro = Ui.Cmds.Single(c => c.name == "rpc macro");
+                Assert.Equal(2, macro.macroList.Count);
+                Assert.Equal(CTL.INTERNAL_MACRO, macro.macroList[0].cmdDef.cmdCode);
+
+                // offline the recorded macro is refused; run to file, BuildMacro runs the tagged step
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.RPC_MACRO_START, ref e, ref s)) == 0, e);
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.SET_TIMING_HSYNC, oldHSync + 3, ref e, ref s)) == 0, e);
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.RPC_MACRO_SEND, ref e, ref s)) < 0);
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.RUN_TO_FILE, 1, pg, ref e, ref s)) == 0, e);
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.RPC_MACRO_START, ref e, ref s)) == 0, e);
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.SET_TIMING_HSYNC, oldHSync + 3, ref e, ref s)) == 0, e);
+                Assert.True(Rpc(() => client.MIPICmd(RPCDefs.DCS_SHORT_WRITE, RPCDefs.SET_DISPLAY_ON, false,
+                                                        RPCDefs.DT_LP, 0, 0, 0, 0, "", null, ref e, ref s)) == 0, e);
+                int rc = Rpc(() => client.RPCCmd(RPCCmds.RPC_MACRO_SEND, ref e, ref s));
+                Assert.True(rc == 0, e);
+                Assert.Equal(oldHSync + 3, Form.m_frameTiming.HSyncPix);
+                Assert.True(File.Exists(pg));
+            } finally {
+                Rpc(() => client.RPCCmd(RPCCmds.RUN_TO_FILE, 0, "", ref e, ref s));
+                Rpc(() => client.RPCCmd(RPCCmds.DELETE_COMMAND, "rpc macro", ref e, ref s));
+                Rpc(() => client.RPCCmd(RPCCmds.SET_TIMING_HSYNC, oldHSync, ref e, ref s));
+                client.Disconnect();
+            }
+        });
+    }
+
+    [Fact]
+    public void OptionSetOverRPCReachesFlagAndReadsBack() {
+        bool old = Form.GetOption(RPCDefs.OPT_CLOCK_OFF_AFTER_HS_BURST);
+        WithServer(port => {
+            var client = new DPhyGenCtlRPCClient();
+            Assert.Equal(0, Rpc(() => client.Connect("", port)));
+            string e = "", s = "";
+            try {
+                Assert.Equal(0, Rpc(() => client.RPCCmd(RPCCmds.SET_OPTION, RPCDefs.OPT_CLOCK_OFF_AFTER_HS_BURST, !old, ref e, ref s)));
+                Assert.Equal(!old, Form.m_clkOffAfterHSBurst);
+                Assert.Equal(old ? 0 : 1, Rpc(() => client.RPCCmd(RPCCmds.GET_OPTION, RPCDefs.OPT_CLOCK_OFF_AFTER_HS_BURST, ref e, ref s)));
+                // an option code no flag has is refused
+                Assert.True(Rpc(() => client.RPCCmd(RPCCmds.SET_OPTION, 99, true, ref e, ref s)) < 0);
+            } finally {
+                Form.SetOption(RPCDefs.OPT_CLOCK_OFF_AFTER_HS_BURST, old);
+                client.Disconnect();
+            }
+        });
+    }
+
     static void Call(string method, params object[] args) { TestApp.Call(Form, method, args); }
 }
