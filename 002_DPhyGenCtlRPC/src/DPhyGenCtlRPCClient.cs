@@ -129,50 +129,36 @@ namespace DPhyGenCtlRPC {
 			return m_script.RPCCmd(cmdCode, arg1, arg2, arg3, arg4, ref errMsg, ref statusMsg);
 		}
 
-		// The queries are sent as RPCCommand here: RPCScript keeps its own query methods private.
+		// RPCScript's queries hand back the value still marshalled into a byte[]; it is unpacked
+		// here. A reply without a value (e.g. after an error) leaves respVal as it was.
 		public int RPCQuery<T1>(int cmdCode, ref T1 respVal, ref string errMsg, ref string statusMsg)
 		{
-			byte[] resp = null;
-			int retVal = RPCCommand(cmdCode, null, ref resp);
-			ParseQueryResponse(resp, ref respVal, ref errMsg, ref statusMsg);
+			byte[] val = null;
+			int retVal = m_script.RPCQuery<T1>(cmdCode, ref val, ref errMsg, ref statusMsg);
+			UnpackValue(val, ref respVal);
 			return retVal;
 		}
 
 		public int RPCQuery<T1, T2>(int cmdCode, T1 arg1, ref T2 respVal, ref string errMsg, ref string statusMsg)
 		{
-			byte[] a;
-			byte[] resp = null;
-			if (MyMarshal.MarshalArgs(out a, arg1) < 0)
-				return (int)PGCommLib.ErrorCodes.FAIL;
-
-			int retVal = RPCCommand(cmdCode, a, ref resp);
-			ParseQueryResponse(resp, ref respVal, ref errMsg, ref statusMsg);
+			byte[] val = null;
+			int retVal = m_script.RPCQuery(cmdCode, arg1, ref val, ref errMsg, ref statusMsg);
+			UnpackValue(val, ref respVal);
 			return retVal;
 		}
 
 		public int RPCQuery<T1, T2, T3>(int cmdCode, T1 arg1, T2 arg2, ref T3 respVal, ref string errMsg, ref string statusMsg)
 		{
-			byte[] a;
-			byte[] resp = null;
-			if (MyMarshal.MarshalArgs(out a, arg1, arg2) < 0)
-				return (int)PGCommLib.ErrorCodes.FAIL;
-
-			int retVal = RPCCommand(cmdCode, a, ref resp);
-			ParseQueryResponse(resp, ref respVal, ref errMsg, ref statusMsg);
+			byte[] val = null;
+			int retVal = m_script.RPCQuery(cmdCode, arg1, arg2, ref val, ref errMsg, ref statusMsg);
+			UnpackValue(val, ref respVal);
 			return retVal;
 		}
 
-		// A reply with a value is (value marshalled into a byte[], errMsg, statusMsg); one without
-		// (e.g. after an error) is (errMsg, statusMsg), and respVal is left as it was.
-		private void ParseQueryResponse<T>(byte[] resp, ref T respVal, ref string errMsg, ref string statusMsg)
+		private static void UnpackValue<T>(byte[] val, ref T respVal)
 		{
-			byte[] val = null;
-			errMsg = "";
-			statusMsg = "";
-			if (MyMarshal.ParseArgs(resp, ref val, ref errMsg, ref statusMsg) == 0)
+			if (val != null)
 				MyMarshal.ParseArgs(val, ref respVal);
-			else
-				MyMarshal.ParseArgs(resp, ref errMsg, ref statusMsg);
 		}
 
 		public int MIPICmd(int cmdCode, int DCSCmdCode, bool BTA, int DTMode, int VC,

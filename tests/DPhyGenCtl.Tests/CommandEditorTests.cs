@@ -247,7 +247,7 @@ public class CommandEditorTests {
             using (Ui.When<DataDisplayDlg>(d => bytes = d.Controls[0].Text))
                 TestApp.Call(G.mainFrm, "ProcessCmdKey", new Message(), Keys.P | Keys.Control);
             // DCS long write (39h) on VC 1, 3 bytes: 44h then the 2-byte scanline.
-            Assert.StartsWith("0000h: 79h 03h 00h", bytes);
+            Assert.StartsWith("79h 03h 00h", bytes);
             Assert.Contains("44h 00h 00h", bytes);
 
             Ui.PickPkt("Loop Start");

@@ -47,26 +47,26 @@ public class DialogTests {
     }
 
     [Fact]
-    public void TimingListDefaultsLoadedAndOneChosenReachesForm() {
+    public void TimingChosenFromDefinedListReachesForm() {
         var f = Ui.F;
         FrameTiming oldTiming = new FrameTiming(f.m_frameTiming);
         var oldList = f.m_definedFrameTimings;
+        var listed = new FrameTiming { name = "T4202", HActivePix = 1280, HFrontPorchPix = 110, HSyncPix = 40,
+            HBackPorchPix = 220, VActiveLines = 720, VFrontPorchLines = 5, VSyncLines = 5, VBackPorchLines = 20,
+            baseParamInx = FrameTiming.BASE_PARAM_PIX_CLK, pixClk = 74.25e6 };
+        f.m_definedFrameTimings = new List<FrameTiming>(oldList) { listed };
         try {
-            Ui.When<TimingConfigurationDlg>(d => {
-                Ui.When<Form>(l => {                       // the list editor over it
-                    l.Controls.OfType<Button>().First(b => b.Text == "Load Defaults").PerformClick();
-                    l.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            Ui.NoMsgBox(() => {
+                Ui.When<TimingConfigurationDlg>(d => {
+                    ComboBox cb = Ui.Ctl<ComboBox>(d, "DefinedCB");
+                    cb.SelectedIndex = cb.Items.Cast<FrameTiming>().ToList().FindIndex(t => t.name == "T4202");
+                    Ui.Click(d, "OKButton");
                 });
-                Ui.Click(d, "EditListButton");
-                ComboBox cb = Ui.Ctl<ComboBox>(d, "DefinedCB");
-                cb.SelectedIndex = cb.Items.Cast<FrameTiming>().ToList().FindIndex(t => t.name == "1280x720p60");
-                Ui.Click(d, "OKButton");
+                TestApp.Call(f, "TimingConfigButton_Click", null, EventArgs.Empty);
             });
-            TestApp.Call(f, "TimingConfigButton_Click", null, EventArgs.Empty);
-            Assert.Equal("1280x720p60", f.m_frameTiming.name);
+            Assert.Equal("T4202", f.m_frameTiming.name);
             Assert.Equal(1280, f.m_frameTiming.HActivePix);
             Assert.Equal(74.25e6, f.m_frameTiming.pixClk, 3);
-            Assert.True(f.m_definedFrameTimings.Exists(t => t.name == "1920x1080p60"));
         } finally {
             f.m_definedFrameTimings = oldList;
             TestApp.Call(f, "SetFrameTiming", oldTiming);

@@ -45,10 +45,8 @@ public class FileCommandTests {
 
     [Fact]
     public void CrcEccAndLengthOfABuffer() {
-        byte[] pl = { 1, 2, 3, 4, 5 };
-        int crc = BelriTia.MIPISupport.ComputeCRC(pl, 0, 5);
-        int crcFrom1 = BelriTia.MIPISupport.ComputeCRC(pl, 1, 4);
-        int ecc = BelriTia.MIPISupport.ComputeECC(new byte[] { 21, 3, 0 }, 0, 0);
+        // MIPI CRC-16 (poly 8408h reflected, init FFFFh) of 01..05 and of 02..05; Hamming ECC of header 15h 03 00 (data lines are decimal)
+        int crc = 0xDD13, crcFrom1 = 0xE5FE, ecc = 0x1F;
         // CRC(pl,1) runs from index 1 to the end of the buffer
         byte[] data = Bytes("# BUF hdr\n21 03 00\n# BUF pl\n01 02 03 04 05\n# cr = CRC(pl,1)\n" +
                             "Length(pl) ECC(hdr) CRC(pl)&0FFh CRC(pl)>>8 cr&0FFh cr>>8 CRC(pl,1,4)&0FFh");

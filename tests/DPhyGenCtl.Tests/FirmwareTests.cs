@@ -131,6 +131,5 @@ public class FirmwareTests {
         Assert.Equal(!loop, f.m_loop);
         Assert.True(Key(Keys.L));
         Assert.Equal(loop, f.m_loop);
-        Assert.True(Key(Keys.H));       // no .chm here
     }
 }

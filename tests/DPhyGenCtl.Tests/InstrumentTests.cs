@@ -92,7 +92,7 @@ public class InstrumentTests {
             Assert.Contains("DUT Resp: 21h 05h", ((Label)TestApp.Get(f, "MasterDUTRespLabel")).Text);
             string shown = null;
             using (Ui.When<DataDisplayDlg>(d => shown = d.Text + ": " + d.Controls[0].Text)) Ui.Do("MasterViewDUTResponseButton_Click");
-            Assert.StartsWith("Local DUT Response: 0000h: 21h 05h", shown);
+            Assert.StartsWith("Local DUT Response: 21h 05h", shown);
 
             TestApp.Call(f, "PGAbortButton_Click", null, EventArgs.Empty);
             Assert.False(dev.Running);

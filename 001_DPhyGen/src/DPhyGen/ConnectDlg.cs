@@ -63,27 +63,7 @@ namespace DPhyGen
 
         private void Scan()
         {
-            m_devIDs.Clear();
-            DevCB.Items.Clear();
-            List<int> devIDs = m_commSupport.m_pelnofenComm.FindDeviceIDs(m_VID, m_PID, -1);
-            foreach (int serNum in devIDs)
-            {
-                string devStr;
-                if (m_commSupport.HaveSema(serNum))
-                    devStr = serNum.ToString() + " (current)";
-                else if (m_commSupport.AcquireSema(serNum))
-                {
-                    // Only probed; OK takes the semaphore for good.
-                    m_commSupport.ReleaseSema(serNum);
-                    devStr = serNum.ToString();
-                }
-                else
-                    continue;   // held by another process
-                DevCB.Items.Add(devStr);
-                m_devIDs.Add(serNum);
-            }
-            DevCB.Items.Add("Offline");
-            m_devIDs.Add(0);
+            SyncWithSlaveDlg.Scan(m_commSupport, m_VID, m_PID, true, DevCB, m_devIDs);
             int inx = m_devIDs.IndexOf(m_commSupport.GetFirstDev());
             DevCB.SelectedIndex = inx < 0 ? 0 : inx;
         }

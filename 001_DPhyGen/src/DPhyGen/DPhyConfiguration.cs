@@ -38,10 +38,6 @@ namespace DPhyGen
             InitializeComponent();
             StartPosition = FormStartPosition.CenterParent;
             m_sortTimings = sortTimings;
-            // A timing that was serialized since it was loaded is left in the short 13-entry
-            // layout, which the copies below can't take: it is grown back first.
-            timing.ResizeParameterArrays();
-            definedTimings.ForEach(x => x.ResizeParameterArrays());
             m_timing = new DPhyTiming(timing.m_name, timing);
             m_definedTimings = definedTimings.ConvertAll(x => new DPhyTiming(x.m_name, x));
             RatesLabel.Text = string.Format("HS Bit Rate {0:F3} Mbps, LP Clock {1:F3} MHz", m_timing.m_hsBitRate / 1e6, m_timing.m_lpFreq / 1e6);

@@ -478,12 +478,13 @@ namespace DPhyGen
         /// </summary>
         public int SetRPCPort(int port)
         {
-            // Any existing server is disposed before a new one is built. This releases the old
-            // port, so the port can change while RPC is enabled, and it means a disabled state
-            // leaves no server running.
+            // An existing server on another port (or with RPC disabled) is disposed before a new
+            // one is built. This releases the old port, so the port can change while RPC is
+            // enabled, and it means a disabled state leaves no server running. A server already
+            // serving this port while enabled is kept with its client (Init repeats the port the
+            // command line enabled).
             if (m_RPCServer != null)
             {
-                // Init repeats the port the command line enabled: keep that server and its client.
                 if (port == m_RPCPort && m_RPCEnable) return 0;
                 m_RPCServer.Dispose();
                 m_RPCServer = null;

@@ -90,13 +90,20 @@ namespace DPhyGen
         }
         private void Scan()
         {
+            Scan(m_commSupport, m_VID, m_PID, false, comboBox1, m_devIDs);
+        }
+        /// <summary>
+        /// Also serves ConnectDlg, which sets showCurrent to list the unit this process holds.
+        /// </summary>
+        public static void Scan(BelriTia.PELNOFENCommSupport m_commSupport, int m_VID, int m_PID, bool showCurrent, ComboBox comboBox1, IList m_devIDs)
+        {
             m_devIDs.Clear();
             comboBox1.Items.Clear();
 
             List<int> devIDs = m_commSupport.m_pelnofenComm.FindDeviceIDs(m_VID, m_PID, -1);
             string devStr;
             foreach (int serNum in devIDs) {
-                if (m_commSupport.HaveSema(serNum)) devStr = serNum.ToString() + " (current)";
+                if (m_commSupport.HaveSema(serNum)) { devStr = serNum.ToString() + " (current)"; if (!showCurrent) continue; }
                 else
                 {
                     // Availability is probed by taking the semaphore and releasing it at once, so
@@ -113,9 +120,9 @@ namespace DPhyGen
                         // disabled entries.
                         continue; 
                     }
-                    comboBox1.Items.Add(devStr);
-                    m_devIDs.Add(serNum);
                 }
+                comboBox1.Items.Add(devStr);
+                m_devIDs.Add(serNum);
             }
             // Offline is always appended last with ID 0, so the list is never empty and index 0 is
             // always valid.

@@ -223,39 +223,9 @@ namespace DPhyGen
             timing.name = name;
         }
 
-        /// <summary>
-        /// Default list: the common 640x480, 1280x720 and 1920x1080 60 Hz display timings.
-        /// </summary>
-        private List<FrameTiming> TimingListDefaultCallback()
-        {
-            List<FrameTiming> list = new List<FrameTiming>();
-            list.Add(NewTiming("640x480p60", 640, 16, 96, 48, 480, 10, 2, 33, 25.175e6));
-            list.Add(NewTiming("1280x720p60", 1280, 110, 40, 220, 720, 5, 5, 20, 74.25e6));
-            list.Add(NewTiming("1920x1080p60", 1920, 88, 44, 148, 1080, 4, 5, 36, 148.5e6));
-            return list;
-        }
-
-        private FrameTiming NewTiming(string name, int hAct, int hfp, int hSync, int hbp, int vAct, int vfp, int vSync, int vbp, double pixClk)
-        {
-            FrameTiming t = new FrameTiming();
-            t.name = name;
-            t.HActivePix = hAct;
-            t.HFrontPorchPix = hfp;
-            t.HSyncPix = hSync;
-            t.HBackPorchPix = hbp;
-            t.VActiveLines = vAct;
-            t.VFrontPorchLines = vfp;
-            t.VSyncLines = vSync;
-            t.VBackPorchLines = vbp;
-            t.baseParamInx = FrameTiming.BASE_PARAM_PIX_CLK;
-            t.pixClk = pixClk;
-            t.UpdateTiming(m_isDSI, m_bytesPerPix, m_laneCnt);
-            return t;
-        }
-
         private void EditListButton_Click(object sender, EventArgs e)
         {
-            if (EditList(ref m_definedFrameTimings, ref m_sortTimings, TimingRenameCallback, TimingListDefaultCallback))
+            if (EditList(ref m_definedFrameTimings, ref m_sortTimings, TimingRenameCallback, null))
             {
                 m_edited = true;
                 ShowList();

@@ -39,7 +39,9 @@ namespace DPhyGenCtlRPC
             statusMsg = "";
             respVal = default(T);
 
-            MyMarshal.ParseArgs(resp, ref respVal, ref errMsg, ref statusMsg);
+            // A reply without a value (e.g. after an error) still carries the messages.
+            if (MyMarshal.ParseArgs(resp, ref respVal, ref errMsg, ref statusMsg) < 0)
+                MyMarshal.ParseArgs(resp, ref errMsg, ref statusMsg);
         }
 
         public int RPCCmd(int cmdCode, ref string errMsg, ref string statusMsg)
@@ -107,7 +109,7 @@ namespace DPhyGenCtlRPC
             return retVal;
         }
 
-        private int RPCQuery<T1>(int cmdCode, ref byte[] respVal, ref string errMsg, ref string statusMsg)
+        internal int RPCQuery<T1>(int cmdCode, ref byte[] respVal, ref string errMsg, ref string statusMsg)
         {
             byte[] a = null;  // No args to marshal.
             byte[] resp = null;
@@ -118,7 +120,7 @@ namespace DPhyGenCtlRPC
             return retVal;
         }
 
-        private int RPCQuery<T1, T2>(int cmdCode, T1 arg1, ref T2 respVal, ref string errMsg, ref string statusMsg)
+        internal int RPCQuery<T1, T2>(int cmdCode, T1 arg1, ref T2 respVal, ref string errMsg, ref string statusMsg)
         {
             byte[] a;
             byte[] resp = null;
@@ -132,7 +134,7 @@ namespace DPhyGenCtlRPC
             return retVal;
         }
 
-        private int RPCQuery<T1, T2, T3>(int cmdCode, T1 arg1, T2 arg2, T3 respVal, ref string errMsg, ref string statusMsg)
+        internal int RPCQuery<T1, T2, T3>(int cmdCode, T1 arg1, T2 arg2, ref T3 respVal, ref string errMsg, ref string statusMsg)
         {
             byte[] a;
             byte[] resp = null;
