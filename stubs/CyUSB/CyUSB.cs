@@ -4,7 +4,7 @@
 //
 // Setting: environment variable DPHYGEN_SIM_SERIALS = comma-separated serial numbers (1..65535), e.g. "1234" or
 // "1234,1235". Each serial becomes one simulated instrument with VendorID 0x8776, ProductID 0x5437 and
-// BcdDevice = serial. With the variable unset or empty the device list is empty, so the program runs offline as
+// BcdDevice = serial; two or more listed together count as joined by the master/slave cross cable. With the variable unset or empty the device list is empty, so the program runs offline as
 // with no instrument plugged in. The variable is read when a USBDeviceList is built and by USBDeviceList.Add().
 // A second variable, DPHYGEN_SIM_DUT_RESP, gives the words a simulated DUT answers with (see SimDevice.cs).
 //
@@ -59,14 +59,19 @@ namespace CyUSB
         public void Add()
         {
             string setting = Environment.GetEnvironmentVariable(SERIALS_ENV) ?? "";
+            List<int> serials = new List<int>();
             foreach (string item in setting.Split(','))
             {
                 int serial;
-                if (!int.TryParse(item.Trim(), out serial) || serial < 1 || serial > 0xFFFF)
-                    continue;
-                if (m_devices.Exists(d => d.BcdDevice == serial))
-                    continue;
-                m_devices.Add(new CyFX3Device(SimDevice.Get(serial)));
+                if (int.TryParse(item.Trim(), out serial) && serial >= 1 && serial <= 0xFFFF && !serials.Contains(serial))
+                    serials.Add(serial);
+            }
+            foreach (int serial in serials)
+            {
+                // instruments listed together are cabled to each other (master/slave cross cable)
+                SimDevice.Get(serial).CrossCabled = serials.Count > 1;
+                if (!m_devices.Exists(d => d.BcdDevice == serial))
+                    m_devices.Add(new CyFX3Device(SimDevice.Get(serial)));
             }
         }
 

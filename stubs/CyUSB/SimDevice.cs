@@ -24,18 +24,23 @@
 //   PLD reg 3 = 0x12 (version 1.2, new flash), reg 7 = 163 (PLD magic number).
 //   FPGA reg 128 = 0xC182B9A3 (magic), reg 129 = 0x23 (version 2.3: rev B, master/slave and HS idle capable).
 //   Reg 134 status: bit 0 HS PLL locked once a serial clock has been programmed; bit 2 PG front end waiting
-//   for start, bit 3 running (reg 30 bit 0); jumpers (bits 12-15), GP inputs and cross cable (bit 16) all 0.
+//   for start, bit 3 running (reg 30 bit 0); cross cable (bit 16) when CrossCabled; jumpers (bits 12-15) and
+//   GP inputs 0.
 //   Reg 160 = 0x5F (DDR controller ready), reg 162 bit 6 = DDR write complete, bit 8 = DDR test write done.
 //   Regs 140-149 (RDATA) show what the read-select bit held in a control register routes there: reg 53 bit 3
 //   clock counter (bits 5-8) / reg 35 bit 3 DDR status 0x06 / reg 68 bit 1 DUT response FIFO (count << 16 |
 //   first word; bit 0 of reg 68 pops, bit 2 empties) / reg 4 bit 28 EEPROM byte at reg 28 / reg 4 bit 5
 //   contention (none) / reg 65 bit 24 wait status / reg 67 bit 6 insert status / reg 88 bit 17 IO expander /
-//   otherwise 0.
+//   reg 84 bit 5 sync capture (word 0 channel 0, word 1 channel 1) / otherwise 0.
 //   Clock counters over the gate (reg 53 bit 0 high): counters 0 and 15 count the 40 MHz reference, counter 1
 //   the serial clock / 32. The serial clock is worked out from the DDS word (reg 74 at the reg 4 bit 6 strobe)
 //   and the VCO range (reg 60 bits 0-3 at the reg 60 bit 8 strobe), as SetBitRate programs them:
 //   f = word * 200 MHz / (19 * 2^32) * ndiv[range] * 133.
-//   Wait status: 0x10 (waiting at end) when the PG is stopped or host exit (reg 30 bit 7) is set, else 0.
+//   Wait status: 0x10 (waiting at end) when the PG runs with host exit (reg 30 bit 7) set: the simulated program
+//   reaches its exit at once. Else 0.
+//   Sync capture (reg 84): the sync pulse train, a rising edge every 128 bits at the same place on both channels,
+//   on channel 0 always and on channel 1 when it is looped back (bit 1) or comes from the cabled instrument;
+//   a rising bit 4 moves to the next capture word, a rising bit 2 (capture) starts again from word 0.
 //   Insert status (latched until reset by reg 67 bit 5): bit 0 insertion code seen, whenever the PG runs (the
 //   simulated program reaches an insertion point at once); bit 1 inserted, when insertion is enabled (bit 0) in a
 //   running PG or forced (bit 7).
@@ -95,6 +100,7 @@ namespace CyUSB
         public readonly byte[] Eeprom = new byte[2048];
         public double SerialClockHz;                     // serial clock worked out from the PLL registers
         public List<int> DutWords = new List<int>();     // what the simulated DUT sends back on each PG start
+        public bool CrossCabled;                         // joined to another instrument by the cross cable
 
         private Dictionary<int, List<byte>> m_rams = new Dictionary<int, List<byte>>();
         private Dictionary<int, List<byte>> m_flash = new Dictionary<int, List<byte>>();
@@ -112,6 +118,7 @@ namespace CyUSB
         private int m_insertStatus;
         private uint m_ioExp;
         private Queue<int> m_dutFifo = new Queue<int>();
+        private int m_syncWord;
 
         private SimDevice(int serial)
         {
@@ -386,6 +393,12 @@ namespace CyUSB
                     if ((rise & 0x1) != 0 && m_dutFifo.Count > 0)
                         m_dutFifo.Dequeue();
                     break;
+                case 84:
+                    if ((rise & 0x4) != 0)
+                        m_syncWord = 0;
+                    if ((rise & 0x10) != 0)
+                        m_syncWord++;
+                    break;
                 case 88:
                     if ((rise & 0x10000) != 0)
                         m_ioExp = val & 0xFFFF;
@@ -399,7 +412,7 @@ namespace CyUSB
             {
                 case 128: return 0xC182B9A3;
                 case 129: return 0x23;
-                case 134: return (SerialClockHz > 0 ? 1u : 0) | (Running ? 0x8u : 0x4u);
+                case 134: return (SerialClockHz > 0 ? 1u : 0) | (Running ? 0x8u : 0x4u) | (CrossCabled ? 0x10000u : 0);
                 case 160: return 0x5F;
                 case 162: return (m_ddrWrLeft == 0 ? 0x40u : 0) | ((Regs[33] & 2) != 0 ? 0x100u : 0);
             }
@@ -416,7 +429,7 @@ namespace CyUSB
             if ((Regs[4] & 0x10000000) != 0)
                 return i == 0 && Regs[28] < Eeprom.Length ? Eeprom[Regs[28]] : 0u;
             if ((Regs[65] & 0x1000000) != 0)
-                return i == 0 && (!Running || (Regs[30] & 0x80) != 0) ? 0x10u : 0;
+                return i == 0 && Running && (Regs[30] & 0x80) != 0 ? 0x10u : 0;
             if ((Regs[67] & 0x40) != 0)
             {
                 if (Running)
@@ -425,6 +438,8 @@ namespace CyUSB
             }
             if ((Regs[88] & 0x20000) != 0)
                 return i == 0 ? m_ioExp : 0;
+            if ((Regs[84] & 0x20) != 0)
+                return (i == 0 || (i == 1 && ((Regs[84] & 0x2) != 0 || CrossCabled))) && m_syncWord % 4 == 1 ? 0xFFFFu : 0;
             return 0;
         }
 

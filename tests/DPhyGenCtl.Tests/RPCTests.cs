@@ -61,8 +61,8 @@ public class RPCTests {
                 ep => ep.Port == port && !IPAddress.IsLoopback(ep.Address));
             var client = new DPhyGenCtlRPCClient();
             Assert.Equal(0, Rpc(() => client.Connect("", port)));
+            string e = "", s = "";
             try {
-                string e = "", s = "";
                 Assert.Equal(0, Rpc(() => client.RPCCmdF(RPCCmds.SET_HS_BIT_RATE, 1.25e9f, ref e, ref s)));
                 Assert.Equal(1.25e9, Form.m_hsBitRate);
 
@@ -75,7 +75,16 @@ public class RPCTests {
                 Assert.Equal(0, Rpc(() => client.RPCQuery(RPCCmds.GET_GUI_VERSION, ref ver, ref e, ref s)));
                 Version v = typeof(DPhyGenForm).Assembly.GetName().Version;
                 Assert.Equal((float)(v.Major + v.Minor / 10.0), ver);
+
+                // GET_DEVICE_STATUS replies the status a sent command left in the status bar
+                Assert.Equal(0, Rpc(() => client.RPCCmd(RPCCmds.RUN_TO_FILE, 1, TestApp.File("status.pg"), ref e, ref s)));
+                Assert.Equal(0, Rpc(() => client.MIPICmd(RPCDefs.DCS_SHORT_WRITE, RPCDefs.SET_DISPLAY_ON, false,
+                                                         RPCDefs.DT_LP, 0, 0, 0, 0, "", null, ref e, ref s)));
+                string status = "";
+                Assert.Equal(0, Rpc(() => client.RPCQuery(RPCCmds.GET_DEVICE_STATUS, ref status, ref e, ref s)));
+                Assert.Contains("sent to file", status);
             } finally {
+                Rpc(() => client.RPCCmd(RPCCmds.RUN_TO_FILE, 0, "", ref e, ref s));
                 client.Disconnect();
                 Call("SetHSBitRate", oldRate, false, false);
             }
@@ -83,21 +92,23 @@ public class RPCTests {
     }
 
     [Fact]
-    public void SecondClientRefusedBusyUntilFirstDetaches() {
+    public void NewClientTakesOverAndEarlierGetsBusy() {
         WithServer(port => {
             var c1 = new DPhyGenCtlRPCClient();
             var c2 = new DPhyGenCtlRPCClient();
             string e = "", s = "";
             Assert.Equal(0, Rpc(() => c1.Connect("", port)));
-            Assert.Equal(RPCBaseErrs.SERVER_BUSY, Rpc(() => c2.Connect("", port)));
             int count = Rpc(() => c1.RPCCmd(RPCCmds.USER_CMD_COUNT, ref e, ref s));
             Assert.Equal(Ui.Cmds.Count, count);
 
-            c1.Disconnect();
-            Assert.Equal(RPCBaseErrs.NO_SERVER_CONNECTION, c1.RPCCommand(RPCCmds.USER_CMD_COUNT));
+            // c1 never detaches (a crashed script): c2's ATTACH takes the session over
             Assert.Equal(0, Rpc(() => c2.Connect("", port)));
+            Assert.Equal(RPCBaseErrs.SERVER_BUSY, Rpc(() => c1.RPCCmd(RPCCmds.USER_CMD_COUNT, ref e, ref s)));
+            Assert.Equal(count, Rpc(() => c2.RPCCmd(RPCCmds.USER_CMD_COUNT, ref e, ref s)));
+            c1.Disconnect();    // its DETACH is refused too, and leaves c2 attached
             Assert.Equal(count, Rpc(() => c2.RPCCmd(RPCCmds.USER_CMD_COUNT, ref e, ref s)));
             c2.Disconnect();
+            Assert.Equal(RPCBaseErrs.NO_SERVER_CONNECTION, c2.RPCCommand(RPCCmds.USER_CMD_COUNT));
 
             // the server moves to another port while enabled (a second server in the same process)
             int port2 = FreePort();
@@ -259,6 +270,19 @@ public class RPCTests {
             int rc = client.MIPICmd(RPCDefs.DCS_SHORT_WRITE, RPCDefs.SET_DISPLAY_ON, false, RPCDefs.DT_LP, 0,
                                     0, 0, 0, "", null, ref e, ref s);
             Assert.True(rc == 0, e);
+            // the slave's instrument runs it, and keeps running past the master's status poll
+            Assert.StartsWith("Master PG: Idle", PGStatus(client, 0));
+            Assert.StartsWith("Slave PG: Running", PGStatus(client, 1));
+            // both links: the master sends on its own instrument too, synchronised with the slave's
+            Assert.Equal(0, client.RPCCmd(RPCCmds.SET_ACTIVE_LINKS, RPCDefs.ACTIVE_MASTER_SLAVE, ref e, ref s));
+            rc = client.MIPICmd(RPCDefs.DCS_SHORT_WRITE, RPCDefs.SET_DISPLAY_ON, false, RPCDefs.DT_LP, 0, 0, 0, 0, "", null, ref e, ref s);
+            Assert.True(rc == 0, e);
+            Assert.StartsWith("Master PG: Running", PGStatus(client, 0));
+            Assert.StartsWith("Slave PG: Running", PGStatus(client, 1));
+            // Stop PG stops both
+            Assert.Equal(0, client.RPCCmd(RPCCmds.PG_ABORT, ref e, ref s));
+            Assert.StartsWith("Master PG: Idle", PGStatus(client, 0));
+            Assert.StartsWith("Slave PG: Idle", PGStatus(client, 1));
 
             // commands forwarded to the slave (RPC target 1) are served by the slave process
             Assert.Equal(0, client.RPCCmd(DPhyAPICmds.FN_SET_RPC_TARGET, 1, ref e, ref s));
@@ -280,6 +304,16 @@ public class RPCTests {
             if (pid > 0) Process.GetProcessById(pid).Kill();
             if (!master.HasExited) master.Kill();   // killed, not closed: a closing master writes the shared App.Config
         }
+    }
+
+    /// <summary>The PG line of the status of the master (target 0) or its slave (target 1).</summary>
+    static string PGStatus(DPhyGenCtlRPCClient client, int target) {
+        string e = "", s = "";
+        byte[] buf = new byte[0];
+        Assert.Equal(0, client.RPCCmd(DPhyAPICmds.FN_SET_RPC_TARGET, target, ref e, ref s));
+        Assert.Equal(0, client.RPCQuery(RPCCmds.GET_PG_STATUS, ref buf, ref e, ref s));
+        Assert.Equal(0, client.RPCCmd(DPhyAPICmds.FN_SET_RPC_TARGET, 0, ref e, ref s));
+        return buf.Deserialize<string[]>()[0];
     }
 
     /// <summary>Waits until a port has a listener (Mono's listener list also holds connections).</summary>

@@ -3626,8 +3626,8 @@ namespace DPhyGen {
 
                 if ((needsInsertFlag && (serCmd != 0)) || (needsInsertFlag && (trig != 0)) || ((serCmd != 0) && (trig != 0)))
                     return ERR.RErr(-108, "BuildVecs: multiple commands (insert, serCmd, trigCmd) for one symbol ");
-                // A serializer command is held for exactly SERIALIZER_CMD_REPL. The symbol is then
-                // written again without the command to resume the state.
+                // A serializer command is held for exactly SERIALIZER_CMD_REPL. The symbol of a
+                // serializer command or a cross wait is then written again without it to resume the state.
                 if (serCmd != 0)
                     lpRepCnt = (int)SERIALIZER_CMD_REPL;
 
@@ -3639,7 +3639,7 @@ namespace DPhyGen {
 
                 FinishSingleSymLPRecord(bp, ref recByteInx, ref lineCnt, needsInsertFlag, needsDiscardFlag, serCmd, trig);
 
-                if (serCmd != 0) {
+                if (serCmd != 0 || (cmdArg & DPhySeg.LP_CMD_WAIT_CROSS) != 0) {
                     bp.AddData(ramSyms, 12);
                     bp.InitDataInx(recByteInx + 12);
                     bp.UnckAddData((int)lpRepCnt / m_hsReplCnt, 28);

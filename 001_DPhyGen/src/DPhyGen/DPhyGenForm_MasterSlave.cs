@@ -37,6 +37,7 @@ namespace DPhyGen
             uint u = 0;
 
             ERR.Reset();
+            string prevStatus = G.mainFrm.GetStatus();
             G.mainFrm.Status("");
 
             m_dsiToPG.SetAbort(false);
@@ -340,8 +341,7 @@ namespace DPhyGen
                     break;
                     
                 case (int)RPCCmds.GET_DEVICE_STATUS:
-                    string status = G.mainFrm.GetStatus();
-                    MyMarshal.MarshalArgsWT(out resp, true, status);
+                    MyMarshal.MarshalArgsWT(out resp, true, prevStatus);
                     break;
 
                 case (int)RPCCmds.GET_PG_STATUS:

@@ -39,6 +39,8 @@ namespace DPhyGen
             {
                 PictureBox pictureBox = new PictureBox();
                 pictureBox.SizeMode = PictureBoxSizeMode.AutoSize;
+                // Mono's PictureBox leaves a 24 bpp bitmap blank; a 32 bpp ARGB copy (new Bitmap) shows.
+                using (Bitmap bmp24 = m_bmp) m_bmp = new Bitmap(bmp24);
                 pictureBox.Image = m_bmp;
                 panel.Controls.Add(pictureBox);
                 ClientSize = new Size(Math.Min(m_bmp.Width, area.Width * 9 / 10), Math.Min(m_bmp.Height, area.Height * 9 / 10));

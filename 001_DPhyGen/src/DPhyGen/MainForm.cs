@@ -1136,9 +1136,6 @@ namespace DPhyGen {
                     m_debugDlg.WindowState = FormWindowState.Normal;
                 m_debugDlg.BringToFront();
                 m_debugDlg.Activate();
-                // The owner is cleared after showing, so the dialog no longer stays above or
-                // minimizes with the main form.
-                m_debugDlg.Owner = null;
                 // Status updates stay disabled while the debug dialog is in use.
                 G.m_pgForm.EnableStatusUpdate(false);
             }

@@ -243,8 +243,8 @@ namespace DPhyGenCtlRPC
         public const int GET_SERIAL_NUM = 1291;
         public const int CONNECT = 1292;
         public const int GET_FRAME_TIMING = 1293;
-        public const int SHOW_MASTER_GUI = 1294;
-        public const int SHOW_SLAVE_GUI = 1295;
+        public const int SHOW_MASTER_GUI = 1295;
+        public const int SHOW_SLAVE_GUI = 1294;
         public const int READ_APP_CFG_FILE = 1296;
         public const int WRITE_APP_CFG_FILE = 1297;
 

@@ -85,8 +85,6 @@ namespace DPhyGenCtlRPC
                 
             if (cmd == RPCBaseCmds.ATTACH)
             {
-                if (m_clientID != 0 && clientID != m_clientID)
-                    return RPCBaseErrs.SERVER_BUSY;     // another client is attached
                 m_clientID = m_nextClientID++;
                 m_callback(cmd, args, ref resp);
                 return m_clientID;
