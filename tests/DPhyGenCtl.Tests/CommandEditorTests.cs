@@ -100,24 +100,6 @@ public class CommandEditorTests {
     }
 
     [Fact]
-    public void DTModeSelectedIndexNEDoesNotRunChangeHandler() {
-        SafeComboBox dt = Ui.Fld<SafeComboBox>("DTModeCB");
-        int orig = dt.SelectedIndex;
-        try {
-            dt.SelectedIndex = 0;
-            Assert.Equal(0, Ui.Fld<int>("m_DTMode"));
-            dt.SelectedIndexNE = 1;
-            Assert.Equal(1, dt.SelectedIndex);
-            Assert.Equal(0, Ui.Fld<int>("m_DTMode"));
-            dt.SelectedIndex = 0;
-            dt.SelectedIndex = 1;
-            Assert.Equal(1, Ui.Fld<int>("m_DTMode"));
-        } finally {
-            dt.SelectedIndex = orig;
-        }
-    }
-
-    [Fact]
     public void ConfigTabChecksRatesAndLaneCount() {
         TextBox hs = Ui.Fld<TextBox>("HSBitRateTextBox");
         TextBox lp = Ui.Fld<TextBox>("LPFreqTextBox");

@@ -11,10 +11,14 @@ using Xunit;
 
 public class DialogTests {
     [Fact]
-    public void FrameTimingEditReachesFormAndDefinedList() {
+    public void FrameTimingEditOrListChoiceReachesFormAndDefinedList() {
         var f = Ui.F;
         FrameTiming oldTiming = new FrameTiming(f.m_frameTiming);
         var oldList = f.m_definedFrameTimings;
+        var listed = new FrameTiming { name = "T4202", HActivePix = 1280, HFrontPorchPix = 110, HSyncPix = 40,
+            HBackPorchPix = 220, VActiveLines = 720, VFrontPorchLines = 5, VSyncLines = 5, VBackPorchLines = 20,
+            baseParamInx = FrameTiming.BASE_PARAM_PIX_CLK, pixClk = 74.25e6 };
+        f.m_definedFrameTimings = new List<FrameTiming>(oldList) { listed };
         bool refusedZero = false;
         try {
             Ui.NoMsgBox(() => {
@@ -39,23 +43,9 @@ public class DialogTests {
             Assert.Equal(40e6, f.m_frameTiming.pixClk, 3);
             FrameTiming saved = f.m_definedFrameTimings.Find(t => t.name == "T4201");
             Assert.Equal(800, saved.HActivePix);
-            Assert.Equal(oldList.Count + 1, f.m_definedFrameTimings.Count);
-        } finally {
-            f.m_definedFrameTimings = oldList;
-            TestApp.Call(f, "SetFrameTiming", oldTiming);
-        }
-    }
+            Assert.Equal(oldList.Count + 2, f.m_definedFrameTimings.Count);
 
-    [Fact]
-    public void TimingChosenFromDefinedListReachesForm() {
-        var f = Ui.F;
-        FrameTiming oldTiming = new FrameTiming(f.m_frameTiming);
-        var oldList = f.m_definedFrameTimings;
-        var listed = new FrameTiming { name = "T4202", HActivePix = 1280, HFrontPorchPix = 110, HSyncPix = 40,
-            HBackPorchPix = 220, VActiveLines = 720, VFrontPorchLines = 5, VSyncLines = 5, VBackPorchLines = 20,
-            baseParamInx = FrameTiming.BASE_PARAM_PIX_CLK, pixClk = 74.25e6 };
-        f.m_definedFrameTimings = new List<FrameTiming>(oldList) { listed };
-        try {
+            // a timing chosen from the defined list
             Ui.NoMsgBox(() => {
                 Ui.When<TimingConfigurationDlg>(d => {
                     ComboBox cb = Ui.Ctl<ComboBox>(d, "DefinedCB");

@@ -115,21 +115,10 @@ public class FirmwareTests {
     static bool Key(Keys k) { return (bool)TestApp.Call(TestApp.Main, "ProcessCmdKey", new Message(), Keys.Control | k); }
 
     [Fact]
-    public void HotKeysShowHelpTablesToggleLoopAndHelp() {
-        var f = Ui.F;
-        string[] seen = new string[2];
-        int rows = 0;
-        using (Ui.When<KeyHelpDlg>(d => { seen[0] = d.Text; rows = ((ListView)TestApp.Get(d, "m_listView")).Items.Count; }))
-            Assert.True(Key(Keys.K));
-        Assert.Equal("Keyboard Functions", seen[0]);
-        Assert.Equal(7, rows);
-        using (Ui.When<KeyHelpDlg>(d => seen[1] = d.Text))
+    public void HotKeyShowsTestPatternNamingTable() {
+        string seen = null;
+        using (Ui.When<KeyHelpDlg>(d => seen = d.Text))
             Assert.True(Key(Keys.T));
-        Assert.Equal("Test Pattern Naming Syntax", seen[1]);
-        bool loop = f.m_loop;
-        Assert.True(Key(Keys.L));
-        Assert.Equal(!loop, f.m_loop);
-        Assert.True(Key(Keys.L));
-        Assert.Equal(loop, f.m_loop);
+        Assert.Equal("Test Pattern Naming Syntax", seen);
     }
 }

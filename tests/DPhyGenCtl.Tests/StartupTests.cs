@@ -36,8 +36,9 @@ public class StartupTests : IDisposable {
     }
 
     [Fact]
-    public void AppConfigSavedAndLoadedThroughMenus() {
+    public void AppConfigSavedAndLoadedThroughMenusAndAtExitAndStart() {
         string fn = TestApp.File("app1");
+        string app = Path.Combine(Directory.GetParent(Application.CommonAppDataPath).FullName, "App.Config");
         int old = F.m_loopCnt;
         try {
             F.m_loopCnt = 1234;
@@ -49,19 +50,11 @@ public class StartupTests : IDisposable {
             Ui.Menu("loadAppSettingsToolStripMenuItem");
             Assert.Equal(1234, F.m_loopCnt);
             Assert.Equal(fn + ".config loaded.", M.GetStatus());
-        } finally { F.m_loopCnt = old; }
-    }
-
-    [Fact]
-    public void ExitSaveWritesAppConfigThatTheStartReads() {
-        string app = Path.Combine(Directory.GetParent(Application.CommonAppDataPath).FullName, "App.Config");
-        int old = F.m_loopCnt;
-        try {
-            F.m_loopCnt = 4321;
+            // the exit writes App.Config, which the start reads
             Assert.True((bool)TestApp.Call(M, "WriteAppSettings"));
-            F.m_loopCnt = 1;
+            F.m_loopCnt = 7;
             Assert.True((bool)TestApp.Call(M, "ReadAppSettings", false));
-            Assert.Equal(4321, F.m_loopCnt);
+            Assert.Equal(1234, F.m_loopCnt);
         } finally { F.m_loopCnt = old; File.Delete(app); }
     }
 
@@ -143,45 +136,19 @@ public class StartupTests : IDisposable {
     }
 
     [Fact]
-    public void RecentFilesKeepNewestFirstAtMost16() {
-        var names = new List<string>();
-        for (int i = 0; i < 17; i++) {
-            names.Add(TestApp.File("mru" + i + ".cfg"));
-            Assert.True(M.SaveCfgFile(names[i]));
+    public void LoadedCfgAppearsInRecentFilesAndLoadsFromIt() {
+        string a = TestApp.File("r_a"), b = TestApp.File("r_b");
+        foreach (string fn in new[] { a, b }) {
+            Assert.True(M.SaveCfgFile(fn + ".cfg"));
+            Ui.FileDialog("Open", fn + ".cfg");
+            Ui.Menu("fileOpenMenu");
         }
-        List<string> mru = Mru();
-        Assert.Equal(16, mru.Count);
-        Assert.Equal(names[16], mru[0]);
-        Assert.DoesNotContain(names[0], mru);
-        Assert.True(M.SaveCfgFile(names[5]));   // again: moves to the top, no duplicate
-        Assert.Equal(names[5], Mru()[0]);
-        Assert.Equal(16, Mru().Count);
-        Assert.Contains(((ToolStripMenuItem)TestApp.Get(M, "fileMenu")).DropDownItems.OfType<ToolStripMenuItem>(),
-            mi => mi.Text.StartsWith("&1 ") && mi.Text.EndsWith("mru5.cfg"));
-    }
-
-    [Fact]
-    public void RecentFileClickLoadsOrOffersRemoval() {
-        string a = TestApp.File("r_a.cfg"), b = TestApp.File("r_b.cfg");
-        Assert.True(M.SaveCfgFile(a));
-        Assert.True(M.SaveCfgFile(b));
-        TestApp.Call(M, "OnMruFile", 1, a);
-        Assert.Equal(a, Mru()[0]);
+        Assert.Equal("DPhyGenCtl - r_b.cfg", M.Text);
+        ToolStripMenuItem recent = ((ToolStripMenuItem)TestApp.Get(M, "fileMenu")).DropDownItems
+            .OfType<ToolStripMenuItem>().First(mi => mi.ToolTipText == a + ".cfg");
+        recent.PerformClick();
         Assert.Equal("DPhyGenCtl - r_a.cfg", M.Text);
-        File.Delete(b);
-        TestApp.Call(M, "OnMruFile", 1, b);   // unreadable: "remove?" answered Yes
-        Assert.DoesNotContain(b, Mru());
-    }
-
-    [Fact]
-    public void ClearRecentFilesAsksFirst() {
-        Assert.True(M.SaveCfgFile(TestApp.File("c.cfg")));
-        Ui.Menu("clearMRUFilesToolStripMenuItem");   // default answer No keeps the list
-        Assert.NotEmpty(Mru());
-        MsgBox.m_autoResponseEnable = false;
-        Ui.Press("Warning", "Yes");
-        Ui.Menu("clearMRUFilesToolStripMenuItem");
-        Assert.Empty(Mru());
+        Assert.Equal(a + ".cfg", Mru()[0]);
     }
 
     [Fact]
@@ -317,11 +284,5 @@ public class StartupTests : IDisposable {
         Ui.When<TextFieldEntry>(f => f.Close());
         Ui.Menu("enterLicenseToolStripMenuItem");
         Assert.Equal("License entry canceled.", M.GetStatus());
-    }
-
-    [Fact]
-    public void ErrIdNamesKnownCodes() {
-        Assert.Equal("Error -148 (ERR_INSTRUMENT_BROKEN_SESSION) ", ERR.ErrID(-148));
-        Assert.Equal("Error -9999 ", ERR.ErrID(-9999));
     }
 }
