@@ -4,8 +4,8 @@
 //
 // Setting: environment variable DPHYGEN_SIM_SERIALS = comma-separated serial numbers (1..65535), e.g. "1234" or
 // "1234,1235". Each serial becomes one simulated instrument with VendorID 0x8776, ProductID 0x5437 and
-// BcdDevice = serial; two or more listed together count as joined by the master/slave cross cable. With the variable unset or empty the device list is empty, so the program runs offline as
-// with no instrument plugged in. The variable is read when a USBDeviceList is built and by USBDeviceList.Add().
+// BcdDevice = serial; two or more listed together count as joined by the master/slave cross cable. With the
+// variable unset or empty the device list is empty, so the program runs offline as with no instrument plugged in. The variable is read when a USBDeviceList is built and by USBDeviceList.Add().
 // A second variable, DPHYGEN_SIM_DUT_RESP, gives the words a simulated DUT answers with (see SimDevice.cs).
 //
 // Tests and people reach the simulated instruments, with their registers and memories, through
