@@ -859,6 +859,20 @@ public class ArgMapping
                 // Separate the parameter name and value, since the value may be
                 // a string enclosed in double-quotes with imbedded spaces.
                 //
+                if (tokens.Length < 3)
+                {
+                    // A boolean parameter with no value is an implicit true.
+                    if (map.m_defaultValue is bool)
+                    {
+                        map.m_value = true;
+                        map.m_loaded = true;
+                    }
+                    else
+                    {
+                        SetErr(-1, baseErr, "can't parse parameter value", lineLoc);
+                    }
+                    continue;
+                }
                 int tInx = strings[strInx].IndexOf(tokens[1]);
                 tInx += tokens[1].Length;
                 tInx = strings[strInx].IndexOf(tokens[2], tInx);
