@@ -363,7 +363,7 @@ namespace BelriTia
 
             if (!CheckMemAvail(byteCnt))
                 return -103;
-            for (int i = byteOff; i < data.Length; i += byteStep)
+            for (int i = byteOff; i < dataLen; i += byteStep)
             {
                 UnckAddDataByte(data[i]);
             }
