@@ -95,7 +95,13 @@ namespace BelriTia
                     return 0;
                 }
 
-                File.Delete(m_statusFn);
+                try
+                {
+                    File.Delete(m_statusFn);
+                }
+                catch (IOException)
+                {
+                }
                 Util.Sleep(1);
             }
 
@@ -618,7 +624,7 @@ namespace BelriTia
             // false before the codec begins and exit at once.
             do
             {
-            } while(!t.IsAlive);
+            } while((t.ThreadState & ThreadState.Unstarted) != 0);
 
             int abortCntr = 0;
             do
