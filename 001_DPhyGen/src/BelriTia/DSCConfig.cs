@@ -100,9 +100,9 @@ namespace BelriTia
                         {
                             if (tokens.Length > 1)
                             {
-                                // The nested call reports its own missing setting when setErr is
-                                // set, so one lookup can report both levels.
-                                if (ParseConfigForSetting(tokens[1], settingName, setErr, ref val))
+                                // The nested call does not report its own missing setting; only
+                                // the outer lookup reports it.
+                                if (ParseConfigForSetting(tokens[1], settingName, false, ref val))
                                 {
                                     settingVal = val;
                                     matchFnd = true;
@@ -136,6 +136,13 @@ namespace BelriTia
             // Same halving as DSCImage.TrueBitsPerPixel, with integer division.
             if (native422 || native420) bpp = bpp / 2;
             return true;
+        }
+
+        [System.Runtime.Serialization.OnDeserializing]
+        private void SetOptionalDefaults(System.Runtime.Serialization.StreamingContext context)
+        {
+            dscVersion12 = true;
+            useRec709 = true;
         }
 
         public string configFn = "";
