@@ -41,6 +41,7 @@ namespace BelriTia
             sliceWidth = dscImage.sliceWidth;
             chunkSize = dscImage.chunkSize;
             chunksPerLine = dscImage.chunksPerLine;
+            dscMinorVersion = dscImage.dscMinorVersion;
         }
 
         /// <summary>
