@@ -100,10 +100,11 @@ namespace BelriTia
         {
             List<FileInfo> fileInfos = GetDirFileInfos(topLevelDir, fileRegExprs, includeSubDirs);
             Progress prog = new Progress(fileInfos.Count, reportProgress);
+            m_progressAbort = false;
             // Where is lazy and short-circuits, so the progress counter advances once per file in
             // order, and a false from UpdateProgress stops the filter being called for that file;
             // filter must not be null here.
-            return fileInfos.Where( fi => prog.UpdateProgress() && filter(fi)).Select(fi => fi.FullName).ToList();
+            return fileInfos.Where( fi => prog.UpdateProgress() && !m_progressAbort && filter(fi)).Select(fi => fi.FullName).ToList();
         }
 
 
