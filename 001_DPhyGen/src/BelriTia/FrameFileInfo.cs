@@ -302,7 +302,7 @@ namespace BelriTia
 
 			if (frameCnt > 1)
 			{
-				Regex r = new Regex("0*[1-9][0-9]*");
+				Regex r = new Regex("[0-9]+");
 				MatchCollection mc = null;
 				
 				//check if last character is a digit
