@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Threading;
+using System.Diagnostics;
 
 namespace BelriTia
 {
@@ -79,7 +80,7 @@ namespace BelriTia
 
         ~MyBGWorker()
         {
-            if (m_progressDlg != null) m_progressDlg.Close();
+            if (m_progressDlg != null && m_progressDlg.IsHandleCreated) m_progressDlg.BeginInvoke(new Action(m_progressDlg.Close));
         }
 
 
@@ -164,7 +165,8 @@ namespace BelriTia
         int WaitForWorkDone(int msTimeout)
         {
             // wait up to msTimeout ms
-            for (int i = 0; i < msTimeout; i++)
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < msTimeout)
             {
                 if (!m_bgWorker.IsBusy)
                 {
