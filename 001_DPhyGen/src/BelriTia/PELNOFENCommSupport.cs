@@ -25,12 +25,11 @@ namespace BelriTia
       }
 
       /// <summary>
-      /// Assumes the list is never empty, which the shown code keeps true because release puts 0
-      /// back.
+      /// An empty list counts as offline, the same as device 0 in the first slot.
       /// </summary>
       public bool IsOffline()
       {
-         return (m_curDevList[0] == 0);
+         return (m_curDevList.Count == 0 || m_curDevList[0] == 0);
       }
 
       public int GetFirstDev()
