@@ -323,10 +323,14 @@ namespace BelriTia
                     Byte[] ppsBuff = new Byte[128];
                     // The 128-byte buffer holds one parameter table. The statusLabel.Text check
                     // keeps the first table's error when several fail.
-                    if(DSCCodec.GetOrGeneratePPS(str, 0, 0, null, i, ref ppsBuff) < 0 && statusLabel.Text == "")
-                        statusLabel.Text = "Error parsing PPS/DSC file for PPS Table " + i.ToString()+": "+ERR.m_errorMsg;
-                    else if(DSCCodec.ParsePPS(ppsBuff, 0, ref dscImage) < 0 && statusLabel.Text == "")
-                        statusLabel.Text = "Error parsing PPS Table " + i.ToString() + ": " + ERR.m_errorMsg;
+                    if(DSCCodec.GetOrGeneratePPS(str, 0, 0, null, i, ref ppsBuff) < 0) {
+                        if(statusLabel.Text == "")
+                            statusLabel.Text = "Error parsing PPS/DSC file for PPS Table " + i.ToString()+": "+ERR.m_errorMsg;
+                    }
+                    else if(DSCCodec.ParsePPS(ppsBuff, 0, ref dscImage) < 0) {
+                        if(statusLabel.Text == "")
+                            statusLabel.Text = "Error parsing PPS Table " + i.ToString() + ": " + ERR.m_errorMsg;
+                    }
                     else {
                         configOK[i] = true;
                         config.sliceHeight = dscImage.sliceHeight;
