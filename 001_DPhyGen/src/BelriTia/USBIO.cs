@@ -220,11 +220,11 @@ namespace BelriTia
 
                 
                 /* Set transfer timeout for the device */
-                m_USBOutEP.TimeOut = 3000; //ms
-                m_USBInEP.TimeOut = 3000;
+                if (m_USBOutEP != null) m_USBOutEP.TimeOut = 3000; //ms
+                if (m_USBInEP != null) m_USBInEP.TimeOut = 3000;
 
                 /* Set the Number of Packets per transfer */
-                m_USBOutEP.XferSize = 1024*1024;
+                if (m_USBOutEP != null) m_USBOutEP.XferSize = 1024*1024;
 
             }
 
