@@ -166,16 +166,16 @@ namespace BelriTia
                             else if (vd.m_val.IsDouble())
                             {
                                 double val = (double)vd.m_val;
-                                // Fixed eight decimals in the current culture, so 2.5 becomes
+                                // Fixed eight decimals in the invariant culture, so 2.5 becomes
                                 // 2.50000000.
-                                sb.Append(val.ToString("F8"));
+                                sb.Append(val.ToString("F8", System.Globalization.CultureInfo.InvariantCulture));
                             }
                             else
                             {
                                 sb.Append(vd.m_val);
                             }
+                            prevEnd = varRefs[vrInx].endInx;
                         }
-                        prevEnd = varRefs[vrInx].endInx;
                     }
                 }
             }
@@ -226,7 +226,7 @@ namespace BelriTia
 
         public VarDesc(object val, object defaultVal, bool sysVar, bool globalVar, bool readOnly, object minVal, object maxVal)
         {
-            Init(val, val, sysVar, globalVar, readOnly, minVal, maxVal);
+            Init(val, defaultVal, sysVar, globalVar, readOnly, minVal, maxVal);
         }
 
         /// <summary>
