@@ -542,14 +542,14 @@ namespace BelriTia
             int bestErrCnt = 10;             // any value > 5 will do here.
             startBit = 0;
 
-            // Tries all 10 bit offsets and both disparities over the first 6 bits. That is fewer
-            // than 10 bits, so symCnt is 0 and no symbols are decoded.
+            // Tries all 10 bit offsets and both disparities over the first 6 symbols from each
+            // offset.
             while (startBit < 10)
             {
                 for (int dispTest = 0; dispTest < 2; dispTest++)
                 {
                     disp = (dispTest == 0);
-                    DecodeFrom8b10bBitStreamGivenStart(bitStream, startBit, maxSym, disp, out data8b, out data10b);
+                    DecodeFrom8b10bBitStreamGivenStart(bitStream, startBit, startBit + maxSym * 10, disp, out data8b, out data10b);
                     // count errors
                     int errCnt = 0;
                     for (int i = 0; i < data10b.Length; i++)
@@ -641,12 +641,12 @@ namespace BelriTia
             if (retVal < 0)
                 return retVal;
 
-            // The decoded last symbol is compared with the raw 10b SOF values. If none match, the
-            // stream is decoded again assuming positive starting disparity.
+            // The last raw symbol is compared with the 10b SOF values and its decode must carry no
+            // error. If none match, the stream is decoded again assuming positive starting disparity.
             int lastBit = symStream[symStream.Length - 1];
             for (ii = 0; ii < SOFList.Length; ii++)
             {
-                if (lastBit == SOFList[ii])
+                if ((encSymStream[encSymStream.Length - 1] == SOFList[ii]) && ((lastBit & (SYMERR10b | DISPERR10b)) == 0))
                     return 0;
             }
 
