@@ -792,13 +792,13 @@ namespace DPhyGen
                 {
                     // When the program is actually built, rc here is NO_ERROR or DONE. DONE marks
                     // a macro that contains an infinite loop.
-                    bool infLoopMode = (rc < 0);
+                    bool infLoopMode = (rc == (int)Err.DONE);
                     for (int subLinkInx = 0; subLinkInx < m_hwConfig.subLinkCnt; subLinkInx++)
                     {
                         // Without an infinite loop, the whole macro is one program repeated
                         // loopCnt times. With one, the commands before LOOP_START form the opening
                         // part, and the loop body is compiled as the repeating block.
-                        if (rc == (int)Err.NO_ERROR)
+                        if (!infLoopMode)
                         {
                             // Create macro program
                             rc = m_dsiToPG.InitProgram(loopCnt, false, m_clkOnBeforeCmd, null);
