@@ -624,6 +624,7 @@ namespace DPhyGen
 										"Connected to slave on port {0}.",
  										port));
 				}
+				return res;
 			}
 			else
 			{
