@@ -374,6 +374,7 @@ namespace DPhyGen
                         if (cmd.cmdDef.nonPktCmd == (int)DsiCmds.HSIdle)
                         {
                             PSError(-1, "Error: HSIdle can only be sent in macro");
+                            return;
                         }
                         rc = m_dsiToPG.PlayPkt(cmd.cmdDef.nonPktCmd, 0, cmd.BTA, bytes, byteCnt, loopCnt,
                             m_clkOnBeforeCmd, m_clkOffAfterHSBurst, runToFileActive, insertUsingHostMode);
