@@ -523,12 +523,12 @@ namespace DPhyGen
             Thread thread = new Thread( threadFunc );
 
             thread.Start(objA);
-            // This is a busy-wait with no sleep until the thread reports alive.
+            // This is a busy-wait with no sleep until the thread reports alive or has already finished.
             do {
                 // Wait for thread to get ready to run.
                 // Can only shutdown thread while it is running.
                 // It can be in a non-running state momentarily when the thread starts.
-            } while (!thread.IsAlive);
+            } while (!thread.IsAlive && (thread.ThreadState & ThreadState.Unstarted) != 0);
             do {
                 if (m_dsiToPG.m_abort) {
                     G.mainFrm.Status( "Aborting... " );
