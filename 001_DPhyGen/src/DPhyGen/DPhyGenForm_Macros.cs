@@ -47,6 +47,7 @@ namespace DPhyGen
         private void DownMacroCmdButton_Click(object sender, EventArgs e)
         {
             int index = MacroListBox.SelectedIndex;
+            if (m_macroCmdList == null) return;
 
             // The last item cannot move down.
             if (index >= 0 && index < (m_macroCmdList.Count - 1))
