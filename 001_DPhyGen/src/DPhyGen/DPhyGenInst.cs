@@ -1105,14 +1105,14 @@ namespace DPhyGen
         {
             int err = 0;
 
-            // The source must match the current block list in count and length, because records
-            // are merged pairwise by index and offset.
-            if (srcBlocks.Count != m_blocks.Count)
+            // The source must match the destination block list in count and length, because
+            // records are merged pairwise by index and offset.
+            if (srcBlocks.Count != dstBlocks.Count)
                 return ERR.RErr(-1, "Merge: src and dst block count is not the same");
 
             for (int i = 0; i < srcBlocks.Count; i++)
             {
-                if (srcBlocks[i].m_byteLen != m_blocks[i].m_byteLen)
+                if (srcBlocks[i].m_byteLen != dstBlocks[i].m_byteLen)
                     return ERR.RErr(-1, "Merge: src and dst block lengths are not the same");
 
                 // Records are 32 bytes. Each is merged into the same offset of the destination
@@ -3212,16 +3212,17 @@ namespace DPhyGen
 
                     for (i = 0; i < dataCnt; i++)
                     {
-                        // A read error stops the loop but still runs the finally block. Unread
-                        // entries remain 0 and pass the filter below as zero words.
-                        err = m_comm.GetReg(140, ref data[i]); if (err < 0) break;
+                        // A read error stops the loop but still runs the finally block; only the
+                        // words read so far are kept.
+                        err = m_comm.GetReg(140, ref data[i]); if (err < 0) { dataCnt = i; break; }
                         data[i] &= 0xffff;      // keep 16 lower bits
                         err = m_comm.ToggleReg(68, 0x1); if (err < 0) return err;
                     }
                 }
                 finally
                 {
-                    err = m_comm.AndNotReg(68, 0x2);
+                    int clrErr = m_comm.AndNotReg(68, 0x2);
+                    if (err >= 0) err = clrErr;
                 }
             }
             // error ignored (occurs if called when not running)
@@ -4314,7 +4315,7 @@ namespace DPhyGen
             }
         }
 
-        // exports  hsBitRate in b/s
+        // exports  hsBitRate in Mb/s
         public int MeasHSBitRate(ref double hsBitRate)
         {
             hsBitRate = 0;
