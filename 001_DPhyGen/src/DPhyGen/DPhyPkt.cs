@@ -563,8 +563,10 @@ namespace DPhyGen
                         m_frameData.videoFormat = dstPixFormat;
                         // srcFileName is set only when the read succeeds, so a failed read is
                         // tried again on the next call.
-                        if (FrameConvert.ReadBMPOrJPG(m_frameData, fileName, true) >= 0)
-                            m_frameData.srcFileName = fileName;
+                        int readRet = FrameConvert.ReadBMPOrJPG(m_frameData, fileName, true);
+                        if (readRet < 0)
+                            return readRet;
+                        m_frameData.srcFileName = fileName;
                     }
                 }
             return G.OK;
@@ -593,10 +595,12 @@ namespace DPhyGen
 						payloadBuf = cmd.payload;
 					else
 					{
-						if (cmd.payloadSegOff + cmd.payloadSegLen > cmd.payload.Length)
+						int segOff = cmd.payloadSegLen <= 0 ? 0 : cmd.payloadSegOff;
+						int segLen = cmd.payloadSegLen <= 0 ? cmd.payload.Length : cmd.payloadSegLen;
+						if (segOff + segLen > cmd.payload.Length)
 							return ERR.RErr(G.ERR_FAIL, "Payload buffer index out-of-bounds for Cmd: " + cmd.name);
-						payloadBuf = new byte[cmd.payloadSegLen + dcsCmdLen];
-						System.Array.Copy(cmd.payload, cmd.payloadSegOff, payloadBuf, dcsCmdLen, cmd.payloadSegLen);
+						payloadBuf = new byte[segLen + dcsCmdLen];
+						System.Array.Copy(cmd.payload, segOff, payloadBuf, dcsCmdLen, segLen);
 					}
 				}
 				else
