@@ -377,10 +377,31 @@ namespace DPhyGen
 			ComputeActual();
 		}
 
+		[NonSerialized]
+		private int[][] m_liveIntArrays;
+		[NonSerialized]
+		private double[] m_liveActual;
+
 		[OnSerializing]
 		internal void OnSerializingMethod(StreamingContext context)
 		{
+			m_liveIntArrays = new int[][] { m_userSetInUI, m_userSetInNs, m_userSetInLPUI, m_serUI };
+			m_liveActual = m_actual;
 			UnResizeParameterArrays();
+		}
+
+		[OnSerialized]
+		internal void OnSerializedMethod(StreamingContext context)
+		{
+			if (m_liveIntArrays == null)
+				return;
+			m_userSetInUI = m_liveIntArrays[0];
+			m_userSetInNs = m_liveIntArrays[1];
+			m_userSetInLPUI = m_liveIntArrays[2];
+			m_serUI = m_liveIntArrays[3];
+			m_actual = m_liveActual;
+			m_liveIntArrays = null;
+			m_liveActual = null;
 		}
 	}
 }
