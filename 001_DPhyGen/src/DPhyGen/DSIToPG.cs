@@ -879,7 +879,7 @@ namespace DPhyGen
                 {
                     x /= i;
                     y /= i;
-                    return LCM(x, y);
+                    return i * LCM(x, y);
                 }
             }
             return x * y;
