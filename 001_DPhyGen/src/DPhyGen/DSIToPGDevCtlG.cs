@@ -42,7 +42,7 @@ namespace DPhyGen
             // For DSI, an EoTp short packet is appended to HS packets that get an EOT, and to LP
             // packets only when enabled for LPDT.
             if (((pktDataType == HS_PKT) || (pktDataType == LP_PKT)) && (standard == DSI_STANDARD)
-                && includeEOTpConditional && ((pktDataType == HS_PKT) && enableEOT || applyEoTpToLPDT))
+                && includeEOTpConditional && ((pktDataType == HS_PKT) && enableEOT || (pktDataType == LP_PKT) && applyEoTpToLPDT))
             {
                 byte[] lpDataWordCntEco = { 0x0F, 0x0F };
                 pktLen = m_dphyPkt.AddShortPkt(VC, standard, 8, lpDataWordCntEco, 2, pkt, pktLen);
