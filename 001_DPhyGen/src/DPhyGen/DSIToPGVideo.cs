@@ -227,7 +227,7 @@ namespace DPhyGen
             int vSyncPktBytesInBlank = m_phyData.PktBytesInUITrunc(activelinesegmentduration);
             if (vSyncSOTEOTSerUI < vSyncBlankMinUI + m_phyData.SERIALIZER_CMD_REPL)
             {
-                if (vSyncIsLP11 == false)
+                if (timing.VBlankMode == VideoFormControl.BlankMode_LP11)
                 {
                     int pct = 100 * vSyncSOTEOTSerUI / (vSyncBlankMinUI + m_phyData.SERIALIZER_CMD_REPL);
                     return ERR.RErr(-1, "Can't implement vertical blanking line with LP11 (" + pct.ToString() + "%)");
