@@ -316,7 +316,7 @@ namespace DPhyGen
                     return pktLen;
                 }
             }
-            pktLen = AddDSIBlanking(blankingSegInx, vp, symCmd, pkt, pktLen);
+            pktLen = AddDSIBlanking(blankingSegInx, vp, specialInterlace ? 0 : symCmd, pkt, pktLen);
             if (pktLen < 0)
             {
                 return pktLen;
@@ -331,7 +331,7 @@ namespace DPhyGen
                     return pktLen;
                 }
 
-                pktLen = AddDSIBlanking(5, vp, 0, pkt, pktLen);
+                pktLen = AddDSIBlanking(5, vp, symCmd, pkt, pktLen);
                 if (pktLen < 0)
                 {
                     return pktLen;
