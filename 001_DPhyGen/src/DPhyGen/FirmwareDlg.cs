@@ -346,8 +346,14 @@ namespace DPhyGen
             int status = 0;
             byte[] firmwareBuf = null;
             int firmwareBufLen = 0;
-            readFirmwareFile(firmwareFileName.Text, ref secEnabled,
+            status = readFirmwareFile(firmwareFileName.Text, ref secEnabled,
                     ref firmwareBuf, ref firmwareBufLen);
+            if (status < 0)
+            {
+                m_threadState.statusString = String.Format("Error {0} reading firmware file", status);
+                m_threadState.statusCode = 3;
+                return;
+            }
             m_commSupport.m_pelnofenComm.VerifyPLDFlash( // verify fast
                 3,                                          // address
                 3,                                          // the FPGA
@@ -371,8 +377,14 @@ namespace DPhyGen
             byte[] firmwareBuf = null;
             int firmwareBufLen = 0;
 
-            readFirmwareFile(firmwareFileName.Text, ref secEnabled,
+            status = readFirmwareFile(firmwareFileName.Text, ref secEnabled,
                     ref firmwareBuf, ref firmwareBufLen);
+            if (status < 0)
+            {
+                m_threadState.statusString = String.Format("Error {0} reading firmware file", status);
+                m_threadState.statusCode = 3;
+                return;
+            }
             secEnabled = true;
             if (!secEnabled)
             {
