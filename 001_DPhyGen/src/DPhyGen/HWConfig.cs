@@ -43,6 +43,7 @@ namespace DPhyGen
         [System.Runtime.Serialization.OptionalField(VersionAdded = 2)]
         public int laneMap = 0x43210;
         // new in version 3
+        [System.Runtime.Serialization.OptionalField(VersionAdded = 3)]
         public bool allHSCommon;     // use HSLowVoltages[0] and HSHighVoltages[0] for all HS
         /// <summary>
         /// Version-added attributes let older save files deserialize without these fields; the
@@ -50,6 +51,7 @@ namespace DPhyGen
         /// </summary>
         [System.Runtime.Serialization.OptionalField(VersionAdded = 3)]
         public bool autoSetClkDly = true;   // automatically sweep the clock lane delay 
+        [System.Runtime.Serialization.OptionalField(VersionAdded = 3)]
         public double trigPulseWidth;  // length of the trigger pulse out
         // new in version 4
         [System.Runtime.Serialization.OptionalField(VersionAdded = 4)]
@@ -78,7 +80,7 @@ namespace DPhyGen
         [System.Runtime.Serialization.OnDeserializing]
         private void Deserialize(System.Runtime.Serialization.StreamingContext context)
         {
-
+            trigPulseWidth = 10.0e-6;   // files before version 3 hold no pulse width
         }
 
         /// <summary>
