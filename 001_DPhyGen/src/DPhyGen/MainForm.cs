@@ -1178,7 +1178,7 @@ namespace DPhyGen {
             m_shiftDown = true;
             G.m_pgForm.UpdateSendButtonLabel();
         }
-        return handled;
+        return handled || base.ProcessCmdKey(ref msg, keyData);
     }
     #endregion
 
