@@ -797,10 +797,11 @@ namespace DPhyGen
                 str += "Ext Evt Timeout, ";
             }
 
-            if (str == "Status: ")
+            if (str != "Status: ")
             {
-                OtherStatusLabel.Text = str;
+                str = str.Substring(0, str.Length - 2);
             }
+            OtherStatusLabel.Text = str;
 
             ContLabel.Text = "Cont: " + m_inst.GetCtnString();
 
