@@ -1721,7 +1721,7 @@ public class FrameConvert
       // Pack the components into linear lines
       //
 
-      ushort mask = (ushort) (maskTo10Bits ? 0xfff : 0xffc);
+      ushort mask = (ushort) (maskTo10Bits ? 0xffc : 0xfff);
 
       for (int h = 0; h < H; h++)
          {
@@ -3606,8 +3606,8 @@ public class FrameConvert
 
       frameData.X = X / 2;
       frameData.pixels = newBuf;
-      // bytesPerLine is set to L, the byte count of the original full-width line.
-      frameData.bytesPerLine = L;
+      // bytesPerLine is set to L / 2, the byte count of the new half-width line.
+      frameData.bytesPerLine = L / 2;
 
       return 0;
       }
@@ -3656,7 +3656,7 @@ public class FrameConvert
 
       frameData.X = X / 2;
       frameData.pixels = newBuf;
-      frameData.bytesPerLine = L;
+      frameData.bytesPerLine = L / 2;
 
       return 0;
       }
@@ -3689,7 +3689,11 @@ public class FrameConvert
          IntPtr ptr = BmpData.Scan0;
 
          // Copy the RGB pixel data into the bitmap
-         System.Runtime.InteropServices.Marshal.Copy(BGRbuf, 0, ptr, (frameData.X * frameData.Y * 3));
+         for (int i = 0; i < frameData.Y; i++)
+            {
+            IntPtr rowPtr = new IntPtr(ptr.ToInt64() + (i * BmpData.Stride));
+            System.Runtime.InteropServices.Marshal.Copy(BGRbuf, i * 3 * frameData.X, rowPtr, 3 * frameData.X);
+            }
 
       
          // Unlock the bits
@@ -4880,8 +4884,6 @@ public class FrameConvert
 
       byte[] DstBuf = new byte[SrcBuf.Length];
 
-      fd.pixels = DstBuf;
-
       if (pixDeinterleave)
          {
          // Even/Odd Pixel Deinterleave
@@ -4950,6 +4952,8 @@ public class FrameConvert
             Array.Copy(SrcBuf, src1, DstBuf, dst1, 3 * X);
             }
          }
+
+      fd.pixels = DstBuf;
 
       return 0;
       }
@@ -5038,23 +5042,23 @@ public class FrameConvert
             {
             ret = RGB444_16_To_RGB888_24(buf, X, Y, ref fd.pixels);
             // The 16-bit and 18-bit BGR formats are unpacked as RGB, then red and blue are swapped
-            // in the new buffer.
-            SwapRGB888Components(fd.pixels, X, Y, true, ref fd.pixels);
+            // in the new buffer, once the unpacking has succeeded.
+            if (ret >= 0) SwapRGB888Components(fd.pixels, X, Y, true, ref fd.pixels);
             }
          else if (videoFormat == FrameConvert.BGR555_16)
             {
             ret = RGB555_16_To_RGB888_24(buf, X, Y, ref fd.pixels);
-            SwapRGB888Components(fd.pixels, X, Y, true, ref fd.pixels);
+            if (ret >= 0) SwapRGB888Components(fd.pixels, X, Y, true, ref fd.pixels);
             }
          else if (videoFormat == FrameConvert.BGR565_16)
             {
             ret = RGB565_16_To_RGB888_24(buf, X, Y, ref fd.pixels);
-            SwapRGB888Components(fd.pixels, X, Y, true, ref fd.pixels);
+            if (ret >= 0) SwapRGB888Components(fd.pixels, X, Y, true, ref fd.pixels);
             }
          else if (videoFormat == FrameConvert.BGR666_18)
             {
             ret = RGB666_18_To_RGB888_24(buf, X, Y, ref fd.pixels);
-            SwapRGB888Components(fd.pixels, X, Y, true, ref fd.pixels);
+            if (ret >= 0) SwapRGB888Components(fd.pixels, X, Y, true, ref fd.pixels);
             }
          else if (videoFormat == FrameConvert.BGR888_24)
             {
@@ -5114,11 +5118,14 @@ public class FrameConvert
             return -196;  // Invalid video format
             }
 
-         // The frame is stamped as RGB888_24 once any known format has been converted. An unknown
-         // format returns -196 before this point.
-         fd.videoFormat = FrameConvert.RGB888_24;
-         fd.bitsPerPixel = 24;
-         fd.bytesPerLine = 3 * X;
+         // The frame is stamped as RGB888_24 once any known format has been converted without
+         // error. An unknown format returns -196 before this point.
+         if (ret >= 0)
+            {
+            fd.videoFormat = FrameConvert.RGB888_24;
+            fd.bitsPerPixel = 24;
+            fd.bytesPerLine = 3 * X;
+            }
          }
       catch
          {
@@ -5146,15 +5153,19 @@ public class FrameConvert
       //
       // Match test pattern name
       //
+      int best = -1;
+
       for (i = 0; i < m_patNames.Length; i++)
          {
-         // This is a prefix match that takes the first hit in list order. Name order in m_patNames
-         // decides which name wins when one is a prefix of another.
-         if (patName.StartsWith(m_patNames[i]))
+         // This is a prefix match that takes the longest matching name, so a name wins over any
+         // shorter name that is its prefix.
+         if (patName.StartsWith(m_patNames[i]) && (best < 0 || m_patNames[i].Length > m_patNames[best].Length))
             {
-            break;
+            best = i;
             }
          }
+
+      i = (best < 0) ? m_patNames.Length : best;
 
       if (i == m_patNames.Length)
          {
