@@ -226,7 +226,7 @@ public class Script
          ERR.m_errorMsg = string.Format("Can't open file {0}", fn);
          return -1;
       }
-      if (len == -1) len = FileIO.FileLen(fn);
+      if (len == -1) len = FileIO.FileLen(fn) - fileOffset;
       if (m_curDataInx + len > m_curData.Length)
       {
          // Grows to twice the size needed, which leaves headroom for later lines.
