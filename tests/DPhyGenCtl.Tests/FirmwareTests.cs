@@ -22,9 +22,11 @@ public class FirmwareTests {
         new Random(7).NextBytes(rbx);
         rbx[FirmwareDlg.SEC_OFF] = FirmwareDlg.SEC_MAGIC0; rbx[FirmwareDlg.SEC_OFF + 1] = FirmwareDlg.SEC_MAGIC1;
         rbx[FirmwareDlg.SEC_OFF + 2] = FirmwareDlg.SEC_MAGIC2; rbx[FirmwareDlg.SEC_OFF + 3] = FirmwareDlg.SEC_MAGIC3;
-        string revB = TestApp.File("fwRevB.rbx"), revA = TestApp.File("fw.rbx");
+        string revB = TestApp.File("fwRevB.rbx"), revA = TestApp.File("fw.rbx"), bad = TestApp.File("fwBadRevB.rbx");
         File.WriteAllBytes(revB, rbx);
         File.WriteAllBytes(revA, rbx);
+        rbx[FirmwareDlg.SEC_OFF] ^= 0xFF;
+        File.WriteAllBytes(bad, rbx);
         string oldFn = FirmwareDlg.m_lastFirmwareFn, oldPw = FirmwareDlg.m_lastPassword;
         bool timerOn = Ui.F.m_statusTimer.Enabled;
         FirmwareDlg.m_lastFirmwareFn = revA;
@@ -39,6 +41,10 @@ public class FirmwareTests {
                 sofEnabled = Ui.Ctl<Button>(d, "SOFButton").Enabled;
                 Ui.Click(d, "programButton");
                 st[0] = Status(d);
+                Ui.Set(d, "firmwareFileName", bad);
+                Ui.Click(d, "programButton");
+                Idle(d);
+                st[3] = Status(d);
                 Ui.Set(d, "firmwareFileName", revB);
                 Ui.Click(d, "programButton");
                 Idle(d);
@@ -52,6 +58,7 @@ public class FirmwareTests {
             Assert.False(encodeEnabled);        // wrong password: encode and SOF stay off
             Assert.False(sofEnabled);
             Assert.StartsWith("Error: this firmware file only works with RevA", st[0]);
+            Assert.Equal("Error -121 reading firmware file", st[3]);
             Assert.Equal("Firmware programmed successfully.", st[1]);
             Assert.Equal("Firmware verified successfully.", st[2]);
             Assert.Equal(revB, FirmwareDlg.m_lastFirmwareFn);

@@ -140,6 +140,9 @@ public class RPCTests {
                 Assert.Equal("2", cmd.argVals[0]);
                 Assert.Equal(data, cmd.payload);
                 Assert.Equal("", cmd.fileName);
+                byte[] pkt = null;
+                Assert.Equal(G.OK, G.m_dphyPkt.ReadPayloadFile(cmd, null, G.DSI_STD, null, ref pkt));
+                Assert.Equal(new byte[] { RPCDefs.SET_COLUMN_ADDRESS, 0x00, 0x10, 0x01, 0x3F }, pkt);
 
                 string iname = "RPC impaired";
                 rc = Rpc(() => client.AddImpairedMIPICmd(iname, RPCDefs.DCS_LONG_WRITE, RPCDefs.SET_COLUMN_ADDRESS, false,
@@ -190,6 +193,10 @@ public class RPCTests {
                 Assert.Equal(0, Rpc(() => client.RPCQuery(RPCCmds.GET_PG_STATUS, ref buf, ref e, ref s)));
                 Assert.Equal(6, buf.Deserialize<string[]>().Length);
                 Assert.Equal(0, Rpc(() => client.RPCCmd(RPCCmds.GET_IS_X4, ref e, ref s)));
+
+                // a slave port that refuses the connection is reported, not taken as a slave
+                Assert.True(Form.SyncWithSlave(FreePort(), 0, false) < 0);
+                Form.DisconnectFromSlave();
 
                 // 100003: slave mode on and off
                 Assert.Equal(0, Rpc(() => client.RPCCmd(RPCCmds.ENABLE_SLAVE_MODE, true, ref e, ref s)));

@@ -45,6 +45,7 @@ public class StartupTests : IDisposable {
             Ui.FileDialog("Save As", fn);
             Ui.Menu("saveAppConfigToolStripMenuItem");   // "also save CFG info?" answered Yes
             Assert.Equal(fn + ".config saved.", M.GetStatus());
+            Assert.Equal(DPhyTiming.PARAM_CNT2, F.m_DPhyTiming.m_userSetInUI.Length);   // still in use after the save
             F.m_loopCnt = 7;
             Ui.FileDialog("Open", fn + ".config");
             Ui.Menu("loadAppSettingsToolStripMenuItem");

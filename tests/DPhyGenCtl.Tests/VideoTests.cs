@@ -82,6 +82,7 @@ public class VideoTests {
         FrameData grid = Pattern("GRID_1_3", 0x3E, 8, 8);
         Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(grid, 5, 0));
         Assert.Equal(new byte[] { 0, 0, 0 }, Pixel(grid, 5, 1));
+        Assert.True(FrameConvert.IsTestPatName("CCS_BARS_FADE"), ERR.m_errorMsg);   // not CCS_BARS with an argument
         FrameData bars = Pattern("CTS_COLORBARS", 0x3E, 8, 4);
         Assert.NotEqual(Pixel(bars, 0, 0), Pixel(bars, 1, 0));
         Assert.Equal(Pixel(bars, 1, 0), Pixel(bars, 1, 3));
