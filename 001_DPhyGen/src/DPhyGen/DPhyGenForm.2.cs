@@ -660,7 +660,7 @@ namespace DPhyGen
 				m_needSetupPG = true;
 
 				// Put the slave process into remote mode
-				if (m_slaveRPCClient.RPCCmd(100003,
+				if (m_slaveRPCClient.RPCCmd(RPCCmds.ENABLE_SLAVE_MODE,
 												true,
 												ref m_eMsg, ref m_sMsg) < 0)
 					return ERR.RErr(-1, "Error: can't initialize slave ");
@@ -677,7 +677,7 @@ namespace DPhyGen
 							// Close the client first
 							if (!m_slaveProcess.HasExited)
 								if (m_slaveRPCClient.RPCCmd(
-										100004,
+										RPCCmds.EXIT_APP,
 										ref m_eMsg, ref m_sMsg) < 0)
 									m_slaveProcess.Kill();
 							m_slaveProcess = null;
@@ -686,7 +686,7 @@ namespace DPhyGen
 						killClient = false;
 					}
 					else
-						m_slaveRPCClient.RPCCmd(100003,
+						m_slaveRPCClient.RPCCmd(RPCCmds.ENABLE_SLAVE_MODE,
 													false,
 													ref m_eMsg, ref m_sMsg);
 					m_slaveRPCClient.Disconnect(killClient);
@@ -786,17 +786,17 @@ namespace DPhyGen
 
 			// Check version
 			float	softVer = 0, firmVer = 0;
-			res = RPCQuery(1541, ref softVer);
+			res = RPCQuery(RPCCmds.GET_GUI_VERSION, ref softVer);
 			if (res < 0)
 				return ERR.RErr(-1, "Error: slave software must be" 
 									+ " running version 2.3 or later");
-			res = RPCQuery(1549, ref firmVer);
+			res = RPCQuery(RPCCmds.GET_FW_VERSION, ref firmVer);
 			if (res < 0)
 				return ERR.RErr(-1, "Error: slave instrument must be" 
 									+ " running firmware version 2.3 or later");
 
 			// Check for HW config
-			res = RPCCmd(1542);
+			res = RPCCmd(RPCCmds.GET_IS_X4);
 			if (res < 0)
 				return res;
 			if (res == 0)
@@ -808,7 +808,7 @@ namespace DPhyGen
 		{
 			int ret = 0;
 			if (IsSlaveConnected())
-				ret = RPCCmd(1539);
+				ret = RPCCmd(RPCCmds.RESTART_OK);
 			return (ret == 1);
 		}
 
@@ -816,7 +816,7 @@ namespace DPhyGen
 		{
 			int ret = 0;
 			if (IsSlaveConnected())
-				ret = RPCCmd(1548);
+				ret = RPCCmd(RPCCmds.IS_CROSSREV);
 			return (ret == 1);
 		}
 
@@ -828,7 +828,7 @@ namespace DPhyGen
 		{
 			int ret = 0;
 			if (IsSlaveConnected())
-				ret = RPCCmd(769);
+				ret = RPCCmd(RPCCmds.PG_RUNNING);
 			return (ret != 1);
 		}
 		public bool IsSlaveDUTResponseData()
@@ -837,7 +837,7 @@ namespace DPhyGen
 			try
 			{
 				if (IsSlaveConnected())
-					ret = RPCCmd(1540);
+					ret = RPCCmd(RPCCmds.IS_DUTRESP);
 			}
 			catch
 			{
@@ -879,7 +879,7 @@ namespace DPhyGen
 			if (ScriptWriteCurrentState(tempFile, true, false) < 0)
 						return ERR.RErr(-1, "Error: can't write current state to file "
 													+ tempFile);
-			ret = HSMIPICmd(509, 0, 0, 0, tempFile);
+			ret = HSMIPICmd(RPCDefs.RPC_SCRIPT, 0, 0, 0, tempFile);
 
 			FileIO.Delete(tempFile);
 			return ret;
@@ -941,7 +941,7 @@ namespace DPhyGen
 		/// <returns>0 if success, <0 if err.</returns>
 		public int	SetSlaveRunToFile(bool enable, string fn)
 		{
-			return RPCCmd(1545, enable?1:0, fn);
+			return RPCCmd(RPCCmds.RUN_TO_FILE, enable?1:0, fn);
 		}
 
 		/// <summary>
@@ -954,7 +954,7 @@ namespace DPhyGen
 			int ret;
 
 			byte[] cmdBuf = cmd.SerializeToByteArray();
-			ret = RPCCmd(1537, cmdBuf);
+			ret = RPCCmd(RPCCmds.SEND_BINARY_CMD, cmdBuf);
 			return ret;
 		}
 
@@ -967,7 +967,7 @@ namespace DPhyGen
 		{
 			int ret;
 			byte[] cmdBuf = hwConfig.SerializeToByteArray();
-			ret = RPCCmd(1536, cmdBuf);
+			ret = RPCCmd(RPCCmds.SET_HW_CONFIG, cmdBuf);
 			return ret;
 		}
 
@@ -980,7 +980,7 @@ namespace DPhyGen
 		public int	ShowSlaveGUI(bool show)
 		{
 			if (IsSlaveConnected())
-				if (RPCCmd(1295, show?1:0)
+				if (RPCCmd(RPCCmds.SHOW_MASTER_GUI, show?1:0)
 						== 0)
 					m_slaveGUIVisible = show;
 			return 0;
@@ -993,7 +993,7 @@ namespace DPhyGen
 		public int	RestartSlavePG()
 		{
 			if (IsSlaveConnected())
-				return RPCCmd(1284);
+				return RPCCmd(RPCCmds.PG_RESET);
 			return 0;
 		}
 
@@ -1004,7 +1004,7 @@ namespace DPhyGen
 		public int ResetSlaveStatus()
 		{
 			if (IsSlaveConnected())
-				return RPCCmd(1547);
+				return RPCCmd(RPCCmds.RESET_STATUS);
 			return 0;
 		}
 
@@ -1017,7 +1017,7 @@ namespace DPhyGen
 			try
 			{
 			if (IsSlaveConnected() && !IsSlaveIdle())
-				return RPCCmd(1283);
+				return RPCCmd(RPCCmds.PG_ABORT);
 			}
 			catch
 			{ // Exception occurs if slave is closed already.
@@ -1036,7 +1036,7 @@ namespace DPhyGen
 			respIA = new int[0];
 			if (IsSlaveConnected())
 			{
-				ret = m_slaveRPCClient.RPCQuery(772, ref respIA,
+				ret = m_slaveRPCClient.RPCQuery(RPCCmds.GET_DUT_RESPONSE, ref respIA,
 											ref m_eMsg, ref m_sMsg);
 			}
 			return ret;
@@ -1055,7 +1055,7 @@ namespace DPhyGen
 			{
 			if (IsSlaveConnected())
 			{
-				ret = RPCQuery(1544, ref status);
+				ret = RPCQuery(RPCCmds.GET_DEVICE_STATUS, ref status);
 			}
 			return ret;
 			}
@@ -1077,7 +1077,7 @@ namespace DPhyGen
 				if (IsSlaveConnected())
 				{
 					byte[] buffer = new byte[0];
-					ret = RPCQuery(1546, ref buffer);
+					ret = RPCQuery(RPCCmds.GET_HW_CONFIG, ref buffer);
 
 					if (ret == 0)
 						hwConfig = buffer.Deserialize<HWConfig>();
@@ -1104,7 +1104,7 @@ namespace DPhyGen
 			if (IsSlaveConnected())
 			{
 				byte[] buffer = new byte[0];
-				ret = RPCQuery(1538, ref buffer);
+				ret = RPCQuery(RPCCmds.GET_PG_STATUS, ref buffer);
 				
 				if (ret == 0)
 					status = buffer.Deserialize<string[]>();

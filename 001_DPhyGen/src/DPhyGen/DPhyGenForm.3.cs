@@ -384,7 +384,7 @@ namespace DPhyGen
                     slaveStatusStrings = GetSlaveStatusStrings(ref textArr);
                     // These two results end the secondary-unit link. Any other failure just shows
                     // placeholder text.
-                    if ((slaveStatusStrings == -100003) || (slaveStatusStrings == -100004))
+                    if ((slaveStatusStrings == RPCBaseErrs.NO_CALLBACK) || (slaveStatusStrings == RPCBaseErrs.NO_SERVER_CONNECTION))
                     {
                         DisconnectFromSlave(false);
                     }

@@ -824,10 +824,10 @@ namespace DPhyGen
                             return result;
                         }
 
-                        // When the line just processed produced code 1283, the abort flag is
+                        // When the line just processed was a PG_ABORT, the abort flag is
                         // cleared, so an abort raised before or during that line does not stop the
                         // rest of the script.
-                        if (code == 1283)
+                        if (code == RPCCmds.PG_ABORT)
                         {
                             m_dsiToPG.SetAbort(false);
                         }
