@@ -356,31 +356,31 @@ namespace DPhyGen
         {
             int slaveStatusStrings = 0;
             double hsBit = 0.0;
-            bool flag2 = false;
-            bool flag3 = false;
-            bool flag4 = false;
-            bool flag5 = false;
-            bool flag6 = false;
-            bool flag7 = false;
-            bool flag8 = false;
-            bool flag9 = false;
+            bool waitingBTAResp = false;
+            bool waitingExtEvt = false;
+            bool waitingHost = false;
+            bool waitingSync = false;
+            bool waitingBTAAck = false;
+            bool inULPS = false;
+            bool holdingHSTrail = false;
+            bool pgRunning = false;
             try
             {
-                string str = "Master ";
-                string str2 = "Slave ";
+                string ownPrefix = "Master ";
+                string otherPrefix = "Slave ";
                 string[] textArr = null;
-                bool flag10 = true;
+                bool otherColumnEnabled = true;
                 // Running as the secondary unit: the own-unit labels read "Slave" and the other
                 // column is shown disabled as "N/A".
                 if (IsSlave())
                 {
-                    str = "Slave ";
-                    str2 = "N/A ";
-                    flag10 = false;
+                    ownPrefix = "Slave ";
+                    otherPrefix = "N/A ";
+                    otherColumnEnabled = false;
                 }
                 if (IsSlaveConnected())
                 {
-                    str2 = "Slave ";
+                    otherPrefix = "Slave ";
                     slaveStatusStrings = GetSlaveStatusStrings(ref textArr);
                     // These two results end the secondary-unit link. Any other failure just shows
                     // placeholder text.
@@ -393,7 +393,7 @@ namespace DPhyGen
                 // first string, is shown as "---" placeholders.
                 if (((textArr == null) || (textArr.Length != 6)) || (textArr[0] == null))
                 {
-                    textArr = new string[] { str2 + "PG: ---", str2 + "HS Bit Rate: ---", str2 + "Data: ---", str2 + "Contention: ---", str2 + "Data: ---", "" };
+                    textArr = new string[] { otherPrefix + "PG: ---", otherPrefix + "HS Bit Rate: ---", otherPrefix + "Data: ---", otherPrefix + "Contention: ---", otherPrefix + "Data: ---", "" };
                 }
                 SlavePGRunningLabel.Text = textArr[0];
                 SlaveHSBitRateLabel.Text = textArr[1];
@@ -404,26 +404,26 @@ namespace DPhyGen
                 // The view button is shown only when the DUT response line holds real data, not
                 // the "---" placeholder.
                 SlaveViewDUTResponseButton.Visible = !textArr[4].EndsWith("---");
-                SlavePGRunningLabel.Enabled = flag10;
-                SlaveHSBitRateLabel.Enabled = flag10;
-                SlaveDataLabel.Enabled = flag10;
-                SlaveContentionLabel.Enabled = flag10;
-                SlaveDUTRespLabel.Enabled = flag10;
-                SlaveDUTResp2Label.Enabled = flag10;
-                bool flag11 = G.m_serNum > 0;
-                bool flag12 = !G.m_comm.DevPresent || G.m_comm.DevRecon;
+                SlavePGRunningLabel.Enabled = otherColumnEnabled;
+                SlaveHSBitRateLabel.Enabled = otherColumnEnabled;
+                SlaveDataLabel.Enabled = otherColumnEnabled;
+                SlaveContentionLabel.Enabled = otherColumnEnabled;
+                SlaveDUTRespLabel.Enabled = otherColumnEnabled;
+                SlaveDUTResp2Label.Enabled = otherColumnEnabled;
+                bool haveSerNum = G.m_serNum > 0;
+                bool devGone = !G.m_comm.DevPresent || G.m_comm.DevRecon;
                 // No serial number, a missing or reconnecting device (unless auto-disconnect is
                 // allowed), or a known connection error: show placeholders and do not touch the
                 // hardware.
-                if (!flag11 || ((!m_allowAutoDisconnect && flag12) || m_errorConnection))
+                if (!haveSerNum || ((!m_allowAutoDisconnect && devGone) || m_errorConnection))
                 {
-                    MasterPGRunningLabel.Text = str + "PG: ---";
-                    MasterHSBitRateLabel.Text = str + "HS Bit Rate: ---";
-                    MasterDUTRespLabel.Text = str + "DUT Resp: ---";
+                    MasterPGRunningLabel.Text = ownPrefix + "PG: ---";
+                    MasterHSBitRateLabel.Text = ownPrefix + "HS Bit Rate: ---";
+                    MasterDUTRespLabel.Text = ownPrefix + "DUT Resp: ---";
                     MasterDUTResp2Label.Text = "";
-                    MasterContentionLabel.Text = str + "Contention: ---";
+                    MasterContentionLabel.Text = ownPrefix + "Contention: ---";
                     MasterViewDUTResponseButton.Visible = false;
-                    MasterDataLabel.Text = str + "Data: ---";
+                    MasterDataLabel.Text = ownPrefix + "Data: ---";
                 }
                 else
                 {
@@ -433,88 +433,88 @@ namespace DPhyGen
                     {
                         // Reached only when auto-disconnect is allowed. The early return still
                         // runs the finally block.
-                        if (flag12)
+                        if (devGone)
                         {
                             G.mainFrm.Disconnect(true);
                             G.mainFrm.Status("USB communication with instrument has been interrupted.  Setting to offline mode.");
                             return;
                         }
-                        bool flag13 = m_inst.IsOutputFifoUnderflow();
-                        bool flag14 = m_inst.IsWaitingAtEnd();
+                        bool fifoUnderflow = m_inst.IsOutputFifoUnderflow();
+                        bool waitingAtEnd = m_inst.IsWaitingAtEnd();
                         // A generator waiting at its end or underflowing its output FIFO is
                         // stopped here, so status polling also ends finished runs.
-                        if (flag14 || flag13)
+                        if (waitingAtEnd || fifoUnderflow)
                         {
                             StopPG(0x1388);
                         }
-                        flag2 = m_inst.IsWaitingBTAResp();
-                        flag3 = m_inst.IsWaitingExtEvt();
-                        flag4 = m_inst.IsWaitingHost();
-                        flag5 = m_inst.IsWaitingSync();
-                        flag6 = m_inst.IsWaitingBTAAck();
-                        flag7 = m_inst.IsWaitingULPS();
-                        flag9 = flag11 & m_inst.IsPGRunning();
+                        waitingBTAResp = m_inst.IsWaitingBTAResp();
+                        waitingExtEvt = m_inst.IsWaitingExtEvt();
+                        waitingHost = m_inst.IsWaitingHost();
+                        waitingSync = m_inst.IsWaitingSync();
+                        waitingBTAAck = m_inst.IsWaitingBTAAck();
+                        inULPS = m_inst.IsWaitingULPS();
+                        pgRunning = haveSerNum & m_inst.IsPGRunning();
                         // "Holding HS Trail" can only be true while the generator runs.
-                        flag8 = flag9 & m_dsiToPG.IsProgramInHoldTrailEndState();
+                        holdingHSTrail = pgRunning & m_dsiToPG.IsProgramInHoldTrailEndState();
                         m_inst.MeasHSBitRate(ref hsBit);
                     }
-                    double num3 = m_inst.GetPGPctUsed();
-                    if (flag9)
+                    double pctUsed = m_inst.GetPGPctUsed();
+                    if (pgRunning)
                     {
-                        string str3 = num3.ToString("F1");
-                        if (num3 < 0.1)
+                        string pctText = pctUsed.ToString("F1");
+                        if (pctUsed < 0.1)
                         {
-                            str3 = "< 0.1";
+                            pctText = "< 0.1";
                         }
-                        MasterPGRunningLabel.Text = str + "PG: Running     (" + str3 + "% used)";
-                        MasterHSBitRateLabel.Text = str + "HS Bit Rate: " + hsBit.ToString("F0") + " Mbps";
+                        MasterPGRunningLabel.Text = ownPrefix + "PG: Running     (" + pctText + "% used)";
+                        MasterHSBitRateLabel.Text = ownPrefix + "HS Bit Rate: " + hsBit.ToString("F0") + " Mbps";
                     }
                     else
                     {
-                        MasterPGRunningLabel.Text = str + "PG: Idle";
-                        MasterHSBitRateLabel.Text = str + "HS Bit Rate: ---";
+                        MasterPGRunningLabel.Text = ownPrefix + "PG: Idle";
+                        MasterHSBitRateLabel.Text = ownPrefix + "HS Bit Rate: ---";
                     }
                     // Only one data state is shown, in this order of precedence: ULPS, BTA
                     // response, external event, host event, sync, BTA ack, HS trail hold, else
                     // enabled.
-                    if (flag7)
+                    if (inULPS)
                     {
-                        MasterDataLabel.Text = str + "Data: ULPS";
+                        MasterDataLabel.Text = ownPrefix + "Data: ULPS";
                     }
-                    else if (flag2)
+                    else if (waitingBTAResp)
                     {
-                        MasterDataLabel.Text = str + "Data: Waiting BTA Resp";
+                        MasterDataLabel.Text = ownPrefix + "Data: Waiting BTA Resp";
                     }
-                    else if (flag3)
+                    else if (waitingExtEvt)
                     {
-                        MasterDataLabel.Text = str + "Data: Waiting Ext Evt";
+                        MasterDataLabel.Text = ownPrefix + "Data: Waiting Ext Evt";
                     }
-                    else if (flag4)
+                    else if (waitingHost)
                     {
-                        MasterDataLabel.Text = str + "Data: Waiting Host Evt";
+                        MasterDataLabel.Text = ownPrefix + "Data: Waiting Host Evt";
                     }
-                    else if (flag5)
+                    else if (waitingSync)
                     {
                         if (IsSlave())
                         {
-                            MasterDataLabel.Text = str + "Data: Waiting Master Sync";
+                            MasterDataLabel.Text = ownPrefix + "Data: Waiting Master Sync";
                         }
                         else
                         {
-                            MasterDataLabel.Text = str + "Data: Waiting Slave Sync";
+                            MasterDataLabel.Text = ownPrefix + "Data: Waiting Slave Sync";
                         }
                     }
-                    else if (flag6)
+                    else if (waitingBTAAck)
                     {
-                        MasterDataLabel.Text = str + "Data: Waiting BTA Ack";
+                        MasterDataLabel.Text = ownPrefix + "Data: Waiting BTA Ack";
                     }
-                    else if (flag8)
+                    else if (holdingHSTrail)
                     {
-                        MasterDataLabel.Text = str + "Data: Holding HS Trail";
+                        MasterDataLabel.Text = ownPrefix + "Data: Holding HS Trail";
                     }
                     else
                     {
-                        MasterDataLabel.Text = str + "Data: enabled";
+                        MasterDataLabel.Text = ownPrefix + "Data: enabled";
                     }
                     if (m_isCSI || m_isDSI)
                     {
@@ -524,37 +524,37 @@ namespace DPhyGen
                         int[] dUTRespData = m_dsiToPG.m_DUTRespData;
                         if (dUTRespData.Length != 0)
                         {
-                            string str4 = "DUT Resp: ";
-                            int num4 = (dUTRespData.Length > 5) ? 5 : dUTRespData.Length;
-                            for (int i = 0; i < num4; i++)
+                            string respText = "DUT Resp: ";
+                            int respCnt = (dUTRespData.Length > 5) ? 5 : dUTRespData.Length;
+                            for (int i = 0; i < respCnt; i++)
                             {
-                                str4 = str4 + dUTRespData[i].ToString("X2") + "h ";
+                                respText = respText + dUTRespData[i].ToString("X2") + "h ";
                             }
-                            MasterDUTRespLabel.Text = str4;
+                            MasterDUTRespLabel.Text = respText;
                             // Leading spaces line the second row up under the bytes after the "DUT
                             // Resp: " prefix.
-                            str4 = "                  ";
-                            num4 = (dUTRespData.Length > 10) ? 10 : dUTRespData.Length;
-                            for (int j = 5; j < num4; j++)
+                            respText = "                  ";
+                            respCnt = (dUTRespData.Length > 10) ? 10 : dUTRespData.Length;
+                            for (int j = 5; j < respCnt; j++)
                             {
-                                str4 = str4 + dUTRespData[j].ToString("X2") + "h ";
+                                respText = respText + dUTRespData[j].ToString("X2") + "h ";
                             }
-                            MasterDUTResp2Label.Text = str4;
+                            MasterDUTResp2Label.Text = respText;
                             MasterViewDUTResponseButton.Left = MasterDUTRespLabel.Right + 2;
                             MasterViewDUTResponseButton.Visible = true;
                         }
                         else
                         {
                             MasterViewDUTResponseButton.Visible = false;
-                            MasterDUTRespLabel.Text = str + "DUT Resp: ---";
+                            MasterDUTRespLabel.Text = ownPrefix + "DUT Resp: ---";
                             MasterDUTResp2Label.Text = "";
                         }
-                        MasterContentionLabel.Text = str + "Contention: " + m_inst.GetCtnString();
+                        MasterContentionLabel.Text = ownPrefix + "Contention: " + m_inst.GetCtnString();
                     }
                     else
                     {
                         MasterViewDUTResponseButton.Visible = false;
-                        MasterContentionLabel.Text = str + "Contention: N/A";
+                        MasterContentionLabel.Text = ownPrefix + "Contention: N/A";
                     }
                 }
             }
@@ -562,7 +562,7 @@ namespace DPhyGen
             {
                 // Runs even after an early return or exception. Whenever the generator is not
                 // running, the HS bit rate box is re-enabled and refilled from the stored rate.
-                if (!flag9 && !HSBitRateTextBox.Enabled)
+                if (!pgRunning && !HSBitRateTextBox.Enabled)
                 {
                     HSBitRateTextBox.Enabled = true;
                     SetHSBitRate(m_hsBitRate, false, false);
