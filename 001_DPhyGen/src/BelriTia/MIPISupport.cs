@@ -225,7 +225,7 @@ namespace BelriTia
         }
 
         //scramble data in place starting at specified bit offset
-        //continuing through end bit offset inclusive (assume byte array truncated at endBit)
+        //continuing up to end bit offset, exclusive (BitPack passes its next free bit)
         public static int ScrambleCSIData(int lane, ref byte[] data, int startBitInx, int endBitInx)
         {
             //Need XOR of only bits in range

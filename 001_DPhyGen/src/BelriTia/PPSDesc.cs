@@ -94,7 +94,7 @@ namespace BelriTia
             vbrEnable = ExtensionMethods.IsBitSet(ppsBuf[4], 2);
             // The field is 10 bits in sixteenths of a bit, so the fraction is kept:
             // 0x0C0 (192) reads back as 12.0, while 0x0C8 (200) reads back as 12.5.
-            bitsPerPixel = (int)((ppsBuf[4] & 0x03) << 8 | ppsBuf[5]) / 16.0;
+            bitsPerPixel = ((ppsBuf[4] & 0x03) << 8 | ppsBuf[5]) / 16.0;
             picHeight = ppsBuf[6] << 8 | ppsBuf[7];
             picWidth = ppsBuf[8] << 8 | ppsBuf[9];
             sliceHeight = ppsBuf[10] << 8 | ppsBuf[11];

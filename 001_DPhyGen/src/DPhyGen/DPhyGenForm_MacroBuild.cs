@@ -263,7 +263,7 @@ namespace DPhyGen
                     return ERR.RErr(-Err.FAIL, "Image width in bytes must be even in split image mode");
                 frameData[0].bytesPerLine = bytesPerHalfLine;
 
-                int byteInx = IsSlave() ? bytesPerHalfLine : (int)0;
+                int byteInx = IsSlave() ? bytesPerHalfLine : 0;
                 int destInx = 0;
                 for (int lineno = 0; lineno < frameData[0].Y; lineno++)
                 {
@@ -613,7 +613,7 @@ namespace DPhyGen
                         }
                         else if (cmdType == (int)DSI2Codes.DT_Mode.PKT_ONLY)   // incremental build of the HS burst
                         {
-                            InitFileCmdSysState(m_frameTiming, newCmd.cmdDef.cmdCode, (int)0);
+                            InitFileCmdSysState(m_frameTiming, newCmd.cmdDef.cmdCode, 0);
                             rc = m_dphyPkt.BuildPkt(newCmd, payloadArgList, m_standard, scrambling, m_fileCmdSysState, hsPkt, count);
                             if (rc < 0)
                                 return rc;
@@ -633,7 +633,7 @@ namespace DPhyGen
                         {
                             if (cmdType == (int)DSI2Codes.DT_Mode.PKT)
                             {
-                                InitFileCmdSysState(m_frameTiming, newCmd.cmdDef.cmdCode, (int)0);
+                                InitFileCmdSysState(m_frameTiming, newCmd.cmdDef.cmdCode, 0);
                                 rc = m_dphyPkt.BuildPkt(newCmd, payloadArgList, m_standard, false, m_fileCmdSysState, hsPkt, count);
                                 // The -999 sentinel is turned into -Err.FAIL in the finally block.
                                 if (rc < 0)
