@@ -459,7 +459,7 @@ namespace CyUSB
         // 13 step-gain points, each a little-endian 16-bit value.
         private void WriteDefaultCal()
         {
-            int[] amp = { 633, 614, 577, 530, 382, 429, 377, 325, 270, 213, 161, 107, 66, 35, 16 };
+            int[] amp = { 633, 614, 577, 530, 482, 429, 377, 325, 270, 213, 161, 107, 66, 35, 16 };
             int[] off = { -200, 0, 385, 0 };
             int addr = 0;
             for (int lane = 0; lane < 5; lane++)

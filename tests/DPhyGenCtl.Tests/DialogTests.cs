@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using BelriTia;
 using CyUSB;
@@ -233,6 +236,17 @@ public class DialogTests {
             if (debugDlg.Visible) debugDlg.Hide();
             main.Disconnect(true);
         }
+    }
+
+    [Fact]
+    public void DscPipeReceiverReadsStringMessagesAndRefusesOtherTypes() {
+        var ms = new MemoryStream();
+        new BinaryFormatter().Serialize(ms, "Message 1");
+        new BinaryFormatter().Serialize(ms, new System.Collections.ArrayList { 1 });
+        ms.Position = 0;
+        BinaryFormatter receiver = new PipeReceiver().m_formatter;
+        Assert.Equal("Message 1", receiver.Deserialize(ms));
+        Assert.Throws<SerializationException>(() => receiver.Deserialize(ms));
     }
 
     [Fact]

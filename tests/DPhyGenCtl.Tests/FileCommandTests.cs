@@ -41,6 +41,8 @@ public class FileCommandTests {
         Assert.Equal(new byte[] { 1, 2, 7, 0x0E, 0x13 }, Bytes(
             "# CONST N = 3\n# x = N * 2 + 1\n# IF ((x == 7) & (N < 4))\n1 2 x x<<1\n# ELSE\n0EE\n# ENDIF\n" +
             "# IF (x != 7)\n0EE\n# ELSE\n(x%4)|0x10\n# ENDIF\n"));
+        // a condition that folds to 0 while the file is read: the ELSE branch is the one that runs
+        Assert.Equal(new byte[] { 2, 3 }, Bytes("# CONST N = 3\n# IF (N > 5)\n1\n# ELSE\n2 N\n# ENDIF\n"));
     }
 
     [Fact]

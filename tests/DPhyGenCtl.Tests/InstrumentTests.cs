@@ -101,6 +101,11 @@ public class InstrumentTests {
             TestApp.Call(f, "StatusResetButton_Click", null, EventArgs.Empty);
             Assert.Empty(G.m_dsiToPG.m_DUTRespData);
             Assert.Equal("Status reset.", main.GetStatus());
+
+            // rev B default calibration: a 0.45 V amplitude lies between points 4 (482 mV) and 5 (429 mV)
+            G.m_inst.SetCalData(new DPhyInstEEPROMData(true));
+            Assert.Equal(0, G.m_inst.SetDACVoltage(0, 0, 0.45));
+            Assert.Equal(2660u, (dev.Regs[74] >> 2) & 0xFFF);
         } finally {
             main.Disconnect(true);
         }

@@ -188,6 +188,8 @@ public class RPCTests {
                 byte[] buf = new byte[0];
                 Assert.Equal(0, Rpc(() => client.RPCQuery(RPCCmds.GET_HW_CONFIG, ref buf, ref e, ref s)));
                 Assert.Equal(0x01234, buf.Deserialize<HWConfig>().laneMap);
+                // a lane map before CONFIGURE opened the config dialog: refused as not enabled
+                Assert.Equal(-5, Rpc(() => client.RPCCmd(RPCCmds.SET_LANE_MAP, 0x01234, ref e, ref s)));
 
                 // 1538: six status strings; 1542: no Rev B instrument offline
                 Assert.Equal(0, Rpc(() => client.RPCQuery(RPCCmds.GET_PG_STATUS, ref buf, ref e, ref s)));

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Text;
+using System.Windows.Forms;
 using BelriTia;
 using DPhyGen;
 using Xunit;
@@ -54,6 +56,51 @@ public class SendTests {
             Ui.F.RunToFile(fn);
             Assert.NotNull(Ui.Cmds.Find(c => c.name == "PGFile st_null 1"));
         }, "st null", "PGFile st_null", "PGFile st_null 1");
+    }
+
+    [Fact]
+    public void BTAOnLaneZeroAfterBTAOnAllLanesStaysOnLaneZero() {
+        string fn = TestApp.File("st_bta.pg");
+        ComboBox lanes = Ui.Fld<ComboBox>("LaneCntCB");
+        int oldLanes = lanes.SelectedIndex;
+        bool allLanes = Ui.F.m_sendBTAOnAllActiveLanes;
+        Func<bool, object> bta = all => {
+            TestApp.Main.UpdateMenus();
+            if (Ui.F.m_sendBTAOnAllActiveLanes != all) Ui.Menu("sendBTAOnAllActiveLanesToolStripMenuItem");
+            Assert.Equal(all, Ui.F.m_sendBTAOnAllActiveLanes);
+            Ui.F.RunToFile(fn);
+            return G.m_inst.m_blocks.ConvertAll(b => b.m_data);
+        };
+        Ui.NoMsgBox(() => {
+            lanes.SelectedIndex = 3;                    // 4 lanes
+            Ui.Define("st bta", "Send BTA");
+            object laneZero = bta(false);
+            Assert.NotEqual(laneZero, bta(true));
+            Assert.Equal(laneZero, bta(false));
+        }, "st bta");
+        Ui.F.m_sendBTAOnAllActiveLanes = allLanes;
+        lanes.SelectedIndex = oldLanes;
+    }
+
+    [Fact]
+    public void GenFileHeaderAndSingleSymbolLPRecordReadAsWritten() {
+        string fn = TestApp.File("st.gen");
+        Assert.Equal(40, DPhyData.WriteBinGenFileHdr(fn, G.DSI_STD, 2e9, 1.5e9, 4, 2, 3));
+        var hdr = new RecParseArgs();
+        Assert.Equal(0, G.m_dsiToPG.m_phyData.ReadGenFile(fn, hdr));
+        Assert.Equal(2e9, hdr.hdrSampleRate);
+        Assert.Equal(1.5e9, hdr.hdrHSBitRate);
+
+        // a hold count above 16 bits in a single-symbol record
+        var bp = new BitPack();
+        bp.Init(64, true);
+        int recInx = 0;
+        var data = new DPhyData(4, 1, 1e9, 1e7);
+        Assert.Equal(0, data.AddSingleSymRec(bp, ref recInx, DPhyData.LP11_L0, 0x1234567, false));
+        var rec = new RecParseArgs { recData = bp.Close(false, true, false), recCnt = 1, decStr = new StringBuilder() };
+        Assert.Equal(0, DPhyData.WriteRecords(rec));
+        Assert.Contains("Flags: SingleSym" + Environment.NewLine, rec.decStr.ToString());
+        Assert.Contains("Symbol Repls: " + 0x1234567 / data.m_hsReplCnt + Environment.NewLine, rec.decStr.ToString());
     }
 
     [Fact]

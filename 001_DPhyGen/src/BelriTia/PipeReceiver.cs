@@ -1,5 +1,6 @@
 using System;
 using System.IO.Pipes;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace BelriTia
@@ -17,7 +18,19 @@ namespace BelriTia
         public NamedPipeServerStream m_pipeReceiver = null;
         public string m_pipeName = "";
 
-        public BinaryFormatter m_formatter = new BinaryFormatter();
+        // Messages are strings and primitive values: the binder refuses any other type before it is created.
+        public BinaryFormatter m_formatter = new BinaryFormatter { Binder = new MsgTypeBinder() };
+
+        class MsgTypeBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !(type.IsPrimitive || type == typeof(string)))
+                    throw new SerializationException("PipeReceiver: message type not allowed: " + typeName);
+                return type;
+            }
+        }
 
         public PipeReceiver()
         {

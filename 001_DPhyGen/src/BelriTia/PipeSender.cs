@@ -24,7 +24,7 @@ namespace BelriTia
         public PipeSender(string pipeBaseName, bool isServer,
             int msTimeOut)
         {
-            string pipeName = pipeBaseName + (isServer ? "Receiver" : "Sender");
+            string pipeName = pipeBaseName + (isServer ? "Sender" : "Receiver");
 
             //Create
             ConnectToReceiver(pipeName, msTimeOut);

@@ -2131,6 +2131,8 @@ namespace DPhyGen {
             case CMD_ELSE:
                 if (m_fstate.IFEnableStackInx < 0)
                     return BuildErr("Error: unexpected ELSE (no preceding IF)");
+                if (m_fstate.IFEnableStack[m_fstate.IFEnableStackInx] < 2)
+                    m_fstate.IFEnableStack[m_fstate.IFEnableStackInx] ^= 1;
                 maxTokenCnt = 2;
                 break;
 
@@ -3105,10 +3107,10 @@ namespace DPhyGen {
             int rbInx = 32;
             int recInx = recByteInx / rbInx;
             int symCnt = (int)ExtensionMethods.GetField(args.recData, recByteInx, 248, 8);
-            int insert = (int)ExtensionMethods.GetField(recData, recByteInx, 235, 1);
+            int insert = (int)ExtensionMethods.GetField(recData, recByteInx, 232, 1);
             int serCmd = (int)ExtensionMethods.GetField(recData, recByteInx, 240, 3);
-            int discard = (int)ExtensionMethods.GetField(recData, recByteInx, 232, 1);
-            int singleSymRec = (int)ExtensionMethods.GetField(recData, recByteInx, 233, 1);
+            int discard = (int)ExtensionMethods.GetField(recData, recByteInx, 233, 1);
+            int singleSymRec = (int)ExtensionMethods.GetField(recData, recByteInx, 235, 1);
             int trigCmd = (int)ExtensionMethods.GetField(recData, recByteInx, 236, 3);
 
             int[] lpSyms = new int[8];
@@ -3120,6 +3122,9 @@ namespace DPhyGen {
                 lpSyms[symInx] = (int)ExtensionMethods.GetField(recData, recByteInx, 12 * symInx, 12);
                 lpSymCnt[symInx] = (int)ExtensionMethods.GetField(recData, (recByteInx + 12), 16 * symInx, 16);
             }
+            // a single symbol's hold count also takes the next 16 bits, which WriteLPRecordToString joins
+            if (singleSymRec != 0)
+                lpSymCnt[1] = (int)ExtensionMethods.GetField(recData, (recByteInx + 12), 16, 16);
 
             int rc = WriteLPRecordToString(args, symCnt, singleSymRec, serCmd, insert, discard, trigCmd, lpSyms, lpSymCnt);
             if (rc < 0)
@@ -3303,6 +3308,7 @@ namespace DPhyGen {
                 args.hdrSampCnts[lane] = BitConverter.ToInt32( recData, readInx );
                 readInx += 4;
             }
+            readInx += 4;   // the fifth int, the LP escape replication
 
             args.hdrSampleRate = BitConverter.ToDouble( recData, readInx );
             readInx += 8;
@@ -4006,9 +4012,9 @@ namespace DPhyGen {
             int lpsCmdMarkSerUI = m_timing.m_serUI[10];
             int lpsCmdBackParkSerUI = m_timing.m_serUI[11];
 
-            // This picks one of the shared tables and may overwrite it below, so later users of
-            // the same table see those entries.
-            int [] btaLPSyms = clkIsOn ? LPSWithClk : LPSNoClk;  // selects between LPSWithClk and LPSNoClk.
+            // A copy of LPSWithClk or LPSNoClk, so the all-lanes entries below do not reach later
+            // users of the shared tables.
+            int [] btaLPSyms = (int[])(clkIsOn ? LPSWithClk : LPSNoClk).Clone();
             int btaClkBit = clkIsOn ? 8 : 0;
             DPhySeg lpPhySeg = GetCurLPPhySeg(true);
 

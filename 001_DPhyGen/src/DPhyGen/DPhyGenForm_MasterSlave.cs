@@ -728,6 +728,8 @@ namespace DPhyGen
                 return -176;
             if (err < 0)
                 return -172;
+            if (m_RPCConfigDlg == null)
+                return ((int)ERR.errors.CTL_NOT_ENABLED);
             if (laneMapArg == -1) laneMapArg = 0x00043210;
 
             for(int i = 0; i < 5; i++)

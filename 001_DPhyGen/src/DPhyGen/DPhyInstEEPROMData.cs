@@ -68,7 +68,7 @@ namespace DPhyGen
 
             if (revB)
             {
-                outVForDrvAmp[lane] = new int[] { 633, 614, 577, 530, 382, 429, 377, 325, 270, 213, 161, 107, 66, 35, 16 };
+                outVForDrvAmp[lane] = new int[] { 633, 614, 577, 530, 482, 429, 377, 325, 270, 213, 161, 107, 66, 35, 16 };
                 drvOffCal[lane] = new int[] { -200, 0, 385, 0 };    // HS mV, LP mV 
 
                 outVForStepAmp[lane] = new int[OUT_STEP_AMP_CAL_CNT];

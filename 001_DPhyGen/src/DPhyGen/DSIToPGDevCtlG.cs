@@ -293,8 +293,8 @@ namespace DPhyGen
                 // Keeps the clock flag in the command and asserts the tail edge trigger.
                 int lpCmd = clkIsOn ? 8 : 0;
                 lpCmd |= 2; // assert tail edge trigger
-                // The first argument is the delay amount and the second the serializer command
-                // replication, the opposite order from other calls.
+                // The packet holds the LP value (LPValue[9:0]) to drive while waiting, held for one
+                // serializer command.
                 rc = m_phyData.AddSerLPDelay(delayAmountSerUI, m_phyData.SERIALIZER_CMD_REPL,
                     lpCmd, clkIsOn);
                 if (rc < 0)
